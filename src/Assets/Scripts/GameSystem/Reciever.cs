@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Reciever : MonoBehaviour {
+
+	void MarcketResult(string s){
+	}
+}
