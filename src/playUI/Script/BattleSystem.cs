@@ -341,7 +341,7 @@ public class BattleSystem : MonoBehaviour {
 		nowDoll="";
 		battleStart = false;
 		dataSet.centerSlot [0] = "";
-		((playUI)dataSet.ui.playUI).transform.Find ("TopLeft/agtPanel").GetComponent<CanvasGroup> ().alpha = 0f;
+		(dataSet.ui.playUI).transform.Find ("TopLeft/agtPanel").GetComponent<CanvasGroup> ().alpha = 0f;
 		dataSet.ui.playUI.SetLeft();
   }
   public void SetHpBar(int num){
@@ -438,7 +438,7 @@ public class BattleSystem : MonoBehaviour {
 		}
 		magicSword = false;
 		dataSet.defenceModePlusDef = 0L;
-		bufText = ((playUI)dataSet.ui.playUI).transform.Find ("TopLeft/agtPanel/bufText").GetComponent<Text>();
+		bufText = (dataSet.ui.playUI).transform.Find ("TopLeft/agtPanel/bufText").GetComponent<Text>();
 		bufText.text = "";
 		bufString = "";
 		magicSword_5 = false;
@@ -457,8 +457,8 @@ public class BattleSystem : MonoBehaviour {
 		if (eo.el.eventName != "EventFiles/event_3") {
 			eo.el.noEscape = true;
 		}
-		((playUI)dataSet.ui.playUI).transform.Find ("TopLeft/agtPanel").GetComponent<CanvasGroup> ().alpha = 1f;
-		playerAgtBar = ((playUI)dataSet.ui.playUI).transform.Find ("TopLeft/agtPanel/agtBar").GetComponent<SubSlider> ();
+		(dataSet.ui.playUI).transform.Find ("TopLeft/agtPanel").GetComponent<CanvasGroup> ().alpha = 1f;
+		playerAgtBar = (dataSet.ui.playUI).transform.Find ("TopLeft/agtPanel/agtBar").GetComponent<SubSlider> ();
     dataSet.ui.playUI.SetRight();
     mainCamera = ui.mainCamera;
     if(!playerHpBar){
@@ -2238,6 +2238,10 @@ public class BattleSystem : MonoBehaviour {
 	void LoadAutoSave(){
 		eo.eventOperating = false;
 		dataSet.LoadData (1000);
+		dataSet.ChangeScene (dataSet.nowSceneName);
+	}
+	void ResetBattle(){
+		eo.eventOperating = false;
 		dataSet.ChangeScene (dataSet.nowSceneName);
 	}
 

@@ -1283,7 +1283,7 @@ public class UIOperator : MonoBehaviour {
             soulPart = 0;
         }
     }
-    public void ShowInfoText(int num, float times)
+    public void ShowInfoText(int num, float times = 0f)
     {
         string se = "infoSound_4";
         switch (num) {
@@ -1694,7 +1694,7 @@ public class UIOperator : MonoBehaviour {
         }
 
     }
-    public void ShowTalkWindow(string characterName, int talkID, string emotion, int direction, bool buttons)
+    public void ShowTalkWindow(string characterName, int talkID, string emotion, int direction, bool buttons = true)
     {
         talkCharacterStep = 0;
         bool newPanel = false;

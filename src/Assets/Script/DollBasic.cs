@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DollBasic : MonoBehaviour {
+
+	public Transform ridingPoint;
+}

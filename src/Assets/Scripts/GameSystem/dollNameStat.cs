@@ -1,0 +1,5 @@
+public class dollNameStat {
+
+	public string name;
+	public string explain;
+}

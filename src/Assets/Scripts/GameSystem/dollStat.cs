@@ -1,0 +1,7 @@
+public class dollStat {
+
+	public string id;
+	public string hp;
+	public string sp;
+	public string att;
+}

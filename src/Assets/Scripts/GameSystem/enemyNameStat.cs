@@ -1,0 +1,6 @@
+public class enemyNameStat {
+
+	public string id;
+	public string name;
+	public string explain;
+}

@@ -1,0 +1,5 @@
+public class itemNameStat {
+
+	public string id;
+	public string name;
+}

@@ -1,0 +1,6 @@
+public class magicNameStat {
+
+	public string id;
+	public string name;
+	public string explain;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+//points on a fighter's model that battle effects start from
+public class PointManager : MonoBehaviour {
+
+	public Transform arrowPoint;
+}

@@ -1,0 +1,77 @@
+// Stand-in for Google Play Games' saved games (cloud saves), written from how GPGSManager calls them: the "cloud" is kept in memory for the whole run, callbacks answer at once.
+using System;
+using System.Collections.Generic;
+using GooglePlayGames.BasicApi;
+
+namespace GooglePlayGames.BasicApi.SavedGame
+{
+	public enum SavedGameRequestStatus { Success }
+
+	public enum ConflictResolutionStrategy { UseLongestPlaytime }
+
+	public interface ISavedGameMetadata
+	{
+		string Filename { get; }
+		string Description { get; }
+		TimeSpan TotalTimePlayed { get; }
+	}
+
+	public class SavedGameMetadataUpdate
+	{
+		public readonly TimeSpan? playedTime;
+		public readonly string description;
+
+		SavedGameMetadataUpdate (TimeSpan? playedTime, string description) { this.playedTime = playedTime; this.description = description; }
+
+		public class Builder
+		{
+			TimeSpan? playedTime;
+			string description;
+
+			public Builder WithUpdatedPlayedTime (TimeSpan newPlayedTime) { playedTime = newPlayedTime; return this; }
+			public Builder WithUpdatedDescription (string newDescription) { description = newDescription; return this; }
+			public SavedGameMetadataUpdate Build () => new SavedGameMetadataUpdate (playedTime, description);
+		}
+	}
+
+	public interface ISavedGameClient
+	{
+		void OpenWithAutomaticConflictResolution (string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
+		void CommitUpdate (ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
+		void ReadBinaryData (ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback);
+	}
+
+	public class MemorySavedGameClient : ISavedGameClient
+	{
+		public class File : ISavedGameMetadata
+		{
+			public string Filename { get; internal set; }
+			public string Description { get; internal set; } = "";
+			public TimeSpan TotalTimePlayed { get; internal set; }
+			public byte[] data = new byte[0];
+		}
+
+		/// <summary>The cloud: saved files by name, kept for the whole run (a new platform instance sees them).</summary>
+		public static readonly Dictionary<string, File> files = new Dictionary<string, File> ();
+
+		public void OpenWithAutomaticConflictResolution (string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
+		{
+			if (!files.TryGetValue (filename, out File file)) files[filename] = file = new File { Filename = filename };
+			callback (SavedGameRequestStatus.Success, file);
+		}
+
+		public void CommitUpdate (ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
+		{
+			File file = files[metadata.Filename];
+			file.data = (byte[])updatedBinaryData.Clone ();
+			if (updateForMetadata.playedTime.HasValue) file.TotalTimePlayed = updateForMetadata.playedTime.Value;
+			if (updateForMetadata.description != null) file.Description = updateForMetadata.description;
+			callback (SavedGameRequestStatus.Success, file);
+		}
+
+		public void ReadBinaryData (ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
+		{
+			completedCallback (SavedGameRequestStatus.Success, (byte[])files[metadata.Filename].data.Clone ());
+		}
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in for Unity's AudioSource, written from how the game calls it: plays nothing, records the clip it was told to play.
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop;
+		/// <summary>The clip last played with PlayOneShot.</summary>
+		public AudioClip lastOneShot;
+
+		public bool isPlaying { get; private set; }
+
+		public void Play () { isPlaying = clip != null; }
+		public void Stop () { isPlaying = false; }
+		public void PlayOneShot (AudioClip clip) { lastOneShot = clip; }
+	}
+}

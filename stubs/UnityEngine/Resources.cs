@@ -1,0 +1,105 @@
+// Stand-in for Unity's Resources: reads the shipped files under <output>/Resources (see Load for the forms).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object> ();
+
+		static string Root => Path.Combine (AppContext.BaseDirectory, "Resources");
+
+		public static Object Load (string path) => Load (path, typeof (Object));
+
+		public static T Load<T> (string path) where T : Object => Load (path, typeof (T)) as T;
+
+		// "<path>.prefab" = a view template (not in the scene); .txt/.xml/.json/.bytes = a TextAsset;
+		// no file: a blank asset of the asked type named after the path (missing art), or a blank GameObject.
+		public static Object Load (string path, Type systemTypeInstance)
+		{
+			string key = path + "|" + systemTypeInstance.Name;
+			if (cache.TryGetValue (key, out Object found)) return found;
+			string file = Path.Combine (Root, path);
+			Object asset = null;
+			if (typeof (GameObject).IsAssignableFrom (systemTypeInstance) || systemTypeInstance == typeof (Object))
+				if (File.Exists (file + ".prefab")) asset = Prefab (File.ReadAllLines (file + ".prefab"));
+			if (asset == null && (systemTypeInstance == typeof (TextAsset) || systemTypeInstance == typeof (Object)))
+			{
+				string text = new[] { ".txt", ".xml", ".json", ".bytes" }.Select (e => file + e).FirstOrDefault (File.Exists);
+				if (text != null) asset = new TextAsset { bytes = File.ReadAllBytes (text) };
+			}
+			if (asset == null)
+			{
+				Type blank = systemTypeInstance == typeof (Object) ? typeof (GameObject) : systemTypeInstance;
+				if (blank == typeof (GameObject)) asset = Template (() => new GameObject ());
+				else if (blank != typeof (TextAsset)) asset = (Object)Activator.CreateInstance (blank);
+			}
+			if (asset != null) { asset.name = Path.GetFileName (path); cache[key] = asset; }
+			return asset;
+		}
+
+		static GameObject Template (Func<GameObject> build)
+		{
+			Host.loadingTemplate = true;
+			try { return build (); } finally { Host.loadingTemplate = false; }
+		}
+
+		// One line a GameObject, two spaces of indent per level: name, then component type names,
+		// each optionally followed by field=value tokens for that component.
+		static GameObject Prefab (string[] lines) => Template (() =>
+		{
+			var stack = new List<GameObject> ();
+			foreach (string line in lines)
+			{
+				if (line.Trim ().Length == 0) continue;
+				int depth = (line.Length - line.TrimStart (' ').Length) / 2;
+				string[] tokens = line.Trim ().Split (' ', StringSplitOptions.RemoveEmptyEntries);
+				var g = new GameObject (tokens[0]);
+				if (depth > 0) g.transform.SetParent (stack[depth - 1].transform, false);
+				stack.RemoveRange (depth, stack.Count - depth);
+				stack.Add (g);
+				Component c = null;
+				foreach (string token in tokens.Skip (1))
+				{
+					int eq = token.IndexOf ('=');
+					if (eq < 0) c = g.AddComponent (TypeNamed (token));
+					else Assign (c ?? (Component)g.transform, token.Substring (0, eq), token.Substring (eq + 1));
+				}
+			}
+			return stack[0];
+		});
+
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type> ();
+
+		static Type TypeNamed (string name)
+		{
+			if (!types.TryGetValue (name, out Type t))
+			{
+				t = AppDomain.CurrentDomain.GetAssemblies ().Where (a => !a.IsDynamic).SelectMany (Types)
+					.FirstOrDefault (x => x.Name == name && typeof (Component).IsAssignableFrom (x));
+				types[name] = t ?? throw new Exception ("Resources: no component type " + name);
+			}
+			return t;
+		}
+
+		static Type[] Types (Assembly a)
+		{
+			try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null).ToArray (); }
+		}
+
+		static void Assign (Component c, string member, string text)
+		{
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			FieldInfo f = c.GetType ().GetField (member, flags);
+			PropertyInfo p = f == null ? c.GetType ().GetProperty (member, flags) : null;
+			Type type = f?.FieldType ?? p?.PropertyType ?? throw new Exception ("Resources: " + c.GetType ().Name + " has no " + member);
+			object value = type.IsEnum ? Enum.Parse (type, text) : Convert.ChangeType (text, type, CultureInfo.InvariantCulture);
+			if (f != null) f.SetValue (c, value); else p.SetValue (c, value);
+		}
+	}
+}
