@@ -4,7 +4,8 @@ public class NarrationEvent : MonoBehaviour {
 
 	public bool end;
 
+	// the event was reset: its narration starts again from the first line
 	public void BackStep () {
-		throw new System.NotImplementedException ();
+		end = false;
 	}
 }

@@ -1,0 +1,25 @@
+using UnityEngine;
+using Xunit;
+
+// Job 2: the title screen, as the start lays it out.
+public class TitleTests : GameTest {
+
+	[Fact]
+	public void TitleShowsTheLanguagesImageAndStepsThroughTheTunes () {
+		PlayerPrefs.SetString ("languageOption", "ja");
+		PlayerPrefs.SetString ("music", "BGM_AiruddyHouse,BGM_DollRoom");
+		DataSet dataSet = GameHost.BuildSystem ();
+		TitleManager title = GameHost.BuildTitle ();
+		Host.Run (1f);
+		Assert.Equal ("title_ja", title.titleImage.sprite.name);
+		Assert.Equal (dataSet.GetName ("BGM_AiruddyHouse"), title.musicNameText.text);
+		Assert.Equal ("BGM_AiruddyHouse", dataSet.nowBGM);
+		Assert.NotNull (GameObject.Find ("musicButton"));
+
+		title.SendMessage ("ChangeBGM", 1);
+		Assert.Equal (dataSet.GetName ("BGM_DollRoom"), title.musicNameText.text);
+		Assert.NotEqual ("BGM_DollRoom", title.musicNameText.text);
+		Assert.Equal ("BGM_DollRoom", dataSet.nowBGM);
+		Assert.Equal ("<2/2>", title.musicCountText.text);
+	}
+}
