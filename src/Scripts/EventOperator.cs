@@ -37,7 +37,11 @@ public class EventOperator : MonoBehaviour {
 				DoNextEvent ();
 			}
 		}
-		Transform rig = GameObject.Find ("mainCamera").transform;
+		GameObject rigObj = GameObject.Find ("mainCamera");
+		if (!rigObj) {
+			return;
+		}
+		Transform rig = rigObj.transform;
 		if (cameraFollow) {
 			cameraTarget = cameraFollow.transform.position;
 		}
@@ -63,8 +67,7 @@ public class EventOperator : MonoBehaviour {
 			ui.ShowTalkWindow (e [1], int.Parse (e [2]), e [3], int.Parse (e [4]));
 			break;
 		case "SwitchOn":
-		case "SwitchOff":
-			dataSet.switchList [int.Parse (e [1])] = e [0] == "SwitchOn";
+			dataSet.switchList [int.Parse (e [1])] = true;
 			DoNextEvent ();
 			break;
 		case "ShowInfoWindow_event":
@@ -227,8 +230,12 @@ public class EventOperator : MonoBehaviour {
 		dataSet.ChangeScene (mapName);
 	}
 
-	// after the pot: the made item (already added by MakingPanel), and the camera back home
+	// the pot brews while the making panel closes; then the made item (added by MakingPanel) and the camera back home
 	public void MakingStart () {
+		Invoke ("ShowMadeItem", 2f);
+	}
+
+	void ShowMadeItem () {
 		ui.ShowGetItemWindow_noGet (gameObject, "CloseWindow", string.Empty, dataSet.nowMakingTarget, dataSet.nowMakingCount);
 		HomeCameraReset ();
 	}

@@ -20,5 +20,6 @@ namespace UnityEngine
 	{
 		public byte[] bytes;
 		public string text => System.Text.Encoding.UTF8.GetString (bytes);
+		public override string ToString () => text;
 	}
 }

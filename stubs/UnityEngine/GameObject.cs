@@ -35,8 +35,19 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance (type);
 			c.owner = this;
+			if (c is MonoBehaviour) Serialized (c);
 			components.Add (c);
 			return c;
+		}
+
+		// Unity's serializer leaves no public string, array or list of a script null (scene or AddComponent)
+		static void Serialized (Component c)
+		{
+			foreach (FieldInfo f in c.GetType ().GetFields (BindingFlags.Instance | BindingFlags.Public))
+				if (f.GetValue (c) != null) continue;
+				else if (f.FieldType == typeof (string)) f.SetValue (c, string.Empty);
+				else if (f.FieldType.IsArray) f.SetValue (c, Array.CreateInstance (f.FieldType.GetElementType (), 0));
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition () == typeof (List<>)) f.SetValue (c, Activator.CreateInstance (f.FieldType));
 		}
 
 		public T AddComponent<T> () where T : Component => (T)AddComponent (typeof (T));

@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad (Object target)
 		{
 			GameObject g = target is Component c ? c.gameObject : target as GameObject;
-			g.transform.root.gameObject.keep = true;
+			if (g != null) g.transform.root.gameObject.keep = true; // the game passes null (a no-op)
 		}
 
 		// A copy of a GameObject (or of a component's GameObject): children, components and their fields,

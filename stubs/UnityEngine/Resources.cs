@@ -50,16 +50,18 @@ namespace UnityEngine
 		}
 
 		// One line a GameObject, two spaces of indent per level: name, then component type names,
-		// each optionally followed by field=value tokens for that component.
+		// each optionally followed by field=value tokens for that component. A reference's value is a path inside
+		// the view (its own name for the top) or else a Resources path; a list's values are joined by ','.
 		static GameObject Prefab (string[] lines) => Template (() =>
 		{
 			var stack = new List<GameObject> ();
+			var links = new List<Action<Transform>> ();
 			foreach (string line in lines)
 			{
 				if (line.Trim ().Length == 0) continue;
 				int depth = (line.Length - line.TrimStart (' ').Length) / 2;
 				string[] tokens = line.Trim ().Split (' ', StringSplitOptions.RemoveEmptyEntries);
-				var g = new GameObject (tokens[0]);
+				var g = new GameObject (tokens[0].Replace ("%20", " ")); // a space in a name is written %20 ("Scroll%20View")
 				if (depth > 0) g.transform.SetParent (stack[depth - 1].transform, false);
 				stack.RemoveRange (depth, stack.Count - depth);
 				stack.Add (g);
@@ -68,9 +70,10 @@ namespace UnityEngine
 				{
 					int eq = token.IndexOf ('=');
 					if (eq < 0) c = g.AddComponent (TypeNamed (token));
-					else Assign (c ?? (Component)g.transform, token.Substring (0, eq), token.Substring (eq + 1));
+					else Assign (c ?? (Component)g.transform, token.Substring (0, eq), token.Substring (eq + 1), links);
 				}
 			}
+			foreach (Action<Transform> link in links) link (stack[0].transform);
 			return stack[0];
 		});
 
@@ -87,18 +90,38 @@ namespace UnityEngine
 			return t;
 		}
 
+		static Object Linked (Transform root, string path, Type type)
+		{
+			if (!typeof (GameObject).IsAssignableFrom (type) && !typeof (Component).IsAssignableFrom (type)) return Load (path, type);
+			GameObject g = (path == root.name ? root : root.Find (path.Replace ("%20", " ")))?.gameObject ?? Load<GameObject> (path);
+			return type == typeof (GameObject) ? g : g.GetComponent (type);
+		}
+
 		static Type[] Types (Assembly a)
 		{
 			try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null).ToArray (); }
 		}
 
-		static void Assign (Component c, string member, string text)
+		static void Assign (Component c, string member, string text, List<Action<Transform>> links)
 		{
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			FieldInfo f = c.GetType ().GetField (member, flags);
 			PropertyInfo p = f == null ? c.GetType ().GetProperty (member, flags) : null;
 			Type type = f?.FieldType ?? p?.PropertyType ?? throw new Exception ("Resources: " + c.GetType ().Name + " has no " + member);
-			object value = type.IsEnum ? Enum.Parse (type, text) : Convert.ChangeType (text, type, CultureInfo.InvariantCulture);
+			Type item = type.IsGenericType ? type.GetGenericArguments ()[0] : type;
+			if (typeof (Object).IsAssignableFrom (item))
+			{
+				links.Add (root =>
+				{
+					var list = (System.Collections.IList)Activator.CreateInstance (typeof (List<>).MakeGenericType (item));
+					foreach (string path in text.Split (',')) list.Add (Linked (root, path, item));
+					object value = type.IsGenericType ? list : list[0];
+					if (f != null) f.SetValue (c, value); else p.SetValue (c, value);
+				});
+				return;
+			}
+			float[] rgba = type == typeof (Color) ? text.Split (',').Select (x => float.Parse (x, CultureInfo.InvariantCulture)).ToArray () : null;
+			object value = rgba != null ? new Color (rgba[0], rgba[1], rgba[2], rgba[3]) : type.IsEnum ? Enum.Parse (type, text) : Convert.ChangeType (text, type, CultureInfo.InvariantCulture);
 			if (f != null) f.SetValue (c, value); else p.SetValue (c, value);
 		}
 	}

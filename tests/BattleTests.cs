@@ -1,0 +1,153 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Job 25: a battle started by an event step, fought by the fighters BattleStart builds.
+public class BattleTests : GameTest {
+
+	// A field map with the player, and an enemy event (its boar spawned 6 m ahead); returns the event.
+	static EventLoader BuildBattle (string eventName, string enemyID, Action<DataSet> setup) {
+		DataSet dataSet = GameHost.BuildSystem ();
+		Host.Frame ();
+		dataSet.nowSceneName = "BoarField";
+		dataSet.switchList[6] = dataSet.switchList[68] = true;
+		setup (dataSet);
+		GameObject playerObj = new GameObject ("playerObj");
+		playerObj.AddComponent<NavMeshAgent> ();
+		playerObj.AddComponent<Animator> ();
+		playerObj.AddComponent<Obj_basic> ();
+		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
+		foreach (string part in new [] { "body", "hair" }) {
+			Child (playerObj, part);
+		}
+		Child (playerObj, "shadow").AddComponent<Projector> ();
+		GameObject bone = playerObj;
+		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) {
+			bone = Child (bone, b);
+		}
+		Player player = playerObj.AddComponent<Player> ();
+		player.hand = bone.transform;
+		player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
+		GameObject.Find ("Canvas").AddComponent<SceneStarter> ();
+		Host.Frame ();
+		EventLoader el = new GameObject ("enemyEvent").AddComponent<EventLoader> ();
+		el.transform.position = new Vector3 (0f, 0f, 6f);
+		el.eventName = "EventFiles/" + eventName;
+		el.enemyObjID = "boar";
+		el.enemyID = enemyID;
+		Host.Frame ();
+		return el;
+	}
+
+	// The event goes on to its BattleStart step (as the battle question's "yes" does).
+	static BattleSystem StartBattle (EventLoader el) {
+		el.eventStep = Array.FindIndex (el.eventList, s => s.StartsWith ("BattleStart")) - 1;
+		el.DoNextEvent ();
+		return GameObject.Find ("SystemManager").GetComponent<BattleSystem> ();
+	}
+
+	// The player's turn: the action menu, its "attack" button, then "attack" in the attack list.
+	static void PressAttack () {
+		for (int i = 0; i < 2; i++) {
+			Host.Run (0.5f);
+			GameObject.Find ("attackController/attackControllButton_0").GetComponent<ButtonBasic> ().DoAction ();
+		}
+	}
+
+	static void RunUntil (Func<bool> done, float seconds = 10f) {
+		for (float t = 0f; t < seconds && !done (); t += Time.deltaTime) {
+			Host.Frame ();
+		}
+		Assert.True (done ());
+	}
+
+	[Fact]
+	public void DamageFollowsKindAndDefenceAndKnocksOut () {
+		BattleSystem bs = StartBattle (BuildBattle ("event_3", "boar_0", d => {
+			d.maxHp[0] = d.hp[0] = 100;
+			d.def[0] = 4;
+		}));
+		DataSet dataSet = bs.dataSet;
+		BattleInfo boar = bs.battleInfo[1];
+		Assert.Equal (new long[] { 60L, 2L, 1L }, new [] { boar.hp, boar.def_attack, boar.def_magic });
+		Assert.Equal (18L, boar.GetDamage (20L, 0));
+		Assert.Equal (19L, boar.GetDamage (20L, 1));
+		Assert.Equal (20L, boar.GetDamage (20L, 3));
+		Assert.Equal (1L, boar.GetDamage (1L, 0));
+		Assert.False (boar.tired);
+		boar.GetDamage (50L, 0);
+		Assert.True (boar.tired);
+		Assert.Equal (33f, dataSet.soul);
+
+		BattleInfo player = bs.battleInfo[0];
+		int shield = bs.shieldCount;
+		Assert.Equal ((long)((30 - 4) * (1f - shield * 0.05f)), player.GetDamage (30L, 0));
+		Assert.Equal (shield - 1, bs.shieldCount);
+		Assert.Equal (player.hp, dataSet.hp[0]);
+		player.GetDamage (500L, 1);
+		Assert.True (player.tired && bs.playerDown);
+		Assert.True (dataSet.hp[0] <= 0L);
+	}
+
+	[Fact]
+	public void AgilityOrdersTheTurns () {
+		BattleSystem bs = StartBattle (BuildBattle ("event_3", "boar_0", d => {
+			d.maxHp[0] = d.hp[0] = 100;
+			d.agt[0] = 20;
+		}));
+		RunUntil (() => GameObject.Find ("attackController"));
+		Assert.Equal (0, bs.turnNum);
+		Assert.Equal (100L, bs.dataSet.hp[0]);
+		Host.Reset ();
+
+		bs = StartBattle (BuildBattle ("event_3", "boar_0", d => {
+			d.maxHp[0] = d.hp[0] = 100;
+			d.agt[0] = 5;
+		}));
+		Assert.Equal (1, bs.turnNum);
+		RunUntil (() => GameObject.Find ("attackController"));
+		Assert.True (bs.dataSet.hp[0] < 100L);
+		Assert.Equal (0, bs.turnNum);
+	}
+
+	[Fact]
+	public void BattleEndsInVictoryAndTheEventGoesOn () {
+		EventLoader el = BuildBattle ("event_3", "boar_0", d => {
+			d.maxHp[0] = d.hp[0] = 20;
+			d.str[0] = 200;
+			d.agt[0] = 5;
+		});
+		BattleSystem bs = StartBattle (el);
+		GameObject boar = bs.ObjList[1];
+		RunUntil (() => GameObject.Find ("attackController"));
+		PressAttack ();
+		RunUntil (() => bs.dataSet.playerObj.GetComponent<Animator> ().state == "attack");
+		bs.AttackEffect ();	// the attack clip's event
+		Assert.True (boar.GetComponent<BattleInfo> ().tired);
+		RunUntil (() => !bs.battleStart);
+		Host.Run (1f);
+		Assert.Equal (22L, bs.dataSet.maxHp[0]);
+		Assert.True (GameObject.Find ("plusMiniStatPanel"));
+		Assert.False (el.enabled);
+	}
+
+	[Fact]
+	public void DefeatOffersTheAutosave () {
+		EventLoader el = BuildBattle ("event_30", "wolf_0", d => {
+			d.maxHp[0] = d.hp[0] = 10;
+			d.agt[0] = 1;
+		});
+		BattleSystem bs = StartBattle (el);
+		RunUntil (() => GameObject.Find ("questionPanel_multi"));
+		Host.Frame ();
+		Assert.False (bs.battleStart);
+		Assert.Equal (1L, bs.dataSet.hp[0]);
+		Host.Objects.Select (g => g.GetComponent<ButtonBasic> ()).First (b => b && b.intMessage == 1).DoAction ();
+		Host.Run (4f);
+		Assert.Equal ("BoarField", SceneManager.GetActiveScene ().name);
+		Assert.Equal (10L, bs.dataSet.hp[0]);
+	}
+}

@@ -1,0 +1,381 @@
+using System;
+using System.Linq;
+using cakeslice;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 8-14 and 46-51: the field scene, its menu and maps, and the map objects.
+public class FieldJobTests : GameTest {
+
+	// A field map as its scene holds it: the running system; each loaded scene gets the Canvas, the camera,
+	// "playerObj" with the parts Player looks up and SceneStarter on the Canvas; its first frame runs DataSet.SetScene.
+	static DataSet BuildField (string map, Action<DataSet, SceneStarter> setup = null) {
+		DataSet dataSet = GameHost.BuildSystem ();
+		Host.Frame ();
+		dataSet.maxHp[0] = dataSet.hp[0] = 100;
+		dataSet.maxMp[0] = 50;
+		dataSet.mp[0] = 25;
+		Host.SceneLoaded = name => {
+			GameObject canvas = new GameObject ("Canvas");
+			foreach (string layer in new [] { "BackgroundUI", "NormalUI", "TopUI" }) {
+				Child (canvas, layer);
+			}
+			Child (new GameObject ("mainCamera"), "camera").AddComponent<Camera> ();
+			GameObject playerObj = new GameObject ("playerObj");
+			playerObj.AddComponent<NavMeshAgent> ();
+			playerObj.AddComponent<Animator> ();
+			playerObj.AddComponent<Obj_basic> ();
+			Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
+			Child (playerObj, "body");
+			Child (playerObj, "hair");
+			Child (playerObj, "shadow").AddComponent<Projector> ();
+			Child (playerObj, "eventChecker").layer = 12;
+			GameObject bone = playerObj;
+			foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) {
+				bone = Child (bone, b);
+			}
+			Player player = playerObj.AddComponent<Player> ();
+			player.hand = bone.transform;
+			player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
+			player.miniMapPoint = new GameObject ("miniMapPoint").transform;
+			SceneStarter starter = canvas.AddComponent<SceneStarter> ();
+			setup?.Invoke (dataSet, starter);
+		};
+		dataSet.ChangeScene (map);
+		Host.Frame ();
+		Host.Frame ();
+		return dataSet;
+	}
+
+	static Collider Checker (DataSet dataSet) {
+		return dataSet.playerObj.transform.Find ("eventChecker").gameObject.AddComponent<SphereCollider> ();
+	}
+
+	[Fact]
+	public void SceneStartShowsTheHudNightAndSkipsTheEnding () {
+		Projector night = new GameObject ("nightProjector").AddComponent<Projector> ();
+		night.enabled = false;
+		Button skip = new GameObject ("endingButton").AddComponent<Button> ();
+		skip.gameObject.AddComponent<Image> ();
+		DataSet dataSet = BuildField ("BoarField", (d, s) => {
+			d.switchList[40] = true;
+			s.nightBool = 40; s.nightOffBool = 41; s.nightMode = night; s.swList = new [] { 300, 301 }; s.endingButton = skip;
+		});
+		Assert.Equal ("Boar Field", GameObject.Find ("Canvas/NormalUI/playUI/TopRight/mapName").GetComponent<Text> ().text);
+		Assert.Equal ("Boar Field", GameObject.Find ("Canvas/TopUI/mapNamePanel/Text").GetComponent<Text> ().text);
+		Assert.Equal (0.5f, GameObject.Find ("playUI/TopLeft/hpmpTextPanel/mpBar").GetComponent<Image> ().fillAmount);
+		Assert.Same (dataSet.playerObj.GetComponent<Player> (), dataSet.ui.playUI.player);
+		Assert.True (night.enabled && dataSet.nightMode);
+		Assert.Equal ("BoarField", PlayerPrefs.GetString ("diary_1000").Split ('|')[3]);
+
+		dataSet.eo.MakeAndStartEvent ("event_901");
+		SceneStarter starter = GameObject.Find ("Canvas").GetComponent<SceneStarter> ();
+		for (int i = 0; i < 5; i++) {
+			starter.SkipEnding ();
+			Host.Run (0.4f);
+		}
+		Assert.True (dataSet.switchList[300] && dataSet.switchList[301]);
+		Assert.True (dataSet.switchList[302]);
+		Assert.False (skip.interactable);
+	}
+
+	[Fact]
+	public void WalkGoesToTheTouchedFloorOrAlongTheStick () {
+		DataSet dataSet = BuildField ("BoarField");
+		GameObject floor = new GameObject ("floor");
+		floor.tag = "walkFloor";
+		Collider ground = floor.AddComponent<BoxCollider> ();
+		Host.Raycast = (ray, mask) => new RaycastHit { point = new Vector3 (4f, 0f, 3f), collider = ground };
+		Host.SetMouse (new Vector3 (900f, 200f, 0f), true);
+		Host.Frame ();
+		Host.SetMouse (new Vector3 (900f, 200f, 0f), false);
+		Host.Run (2f);
+		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
+
+		PlayerPrefs.SetString ("joystickPos", "100,100");
+		PlayerPrefs.SetInt ("movingMode", 1);
+		dataSet.ChangeScene ("BoarField");
+		Host.Frame ();
+		Host.Raycast = null;
+		Host.SetMouse (new Vector3 (120f, 300f, 0f), true);
+		Host.Run (0.5f);
+		Vector3 moved = dataSet.playerObj.transform.position;
+		Assert.True (moved.z > 0.5f && moved.x < 0f, moved.ToString ());
+	}
+
+	[Fact]
+	public void FieldMenuOpensWithGoldAndHistoryThenTentRestoresAndHomeMagicWarps () {
+		DataSet dataSet = BuildField ("BoarField");
+		dataSet.gold = 320;
+		dataSet.homeOutHistoryTime = 75;
+		GameObject ui = GameObject.Find ("Canvas/NormalUI/playUI");
+		ui.transform.Find ("TopLeft/button_fieldMenu").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.5f);
+		Assert.True (dataSet.ui.playUI.fm.opened);
+		Assert.Equal ("320", ui.transform.Find ("TopLeft/menuTitle/goldPanel/goldText").GetComponent<Text> ().text);
+		Assert.Equal ("50%", dataSet.ui.playUI.hisRateText.text);
+		Assert.Equal (0f, dataSet.ui.playUI.topRight.alpha);
+
+		dataSet.hp[0] = 20;
+		ui.transform.Find ("TopLeft/FieldMenu/button_tent").GetComponent<ButtonBasic> ().DoAction ();
+		Assert.Equal (new long[] { 103, 103, 51, 51 }, new [] { dataSet.maxHp[0], dataSet.hp[0], dataSet.maxMp[0], dataSet.mp[0] });
+		Host.Frame ();
+		Assert.NotNull (GameObject.Find ("playerObj/talkPoint"));
+
+		dataSet.ChangeScene ("BoarField");
+		Host.Frame ();
+		dataSet.ui.playUI.SendMessage ("GoHomeMagic");
+		Host.Run (6f);
+		Assert.Equal ("WitchHouse", SceneManager.GetActiveScene ().name);
+	}
+
+	[Fact]
+	public void MapGateChangesTheMapOrWarpsInsideIt () {
+		DataSet dataSet = BuildField ("BoarField");
+		dataSet.mp[0] = 10;
+		GameObject inner = new GameObject ("innerPoint");
+		inner.transform.position = new Vector3 (7f, 0f, 7f);
+		MapGate warp = new GameObject ("warpGate").AddComponent<MapGate> ();
+		warp.instWarp = true;
+		warp.warpPoint = "innerPoint";
+		MapGate gate = new GameObject ("gate").AddComponent<MapGate> ();
+		gate.MapName = "CenterValley";
+		gate.warpPoint = "valleyEntrance";
+		Host.Frame ();
+		Assert.NotNull (GameObject.Find ("enterSign_CenterValley"));
+		Assert.Null (GameObject.Find ("enterSign_"));
+
+		warp.SendMessage ("OnTriggerEnter", Checker (dataSet));
+		Assert.Equal (inner.transform.position, dataSet.playerObj.transform.position);
+		gate.SendMessage ("OnTriggerEnter", Checker (dataSet));
+		Assert.True (dataSet.eo.eventOperating);
+		Host.Run (0.6f);
+		Assert.Equal ("CenterValley", SceneManager.GetActiveScene ().name);
+		Assert.Equal (12, dataSet.mp[0]);
+		Host.Frame ();
+		Assert.Equal ("Center Valley", dataSet.ui.mapNameText.text);
+	}
+
+	[Fact]
+	public void WarpListOffersTheVisitedMapsAndWarps () {
+		DataSet dataSet = BuildField ("BoarField");
+		dataSet.warpList.Add ("CenterValley");
+		dataSet.ui.MakePanel ("warpListPanel");
+		Host.Frame ();
+		Host.Frame ();
+		Assert.Equal (new [] { "CenterValley", "BoarField" }, dataSet.warpList);
+		GameObject button = GameObject.Find ("warpListPanel/warpListPanel_sub/warpList_0");
+		Assert.Equal ("Center Valley", button.transform.Find ("Text").GetComponent<Text> ().text);
+		Assert.Null (GameObject.Find ("warpListPanel/warpListPanel_sub/warpList_1"));
+
+		button.GetComponent<ButtonBasic> ().DoAction ();
+		Assert.Equal ("CenterValley", SceneManager.GetActiveScene ().name);
+		Assert.Equal (180f, dataSet.startAngle);
+		Assert.True (dataSet.warped);
+	}
+
+	[Fact]
+	public void WorldMapMarksUnvisitedAreasFlagsTheMapAndScales () {
+		DataSet dataSet = BuildField ("BoarField");
+		dataSet.areaList.Add ("WitchHouse");
+		GameObject.Find ("playUI/TopRight/fieldMenu_worldMap").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Frame ();
+		GameObject map = GameObject.Find ("Canvas/NormalUI/mapPanel");
+		Transform image = map.transform.Find ("mapPanel_sub/contents/imageRect/mainImage");
+		Assert.Equal ("mapIcon", image.Find ("BoarField/button_BoarField").GetComponent<Image> ().sprite.name);
+		Assert.Equal ("mapIcon_red", image.Find ("CenterValley/button_CenterValley").GetComponent<Image> ().sprite.name);
+		Assert.Equal ("Boar Field", image.Find ("namePanel/space/space/nameText").GetComponent<Text> ().text);
+		Transform list = map.transform.Find ("mapPanel_sub/areaList");
+		Assert.Equal (new [] { "Boar Field", "Witch's House" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
+
+		map.transform.Find ("mapPanel_sub/Slider").GetComponent<Slider> ().value = 1f;
+		map.GetComponent<WorldMap> ().SetScale ();
+		Assert.Equal (new Vector3 (0.5f, 0.5f, 0.5f), image.Find ("flag").localScale);
+		Assert.Equal (new Vector2 (2158f, 1214f), map.transform.Find ("mapPanel_sub/contents").GetComponent<RectTransform> ().sizeDelta);
+	}
+
+	[Fact]
+	public void MiniMapIsBuiltFromTheNavMeshAndToggled () {
+		DataSet dataSet = BuildField ("BoarField");
+		OutlineEffect outlines = GameObject.Find ("mainCamera/camera").AddComponent<OutlineEffect> ();
+		NavMeshTriangulation before = NavMesh.triangulation;
+		NavMesh.triangulation = new NavMeshTriangulation { vertices = new [] { Vector3.zero, new Vector3 (0f, 0f, 10f), new Vector3 (10f, 0f, 0f) }, indices = new [] { 0, 1, 2 } };
+		try {
+			GameObject mini = new GameObject ("miniMap");
+			mini.AddComponent<MeshFilter> ();
+			mini.AddComponent<MeshRenderer> ();
+			mini.AddComponent<MiniMapGenerator> ();
+			Host.Frame ();
+			Mesh mesh = mini.GetComponent<MeshFilter> ().mesh;
+			Assert.Equal (new [] { 0, 1, 2 }, mesh.triangles);
+			Assert.Equal (new Vector2 (0f, 10f), mesh.uv[1]);
+			Assert.Equal ("walkFloor", mini.tag);
+			Assert.Contains (mini.GetComponent<Outline> (), outlines.outlines);
+		} finally {
+			NavMesh.triangulation = before;
+		}
+		Camera miniCamera = dataSet.playerObj.GetComponent<Player> ().miniMapCamera.GetComponent<Camera> ();
+		Assert.False (miniCamera.enabled);
+		GameObject.Find ("playUI/TopRight/fieldMenu_miniMap").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Frame ();
+		Assert.True (miniCamera.enabled && dataSet.miniMapOn);
+		Assert.Equal (dataSet.playerObj.transform.position + new Vector3 (0f, 50f, 0f), miniCamera.transform.position);
+	}
+
+	[Fact]
+	public void ClimbPointTakesThePlayerUpTheLadder () {
+		DataSet dataSet = BuildField ("BoarField");
+		ClimbPoint ladder = new GameObject ("ladder").AddComponent<ClimbPoint> ();
+		ladder.downPoint = new GameObject ("down");
+		ladder.upPoint = new GameObject ("up");
+		ladder.upPoint.transform.position = new Vector3 (0f, 5f, 1f);
+		ladder.ClimbStart (new GameObject ("homeUI"));
+		Animator anim = dataSet.playerObj.GetComponent<Animator> ();
+		Assert.Equal ("climbUpShort", anim.state);
+		Transform hips = dataSet.playerObj.transform.Find ("Bip003");
+		hips.position = ladder.upPoint.transform.position;
+		Host.Run (2.5f);
+		Assert.Equal (ladder.upPoint.transform.position, dataSet.playerObj.transform.position);
+		Assert.Equal ("idle", anim.state);
+	}
+
+	[Fact]
+	public void WaterSplashesOnlyWhileThePlayerWalksInIt () {
+		DataSet dataSet = BuildField ("BoarField");
+		WaterPlan water = new GameObject ("water").AddComponent<WaterPlan> ();
+		water.transform.position = new Vector3 (0f, -0.5f, 0f);
+		water.effectObj = Resources.Load ("Effect/waterSplash") as GameObject;
+		Collider checker = Checker (dataSet);
+		Func<int> splashes = () => Host.Objects.Count (g => g.name == "waterSplash(Clone)");
+		Host.Run (0.3f);
+		for (int i = 0; i < 20; i++) { water.SendMessage ("OnTriggerStay", checker); Host.Frame (); }
+		Assert.Equal (0, splashes ());
+		dataSet.playerObj.GetComponent<Player> ().MoveToPoint (new Vector3 (0f, 0f, 30f), "run", "idle");
+		Host.Frame ();
+		for (int i = 0; i < 30; i++) { water.SendMessage ("OnTriggerStay", checker); Host.Frame (); }
+		Assert.InRange (splashes (), 3, 5);
+		Assert.Equal (-0.5f, Host.Objects.First (g => g.name == "waterSplash(Clone)").transform.position.y);
+	}
+
+	[Fact]
+	public void SpringFillsThenTellsTheDreamController () {
+		DataSet dataSet = BuildField ("Dream_Levgato");
+		GameObject dream = new GameObject ("dreamController");
+		dream.AddComponent<Dream_Levgato> ();
+		dream.AddComponent<EventLoader> ().eventName = "EventFiles/event_902";
+		GameObject spring = new GameObject ("spring");
+		spring.AddComponent<Animator> ();
+		Child (spring, "waterPlan");
+		SmallSpring filling = spring.AddComponent<SmallSpring> ();
+		filling.sample = Resources.Load ("Map/grass") as GameObject;
+		filling.waterEffectObj = Resources.Load ("Effect/springWater") as GameObject;
+		filling.points.Add (Child (spring, "p1").transform);
+		filling.points.Add (Child (spring, "p2").transform);
+		Host.Frame ();
+		spring.SendMessage ("OnTriggerEnter", Checker (dataSet));
+		Assert.True (dataSet.ui.playUI.noControl);
+		Host.Run (1f);
+		Assert.Equal ("The spring glows softly.", GameObject.Find ("infoTextBox2/infoTextBox2_sub/Text").GetComponent<Text> ().text);
+		Host.Run (9f);
+		Assert.Equal ("fill", spring.GetComponent<Animator> ().state);
+		Assert.NotNull (spring.transform.Find ("waterPlan/springWater(Clone)"));
+		Host.Run (6f);
+		Assert.Equal (2, Host.Objects.Count (g => g.name == "grass(Clone)"));
+		Assert.False (dataSet.ui.playUI.noControl);
+		Assert.True (dataSet.switchList[303]);
+	}
+
+	[Fact]
+	public void SolarPillarDrainsHpThenMpAndGivesItsMagic () {
+		DataSet dataSet = BuildField ("BoarField");
+		dataSet.maxHp[0] = dataSet.hp[0] = 900;
+		dataSet.maxMp[0] = dataSet.mp[0] = 200;
+		new GameObject ("EndTest").AddComponent<EventLoader> ().eventName = "EventFiles/event_902";
+		SolarPill pill = new GameObject ("solarPill").AddComponent<SolarPill> ();
+		pill.anim = pill.gameObject.AddComponent<Animator> ();
+		pill.transform.position = new Vector3 (1f, 0f, 0f);
+		Collider checker = Checker (dataSet);
+		Host.Frame ();
+		pill.SendMessage ("OnTriggerEnter", checker);
+		Assert.False (dataSet.ui.playUI.fieldMenuButton.GetComponent<Button> ().interactable);
+		Host.Run (4f);
+		Assert.Equal ("circleOn", pill.anim.state);
+		for (int i = 0; i < 230; i++) { pill.SendMessage ("OnTriggerStay", checker); Host.Frame (); }
+		Assert.Equal (0, dataSet.hp[0]);
+		Assert.Equal (180, dataSet.mp[0]);
+		for (int i = 0; i < 30; i++) { pill.SendMessage ("OnTriggerStay", checker); Host.Frame (); }
+		Assert.Equal (104, dataSet.mp[0]);
+		Host.Run (5.5f);
+		Assert.True (dataSet.switchList[213]);
+		Assert.False (dataSet.switchList[211]);
+		Assert.Contains ("m#innc7normal+1", dataSet.magicList);
+		Assert.True (dataSet.switchList[303]);
+	}
+
+	[Fact]
+	public void PhiliaAppearsOnlyWhenHerSwitchIsOn () {
+		DataSet dataSet = GameHost.BuildSystem ();
+		Host.Frame ();
+		for (int i = 0; i < 4; i++) {
+			new GameObject ("philiaPoint_" + i).transform.position = new Vector3 (i * 10f, 0f, 5f);
+		}
+		new GameObject ("philiaMaker").AddComponent<PhiliaMaker> ();
+		Host.Frame ();
+		Assert.Null (GameObject.Find ("philiaMaker"));
+		Assert.Null (GameObject.Find ("philia"));
+
+		dataSet.switchList[427] = true;
+		new GameObject ("philiaMaker").AddComponent<PhiliaMaker> ();
+		Host.Frame ();
+		GameObject philia = GameObject.Find ("philia");
+		Assert.Contains (philia.transform.position, new [] { 0, 1, 2, 3 }.Select (i => GameObject.Find ("philiaPoint_" + i).transform.position));
+		Assert.Null (GameObject.Find ("philiaMaker"));
+	}
+
+	[Fact]
+	public void HomeDollsAndAnimationHelpersPlayWhatTheyAreSet () {
+		DataSet dataSet = GameHost.BuildSystem ();
+		Host.Frame ();
+		dataSet.dollList.Add ("denver+2");
+		dataSet.switchList[60] = true;
+		GameObject denver = new GameObject ("denver");
+		denver.AddComponent<Animator> ();
+		denver.AddComponent<homeDollAnimation> ();
+		GameObject boar = new GameObject ("boar");
+		boar.AddComponent<Animation> ();
+		boar.AddComponent<homeDollAnimation> ();
+		AnimationSetting setting = new GameObject ("doll").AddComponent<AnimationSetting> ();
+		setting.animt = setting.gameObject.AddComponent<Animator> ();
+		setting.startAnimationName = "sit";
+		setting.startingSwitchNum = 60;
+		setting.preset_1 = "wave";
+		GameObject circle = new GameObject ("warpCircle");
+		circle.AddComponent<WarpCircleAnimation> ().circleAnim = circle.AddComponent<Animator> ();
+		AnimationSubEventer sub = new GameObject ("eventer").AddComponent<AnimationSubEventer> ();
+		sub.TARGET = circle;
+		sub.function = "Lighting";
+		TargetMassenger messenger = new GameObject ("messenger").AddComponent<TargetMassenger> ();
+		messenger.targetName = "doll";
+		messenger.fun = "PresetAnimation_1";
+		CanvasGroup hud = new GameObject ("TopLeft").AddComponent<CanvasGroup> ();
+		hud.alpha = 1f;
+		AlphaControll fade = hud.gameObject.AddComponent<AlphaControll> ();
+		fade.cg = hud;
+		Host.Frame ();
+		Assert.Equal ("idle", denver.GetComponent<Animator> ().state);
+		Assert.Equal ("", boar.GetComponent<Animation> ().playing);
+		Assert.Equal ("sit", setting.animt.state);
+
+		sub.SendMessage ("DoEvent");
+		messenger.SendMessage ("SendFunction");
+		fade.SetLeft ();
+		Host.Run (1f);
+		Assert.Equal ("lighting", circle.GetComponent<Animator> ().state);
+		Assert.Equal ("wave", setting.animt.state);
+		Assert.Equal (0f, hud.alpha);
+		Assert.Equal (-100f, hud.GetComponent<RectTransform> ().anchoredPosition.x);
+	}
+}
