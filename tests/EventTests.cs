@@ -1,0 +1,132 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 16-19, 24: event points run their EventFiles step by step through EventOperator; tag jumps; simple quests.
+public class EventTests : GameTest {
+
+	// A field map ("DampWood") with the player, as its scene holds it, started by SceneStarter.
+	static DataSet BuildField () {
+		DataSet dataSet = GameHost.BuildSystem ();
+		Host.Frame ();
+		dataSet.nowSceneName = "DampWood";
+		GameObject playerObj = new GameObject ("playerObj");
+		playerObj.AddComponent<NavMeshAgent> ();
+		playerObj.AddComponent<Animator> ();
+		playerObj.AddComponent<Obj_basic> ();
+		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
+		Child (playerObj, "body");
+		Child (playerObj, "hair");
+		Child (playerObj, "shadow").AddComponent<Projector> ();
+		Child (playerObj, "eventChecker").layer = 12;
+		GameObject bone = playerObj;
+		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) {
+			bone = Child (bone, b);
+		}
+		Player player = playerObj.AddComponent<Player> ();
+		player.hand = bone.transform;
+		player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
+		player.miniMapPoint = new GameObject ("miniMapPoint").transform;
+		GameObject.Find ("Canvas").AddComponent<SceneStarter> ();
+		Host.Frame ();
+		return dataSet;
+	}
+
+	// an event point of the map running EventFiles/event_<num>, met by the player
+	static EventLoader Meet (DataSet dataSet, int num, string enemy = "") {
+		EventLoader el = new GameObject ("eventPoint").AddComponent<EventLoader> ();
+		el.eventName = "EventFiles/event_" + num;
+		el.meetingRange = 2f;
+		el.enemyID = el.enemyObjID = enemy;
+		Host.Frame ();
+		el.SendMessage ("OnTriggerStay", Checker (dataSet));
+		Host.Run (0.5f);
+		return el;
+	}
+
+	static Collider Checker (DataSet dataSet) {
+		GameObject checker = dataSet.playerObj.transform.Find ("eventChecker").gameObject;
+		return checker.GetComponent<SphereCollider> () ?? checker.AddComponent<SphereCollider> ();
+	}
+
+	static void Tap () {
+		Host.SetMouse (Vector3.zero, true);
+		Host.Frame ();
+		Host.SetMouse (Vector3.zero, false);
+		Host.Run (0.5f);
+	}
+
+	static string TalkText (UIOperator ui) {
+		return ui.nowTalkPanel.transform.Find (ui.nowTalkPanel.name + "_sub/backBoard/talkText").GetComponent<Text> ().text;
+	}
+
+	[Fact]
+	public void EventPointTalksThenSetsItsSwitchThenEndsAndGivesTheHudBack () {
+		DataSet dataSet = BuildField ();
+		UIOperator ui = dataSet.ui;
+		EventLoader el = Meet (dataSet, 2);
+		Assert.True (dataSet.eo.eventOperating);
+		Assert.Same (el.gameObject, dataSet.eo.nowEventPoint);
+		Assert.Equal (0f, ui.playUI.topRight.alpha);
+		Assert.False (ui.playUI.fieldMenuButton.GetComponent<Button> ().interactable);
+		Assert.Equal (dataSet.GetTalkText (27), TalkText (ui));
+		Assert.Equal ("<" + dataSet.GetName ("Logan") + ">", ui.nowTalkPanel.transform.Find ("talkWindow_sub/backBoard/nameText").GetComponent<Text> ().text);
+
+		Tap ();
+		Assert.Equal (dataSet.GetTalkText (28), TalkText (ui));
+		Assert.False (dataSet.switchList[20]);
+
+		Tap ();
+		Assert.True (dataSet.switchList[20]);
+		Assert.Null (ui.nowTalkPanel);
+		Assert.False (dataSet.eo.eventOperating);
+		Assert.Null (dataSet.eo.nowEventPoint);
+		Assert.False (el.enabled);
+		Assert.Equal (1f, ui.playUI.topRight.alpha);
+		Assert.True (ui.playUI.fieldMenuButton.GetComponent<Button> ().interactable);
+	}
+
+	[Fact]
+	public void ChoicesAndTheBattleQuestionsNoJumpToTheirTags () {
+		DataSet dataSet = BuildField ();
+		UIOperator ui = dataSet.ui;
+		Meet (dataSet, 4);
+		GameObject.Find ("infoPanel/infoPanel_sub/button_close").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.5f);
+		ButtonBasic running = Host.Objects.Select (g => g.GetComponent<ButtonBasic> ()).First (b => b && b.functionName == "DoAnswer" && b.intMessage == 1);
+		Assert.Equal (dataSet.GetInfoText (24), running.transform.Find ("Text").GetComponent<Text> ().text);
+		running.DoAction ();
+		Host.Run (1f);
+		Assert.Equal (dataSet.GetTalkText (3), TalkText (ui));
+		Tap ();
+		Assert.False (dataSet.eo.eventOperating);
+
+		EventLoader el = Meet (dataSet, 3, "boar_0");
+		Assert.Equal ("questionPanel_battle", ui.nowPanel.name);
+		ui.nowPanel.transform.Find ("questionPanel_battle_sub/button_no").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Frame ();
+		Assert.Empty (ui.panelList);
+		Assert.False (dataSet.eo.eventOperating);
+		Assert.True (el.blockEvent);
+		Assert.Equal (1f, ui.playUI.topRight.alpha);
+	}
+
+	[Fact]
+	public void SimpleQuestFromAnEventClearsWhenThePlayerReachesItsMap () {
+		DataSet dataSet = BuildField ();
+		Meet (dataSet, 7);
+		Assert.Equal ("+ " + dataSet.GetInfoText (472).Replace ("#num", "1"), GameObject.Find ("newSimpleQuestPanel/newSimpleQuestPanel/clearText").GetComponent<Text> ().text);
+		Host.Run (6f);
+		Assert.False (dataSet.eo.eventOperating);
+		Assert.Equal (new [] { "1,quest270,DampWood,1" }, dataSet.simpleQuestList);
+
+		new GameObject ("questPoint").AddComponent<SimpleQuestChecker> ();
+		Host.Frame ();
+		GameObject.Find ("questPoint").SendMessage ("OnTriggerEnter", Checker (dataSet));
+		Assert.Equal (new [] { "1,questOK270,DampWood,1" }, dataSet.simpleQuestList);
+		Assert.True (dataSet.switchList[21]);
+		Assert.Equal (dataSet.GetInfoText (493).Replace ("#num", "1") + "\n" + dataSet.GetStoryText_title (270), GameObject.Find ("endSimpleQuestBar/endSimpleQuestBar_sub/Text").GetComponent<Text> ().text);
+	}
+}

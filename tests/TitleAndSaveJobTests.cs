@@ -1,0 +1,305 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 3-7 and 42-45: the title's choices, options, saves, records and the cloud.
+public class TitleAndSaveJobTests : GameTest {
+
+	// the title scene, its first frame run
+	static TitleManager Title (out DataSet dataSet) {
+		dataSet = Field ();
+		TitleManager title = GameHost.BuildTitle ();
+		Host.Frame ();
+		return title;
+	}
+
+	// the running system, its UI bound to the scene's Canvas (what SetScene's ui.SetStart does)
+	static DataSet Field () {
+		DataSet dataSet = GameHost.BuildSystem ();
+		Host.Frame ();
+		dataSet.ui.SetStart ();
+		return dataSet;
+	}
+
+	// a ButtonBasic click, once its Start has run
+	static void Click (string path) {
+		Host.Run (0.25f);
+		GameObject.Find (path).GetComponent<ButtonBasic> ().DoAction ();
+	}
+
+	static string Shown (string path) {
+		return GameObject.Find (path).GetComponent<Text> ().text;
+	}
+
+	[Fact]
+	public void NewStoryAsksThenResetsTheStateAndFadesToTheWitchHouse () {
+		TitleManager title = Title (out DataSet dataSet);
+		dataSet.switchList[228] = true;
+		dataSet.myItemList.Add ("potion_hp+3");
+		title.SendMessage ("NewStory");
+		Assert.Equal (dataSet.GetInfoText (628), Shown ("Canvas/NormalUI/questionPanel/questionPanel_sub/infoText"));
+
+		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
+		Assert.True (dataSet.eo.eventOperating);
+		Assert.Equal ("", SceneManager.GetActiveScene ().name);
+		Host.Run (1.5f);
+		Assert.Equal ("WitchHouse", SceneManager.GetActiveScene ().name);
+		Assert.False (dataSet.titleMode);
+		Assert.False (dataSet.switchList[228]);
+		Assert.Equal (new [] { "soulStone", "wand_1", "soulButton", "rock-a", "cloth+4", "yellowDust+2" }, dataSet.myItemList);
+		Assert.Equal (new [] { "WitchHouse" }, dataSet.warpList);
+		Assert.Equal (80L, dataSet.maxHp[0]);
+		Assert.Contains ("potion_hp", dataSet.makingList);
+	}
+
+	[Fact]
+	public void ContinueLoadsTheAutosaveAndGoesToItsSceneOrSaysThereIsNone () {
+		TitleManager title = Title (out DataSet dataSet);
+		title.SendMessage ("Continue");
+		Assert.Equal (dataSet.GetInfoText (247), Shown ("Canvas/NormalUI/infoTextBox/infoTextBox_sub/Text"));
+
+		dataSet.nowSceneName = "DampWood";
+		dataSet.AddDays (7);
+		dataSet.AddItem ("cloth", 3);
+		dataSet.AutoSave ();
+		dataSet.days = 0;
+		dataSet.myItemList.Clear ();
+		title.SendMessage ("Continue");
+		Assert.Equal (dataSet.GetInfoText (245), Shown ("Canvas/NormalUI/infoTextBox/infoTextBox_sub/Text"));
+		Host.Run (2f);
+		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
+		Assert.Equal (7, dataSet.days);
+		Assert.Equal (3, dataSet.CountItem ("cloth"));
+		Assert.False (dataSet.titleMode);
+	}
+
+	[Fact]
+	public void OptionsSwitchSoundMusicMovingAndSpeedAndLeaveForTheTitle () {
+		DataSet dataSet = Field ();
+		dataSet.ui.MakePanel ("optionPanel");
+		Host.Frame ();
+		GameObject panel = GameObject.Find ("Canvas/NormalUI/optionPanel");
+		string sub = "Canvas/NormalUI/optionPanel/optionPanel_sub/";
+		Assert.Equal (dataSet.GetInfoText (145), Shown (sub + "option_sound/infoText"));
+		panel.SendMessage ("SoundSet");
+		Assert.Equal (dataSet.GetInfoText (146), Shown (sub + "option_sound/infoText"));
+		Assert.False (dataSet.soundOn);
+		dataSet.PlayBGM ("BGM_DollRoom");
+		panel.SendMessage ("BGMSet");
+		Host.Run (0.5f);
+		Assert.Equal (dataSet.GetInfoText (149), Shown (sub + "option_BGM/infoText"));
+		Assert.Equal ("", dataSet.nowBGM);
+		Assert.Equal (0, PlayerPrefs.GetInt ("BGMOption"));
+		panel.SendMessage ("SetMovingMode");
+		Assert.Equal (dataSet.GetInfoText (593), Shown (sub + "option_moving/infoText"));
+		Assert.Equal (1, PlayerPrefs.GetInt ("movingMode"));
+		panel.SendMessage ("SpeedUp");
+		Assert.Equal (2f, Time.timeScale);
+		panel.SendMessage ("SpeedDown");
+		panel.SendMessage ("SpeedDown");
+		Assert.Equal (1f, Time.timeScale);
+
+		panel.SendMessage ("ToTitle");
+		Assert.Equal (dataSet.GetInfoText (626), Shown ("Canvas/NormalUI/questionPanel/questionPanel_sub/infoText"));
+		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
+		Host.Run (1.5f);
+		Assert.Equal ("Title", SceneManager.GetActiveScene ().name);
+	}
+
+	[Fact]
+	public void SaveCodePanelOpensAfterThirteenTapsAndTalksToTheSaveServer () {
+		DataSet dataSet = Field ();
+		dataSet.ui.MakePanel ("optionPanel");
+		Host.Frame ();
+		OptionPanel options = GameObject.Find ("optionPanel").GetComponent<OptionPanel> ();
+		for (int i = 0; i < 12; i++) {
+			options.CountIt ();
+		}
+		Assert.False (options.savePanel.interactable);
+		options.CountIt ();
+		Assert.Equal (1f, options.savePanel.alpha);
+		Assert.True (options.savePanel.interactable);
+
+		options.codeText.text = "witch42";
+		options.SendMessage ("SaveUp");
+		Host.Frame ();
+		Assert.Equal ("Upload Success", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
+		Click ("Canvas/TopUI/infoPanel/infoPanel_sub/button_close");
+		dataSet.AutoSave ();
+		options.SendMessage ("SaveDown");
+		Host.Frame ();
+		Assert.Equal ("Download Success", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
+		Assert.Equal ("", PlayerPrefs.GetString ("diary_1000"));
+
+		int items = dataSet.itemInfo.Count;
+		options.SendMessage ("ResetXML");
+		Host.Run (0.5f);
+		Assert.Equal (1, PlayerPrefs.GetInt ("reset"));
+		Assert.Equal (items, dataSet.itemInfo.Count);
+	}
+
+	// the diary slot whose number reads n
+	static Transform Slot (int n) {
+		return Host.Objects.First (g => g.name == "numText" && g.GetComponent<Text> ().text == n.ToString ()).transform.parent;
+	}
+
+	[Fact]
+	public void DiaryWritesANamedSlotClearsOneAndReadsOneBackIntoItsScene () {
+		DataSet dataSet = Field ();
+		dataSet.titleMode = false;
+		dataSet.nowSceneName = "DampWood";
+		dataSet.days = 4;
+		PlayerPrefs.SetString ("diary_5", dataSet.GetNowData ());
+		dataSet.ui.MakePanel ("diaryPanel");
+		Host.Frame ();
+		GameObject panel = GameObject.Find ("Canvas/NormalUI/diaryPanel");
+		Assert.Equal (dataSet.GetInfoText (214), Slot (1).Find ("Text").GetComponent<Text> ().text);
+		Assert.Contains (dataSet.GetName ("DampWood"), Slot (6).Find ("Text").GetComponent<Text> ().text);
+
+		panel.SendMessage ("ClearLine", 5);
+		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
+		Assert.False (PlayerPrefs.HasKey ("diary_5"));
+		Assert.Equal (dataSet.GetInfoText (214), Slot (6).Find ("Text").GetComponent<Text> ().text);
+
+		panel.SendMessage ("WriteDiary", 2);
+		GameObject.Find ("Canvas/NormalUI/questionPanel_diary/questionPanel_diary_sub/InputField/Text").GetComponent<Text> ().text = "rainy";
+		Click ("Canvas/NormalUI/questionPanel_diary/questionPanel_diary_sub/button_ok");
+		Assert.Equal ("#customrainy", PlayerPrefs.GetString ("diary_2").Split ('|')[1]);
+		Assert.Contains ("rainy", Slot (3).Find ("Text").GetComponent<Text> ().text);
+
+		dataSet.days = 9;
+		dataSet.nowSceneName = "WitchHouse";
+		panel.SendMessage ("ReadDiary", 2);
+		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
+		Host.Run (2.5f);
+		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
+		Assert.Equal (4, dataSet.days);
+	}
+
+	[Fact]
+	public void HistoryShowsTheStoryTwoAPageNewestFirstAndTheQuests () {
+		DataSet dataSet = Field ();
+		dataSet.switchList[248] = true;
+		dataSet.storyList.AddRange (new [] { "1,301", "3,302", "5,303" });
+		dataSet.questList.AddRange (new [] { "2,quest310", "4,questOK311" });
+		dataSet.ui.MakePanel ("historyPanel");
+		Host.Frame ();
+		string story = "Canvas/NormalUI/historyPanel/historyPanel_sub/storyPanel/", quest = "Canvas/NormalUI/historyPanel/historyPanel_sub/questPanel/";
+		Assert.Equal ("2 / 2", Shown (story + "pageBar/pageText"));
+		Assert.StartsWith ("- " + dataSet.GetInfoText (202).Replace ("#day", "3"), Shown (story + "textPanel_0/Viewport/Content/infoText"));
+		Assert.Contains (dataSet.GetStoryText_title (302), Shown (story + "textPanel_0/Viewport/Content/infoText"));
+		Assert.Contains (dataSet.GetStoryText_title (303), Shown (story + "textPanel_1/Viewport/Content/infoText"));
+
+		GameObject.Find (story + "pageBar/Slider").GetComponent<Slider> ().value = 1;
+		GameObject.Find ("historyPanel").SendMessage ("SetStoryPage");
+		Assert.Equal ("1 / 2", Shown (story + "pageBar/pageText"));
+		Assert.Equal ("", Shown (story + "textPanel_0/Viewport/Content/infoText"));
+		Assert.Contains (dataSet.GetStoryText_title (301), Shown (story + "textPanel_1/Viewport/Content/infoText"));
+
+		Assert.Contains (dataSet.GetInfoText (205), Shown (quest + "textPanel_0/Viewport/Content/infoText"));
+		Assert.Contains (dataSet.GetStoryText_title (311), Shown (quest + "textPanel_0/Viewport/Content/infoText"));
+		Assert.Contains (dataSet.GetInfoText (204), Shown (quest + "textPanel_1/Viewport/Content/infoText"));
+		Assert.Contains (dataSet.GetStoryText_title (310), Shown (quest + "textPanel_1/Viewport/Content/infoText"));
+		Host.Frame ();
+		Assert.Null (GameObject.Find (quest + "pageBar"));
+	}
+
+	[Fact]
+	public void GalleryStepsThroughTheSeenIllustsAndTheEndingCreditsLightTheMetOnes () {
+		DataSet dataSet = Field ();
+		foreach (string ill in new [] { "ill_a", "ill_b", "ill_c" }) {
+			dataSet.AddIllustList (ill);
+		}
+		dataSet.ui.MakePanel ("galleryPanel");
+		Host.Frame ();
+		GameObject panel = GameObject.Find ("Canvas/NormalUI/galleryPanel");
+		IllustPanel gallery = panel.GetComponent<IllustPanel> ();
+		Assert.Equal ("ill_c", gallery.mainImage.sprite.name);
+		panel.SendMessage ("NextImage");
+		Assert.Equal ("show", gallery.imageAnim.state);
+		panel.SendMessage ("ChangeImage"); // the "show" animation's event
+		Assert.Equal ("ill_a", gallery.mainImage.sprite.name);
+		panel.SendMessage ("SetFull");
+		Host.Run (0.5f);
+		Assert.Equal (1f, gallery.fullImage.alpha, 3);
+		Assert.True (gallery.fullImage.interactable);
+		Assert.False (gallery.mainImage.enabled);
+
+		panel.SendMessage ("ShowEndingIllust");
+		Assert.Equal (dataSet.GetInfoText (645), Shown ("Canvas/NormalUI/infoPanel/infoPanel_sub/infoText"));
+		dataSet.switchList[228] = dataSet.switchList[360] = true;
+		dataSet.dollList.Add ("boar+2");
+		PlayerPrefs.SetString ("diary_4", dataSet.GetNowData ());
+		panel.SendMessage ("ShowEndingIllust");
+		Host.Run (3f);
+		creditPanel credits = GameObject.Find ("Canvas/creditIllust").GetComponent<creditPanel> ();
+		Assert.True (credits.GetComponent<CanvasGroup> ().alpha >= 0.999f);
+		Assert.Equal (new Color (1, 1, 1, 1), credits.ilList[0].color);
+		Assert.NotEqual (new Color (1, 1, 1, 1), credits.ilList[1].color);
+		Assert.True (credits.allList[0].alpha >= 0.999f);
+		Assert.Equal (0f, credits.allList[1].alpha);
+		Host.Run (12f);
+		Assert.Null (GameObject.Find ("Canvas/creditIllust"));
+	}
+
+	[Fact]
+	public void GooglePlaySignsOutAndInShowsAchievementsAndSavesTheDiariesToTheCloudAndBack () {
+		DataSet dataSet = Field ();
+		dataSet.ui.MakePanel ("googlePlayPanel");
+		Host.Frame ();
+		GameObject panel = GameObject.Find ("Canvas/NormalUI/googlePlayPanel");
+		string login = "Canvas/NormalUI/googlePlayPanel/googlePlayPanel_sub/button_login/Text";
+		Assert.Equal (dataSet.GetInfoText (604), Shown (login));
+		panel.SendMessage ("CheckLogin");
+		Host.Run (0.6f);
+		Assert.Equal (dataSet.GetInfoText (603), Shown (login));
+		panel.SendMessage ("ShowCloudPanel");
+		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
+		Assert.Equal (dataSet.GetInfoText (604), Shown (login));
+		panel.SendMessage ("ShowAchievement");
+		Assert.Equal ("achievements", GooglePlayGames.PlayGamesPlatform.Instance.shownUI);
+
+		dataSet.days = 12;
+		PlayerPrefs.SetString ("diary_0", dataSet.GetNowData ());
+		panel.SendMessage ("ShowCloudPanel");
+		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_save");
+		Assert.Equal (dataSet.GetInfoText (617), Shown ("Canvas/NormalUI/infoPanel/infoPanel_sub/infoText"));
+		PlayerPrefs.DeleteKey ("diary_0");
+		panel.SendMessage ("CloudLoad");
+		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
+		Assert.Equal ("12", PlayerPrefs.GetString ("diary_0").Split ('|')[0]);
+		Host.Run (3.5f);
+		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
+		Assert.Null (GameObject.Find ("SystemManager"));
+	}
+
+	[Fact]
+	public void JoystickIsDraggedWhileTheFieldMenuIsOpenAndTheNextHudStartsThere () {
+		DataSet dataSet = Field ();
+		PlayerPrefs.SetInt ("movingMode", 1);
+		new GameObject ("playerObj");
+		dataSet.ui.SetPlayUI (); // the HUD as DataSet.SetScene lays it out
+		PlayController hud = dataSet.ui.playUI;
+		JoystickOption stick = hud.joystickCenter.GetComponent<JoystickOption> ();
+		Host.Frame ();
+		stick.GetTouched ();
+		Assert.Equal (new Color (0, 0, 0, 0), stick.line.color);
+		hud.fm.Open ();
+		Host.Run (0.5f);
+		stick.GetTouched ();
+		Assert.Equal (new Color (1f, 0.3f, 0.3f, 1f), stick.line.color);
+		Host.SetMouse (new Vector3 (360, 180, 0), true);
+		Host.Frame ();
+		Assert.Equal (new Vector2 (300, 150), hud.joystickCenter.anchoredPosition);
+		Host.SetMouse (new Vector3 (360, 180, 0), false);
+		Host.Frame ();
+		Assert.Equal ("300,150", PlayerPrefs.GetString ("joystickPos"));
+		Assert.Equal (0f, stick.line.color.a);
+
+		dataSet.ui.SetPlayUI ();
+		Assert.Equal (new Vector2 (300, 150), dataSet.ui.playUI.joystickCenter.anchoredPosition);
+		Assert.Equal (1f, dataSet.ui.playUI.joystickPanel.alpha);
+	}
+}
