@@ -9,7 +9,7 @@ using Xunit;
 public class BattleTests : GameTest {
 
 	// A field map with the player, and an enemy event (its boar spawned 6 m ahead); returns the event.
-	static EventLoader BuildBattle (string eventName, string enemyID, Action<DataSet> setup) {
+	internal static EventLoader BuildBattle (string eventName, string enemyID, Action<DataSet> setup, bool hideWeapon = false) {
 		DataSet dataSet = GameHost.BuildSystem ();
 		Host.Frame ();
 		dataSet.nowSceneName = "BoarField";
@@ -31,7 +31,7 @@ public class BattleTests : GameTest {
 		Player player = playerObj.AddComponent<Player> ();
 		player.hand = bone.transform;
 		player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
-		GameObject.Find ("Canvas").AddComponent<SceneStarter> ();
+		GameObject.Find ("Canvas").AddComponent<SceneStarter> ().hideWeapon = hideWeapon;
 		Host.Frame ();
 		EventLoader el = new GameObject ("enemyEvent").AddComponent<EventLoader> ();
 		el.transform.position = new Vector3 (0f, 0f, 6f);
@@ -43,21 +43,21 @@ public class BattleTests : GameTest {
 	}
 
 	// The event goes on to its BattleStart step (as the battle question's "yes" does).
-	static BattleSystem StartBattle (EventLoader el) {
+	internal static BattleSystem StartBattle (EventLoader el) {
 		el.eventStep = Array.FindIndex (el.eventList, s => s.StartsWith ("BattleStart")) - 1;
 		el.DoNextEvent ();
 		return GameObject.Find ("SystemManager").GetComponent<BattleSystem> ();
 	}
 
 	// The player's turn: the action menu, its "attack" button, then "attack" in the attack list.
-	static void PressAttack () {
+	internal static void PressAttack () {
 		for (int i = 0; i < 2; i++) {
 			Host.Run (0.5f);
 			GameObject.Find ("attackController/attackControllButton_0").GetComponent<ButtonBasic> ().DoAction ();
 		}
 	}
 
-	static void RunUntil (Func<bool> done, float seconds = 10f) {
+	internal static void RunUntil (Func<bool> done, float seconds = 10f) {
 		for (float t = 0f; t < seconds && !done (); t += Time.deltaTime) {
 			Host.Frame ();
 		}

@@ -92,6 +92,7 @@ namespace UnityEngine
 
 		static Object Linked (Transform root, string path, Type type)
 		{
+			if (path.Length == 0) return null; // an empty entry: "None" in the inspector
 			if (!typeof (GameObject).IsAssignableFrom (type) && !typeof (Component).IsAssignableFrom (type)) return Load (path, type);
 			GameObject g = (path == root.name ? root : root.Find (path.Replace ("%20", " ")))?.gameObject ?? Load<GameObject> (path);
 			return type == typeof (GameObject) ? g : g.GetComponent (type);
@@ -108,16 +109,27 @@ namespace UnityEngine
 			FieldInfo f = c.GetType ().GetField (member, flags);
 			PropertyInfo p = f == null ? c.GetType ().GetProperty (member, flags) : null;
 			Type type = f?.FieldType ?? p?.PropertyType ?? throw new Exception ("Resources: " + c.GetType ().Name + " has no " + member);
-			Type item = type.IsGenericType ? type.GetGenericArguments ()[0] : type;
+			Type item = type.IsGenericType ? type.GetGenericArguments ()[0] : type.IsArray ? type.GetElementType () : type;
 			if (typeof (Object).IsAssignableFrom (item))
 			{
 				links.Add (root =>
 				{
 					var list = (System.Collections.IList)Activator.CreateInstance (typeof (List<>).MakeGenericType (item));
 					foreach (string path in text.Split (',')) list.Add (Linked (root, path, item));
-					object value = type.IsGenericType ? list : list[0];
+					Array array = type.IsArray ? Array.CreateInstance (item, list.Count) : null;
+					if (array != null) list.CopyTo (array, 0);
+					object value = type.IsGenericType ? list : array ?? list[0];
 					if (f != null) f.SetValue (c, value); else p.SetValue (c, value);
 				});
+				return;
+			}
+			if (type.IsGenericType || type.IsArray)
+			{
+				var values = (System.Collections.IList)Activator.CreateInstance (typeof (List<>).MakeGenericType (item));
+				foreach (string v in text.Split (',')) values.Add (Convert.ChangeType (v, item, CultureInfo.InvariantCulture));
+				Array array = type.IsArray ? Array.CreateInstance (item, values.Count) : null;
+				if (array != null) values.CopyTo (array, 0);
+				if (f != null) f.SetValue (c, array ?? values); else p.SetValue (c, array ?? values);
 				return;
 			}
 			float[] rgba = type == typeof (Color) ? text.Split (',').Select (x => float.Parse (x, CultureInfo.InvariantCulture)).ToArray () : null;
