@@ -2,21 +2,16 @@
 // Engine scenes are not written; the example and the tests build their scenes with this code.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 
 public static class GameHost {
 
-	// "SystemManager" with the game's systems, "Canvas" with its layers, and "mainCamera/camera": every scene has them.
+	// "SystemManager" with the game's systems, and what every scene holds.
 	public static DataSet BuildSystem () {
 		Screen.width = 1280;
 		Screen.height = 720;
-		GameObject camera = Child (new GameObject ("mainCamera"), "camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera> ();
-		GameObject canvas = new GameObject ("Canvas");
-		foreach (string layer in new [] { "BackgroundUI", "NormalUI", "TopUI" }) {
-			Child (canvas, layer);
-		}
+		BuildScene ();
 		GameObject system = new GameObject ("SystemManager");
 		DataSet dataSet = system.AddComponent<DataSet> ();
 		system.AddComponent<UIOperator> ();
@@ -24,6 +19,41 @@ public static class GameHost {
 		system.AddComponent<BattleSystem> ();
 		system.AddComponent<GPGSManager> ();
 		return dataSet;
+	}
+
+	// What every scene holds: "Canvas" with its layers, and "mainCamera/camera".
+	public static void BuildScene () {
+		GameObject camera = Child (new GameObject ("mainCamera"), "camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera> ();
+		GameObject canvas = new GameObject ("Canvas");
+		foreach (string layer in new [] { "BackgroundUI", "NormalUI", "TopUI" }) {
+			Child (canvas, layer);
+		}
+	}
+
+	// What a field map holds besides: "playerObj" with the parts Player looks up, and SceneStarter on the Canvas.
+	public static SceneStarter BuildField () {
+		GameObject playerObj = new GameObject ("playerObj");
+		playerObj.AddComponent<NavMeshAgent> ();
+		playerObj.AddComponent<Animator> ();
+		playerObj.AddComponent<Obj_basic> ();
+		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
+		Child (playerObj, "body");
+		Child (playerObj, "hair");
+		Child (playerObj, "shadow").AddComponent<Projector> ();
+		GameObject checker = Child (playerObj, "eventChecker");
+		checker.layer = 12;
+		checker.AddComponent<SphereCollider> ();
+		GameObject bone = playerObj;
+		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) {
+			bone = Child (bone, b);
+		}
+		Player player = playerObj.AddComponent<Player> ();
+		player.hand = bone.transform;
+		player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
+		player.miniMapPoint = new GameObject ("miniMapPoint").transform;
+		return GameObject.Find ("Canvas").AddComponent<SceneStarter> ();
 	}
 
 	// The title scene: the objects and inspector fields that TitleManager reads.

@@ -15,23 +15,7 @@ public class BattleTests : GameTest {
 		dataSet.nowSceneName = "BoarField";
 		dataSet.switchList[6] = dataSet.switchList[68] = true;
 		setup (dataSet);
-		GameObject playerObj = new GameObject ("playerObj");
-		playerObj.AddComponent<NavMeshAgent> ();
-		playerObj.AddComponent<Animator> ();
-		playerObj.AddComponent<Obj_basic> ();
-		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
-		foreach (string part in new [] { "body", "hair" }) {
-			Child (playerObj, part);
-		}
-		Child (playerObj, "shadow").AddComponent<Projector> ();
-		GameObject bone = playerObj;
-		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) {
-			bone = Child (bone, b);
-		}
-		Player player = playerObj.AddComponent<Player> ();
-		player.hand = bone.transform;
-		player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
-		GameObject.Find ("Canvas").AddComponent<SceneStarter> ().hideWeapon = hideWeapon;
+		GameHost.BuildField ().hideWeapon = hideWeapon;
 		Host.Frame ();
 		EventLoader el = new GameObject ("enemyEvent").AddComponent<EventLoader> ();
 		el.transform.position = new Vector3 (0f, 0f, 6f);

@@ -12,24 +12,7 @@ public class EventTests : GameTest {
 		DataSet dataSet = GameHost.BuildSystem ();
 		Host.Frame ();
 		dataSet.nowSceneName = "DampWood";
-		GameObject playerObj = new GameObject ("playerObj");
-		playerObj.AddComponent<NavMeshAgent> ();
-		playerObj.AddComponent<Animator> ();
-		playerObj.AddComponent<Obj_basic> ();
-		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
-		Child (playerObj, "body");
-		Child (playerObj, "hair");
-		Child (playerObj, "shadow").AddComponent<Projector> ();
-		Child (playerObj, "eventChecker").layer = 12;
-		GameObject bone = playerObj;
-		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) {
-			bone = Child (bone, b);
-		}
-		Player player = playerObj.AddComponent<Player> ();
-		player.hand = bone.transform;
-		player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
-		player.miniMapPoint = new GameObject ("miniMapPoint").transform;
-		GameObject.Find ("Canvas").AddComponent<SceneStarter> ();
+		GameHost.BuildField ();
 		Host.Frame ();
 		return dataSet;
 	}
@@ -47,8 +30,7 @@ public class EventTests : GameTest {
 	}
 
 	static Collider Checker (DataSet dataSet) {
-		GameObject checker = dataSet.playerObj.transform.Find ("eventChecker").gameObject;
-		return checker.GetComponent<SphereCollider> () ?? checker.AddComponent<SphereCollider> ();
+		return dataSet.playerObj.transform.Find ("eventChecker").GetComponent<Collider> ();
 	}
 
 	static void Tap () {

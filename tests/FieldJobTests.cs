@@ -19,29 +19,8 @@ public class FieldJobTests : GameTest {
 		dataSet.maxMp[0] = 50;
 		dataSet.mp[0] = 25;
 		Host.SceneLoaded = name => {
-			GameObject canvas = new GameObject ("Canvas");
-			foreach (string layer in new [] { "BackgroundUI", "NormalUI", "TopUI" }) {
-				Child (canvas, layer);
-			}
-			Child (new GameObject ("mainCamera"), "camera").AddComponent<Camera> ();
-			GameObject playerObj = new GameObject ("playerObj");
-			playerObj.AddComponent<NavMeshAgent> ();
-			playerObj.AddComponent<Animator> ();
-			playerObj.AddComponent<Obj_basic> ();
-			Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
-			Child (playerObj, "body");
-			Child (playerObj, "hair");
-			Child (playerObj, "shadow").AddComponent<Projector> ();
-			Child (playerObj, "eventChecker").layer = 12;
-			GameObject bone = playerObj;
-			foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) {
-				bone = Child (bone, b);
-			}
-			Player player = playerObj.AddComponent<Player> ();
-			player.hand = bone.transform;
-			player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
-			player.miniMapPoint = new GameObject ("miniMapPoint").transform;
-			SceneStarter starter = canvas.AddComponent<SceneStarter> ();
+			GameHost.BuildScene ();
+			SceneStarter starter = GameHost.BuildField ();
 			setup?.Invoke (dataSet, starter);
 		};
 		dataSet.ChangeScene (map);
@@ -51,7 +30,7 @@ public class FieldJobTests : GameTest {
 	}
 
 	static Collider Checker (DataSet dataSet) {
-		return dataSet.playerObj.transform.Find ("eventChecker").gameObject.AddComponent<SphereCollider> ();
+		return dataSet.playerObj.transform.Find ("eventChecker").GetComponent<Collider> ();
 	}
 
 	[Fact]
