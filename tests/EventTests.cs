@@ -7,39 +7,6 @@ using Xunit;
 // Jobs 16-19, 24: event points run their EventFiles step by step through EventOperator; tag jumps; simple quests.
 public class EventTests : GameTest {
 
-	// A field map ("DampWood") with the player, as its scene holds it, started by SceneStarter.
-	static DataSet BuildField () {
-		DataSet dataSet = GameHost.BuildSystem ();
-		Host.Frame ();
-		dataSet.nowSceneName = "DampWood";
-		GameHost.BuildField ();
-		Host.Frame ();
-		return dataSet;
-	}
-
-	// an event point of the map running EventFiles/event_<num>, met by the player
-	static EventLoader Meet (DataSet dataSet, int num, string enemy = "") {
-		EventLoader el = new GameObject ("eventPoint").AddComponent<EventLoader> ();
-		el.eventName = "EventFiles/event_" + num;
-		el.meetingRange = 2f;
-		el.enemyID = el.enemyObjID = enemy;
-		Host.Frame ();
-		el.SendMessage ("OnTriggerStay", Checker (dataSet));
-		Host.Run (0.5f);
-		return el;
-	}
-
-	static Collider Checker (DataSet dataSet) {
-		return dataSet.playerObj.transform.Find ("eventChecker").GetComponent<Collider> ();
-	}
-
-	static void Tap () {
-		Host.SetMouse (Vector3.zero, true);
-		Host.Frame ();
-		Host.SetMouse (Vector3.zero, false);
-		Host.Run (0.5f);
-	}
-
 	static string TalkText (UIOperator ui) {
 		return ui.nowTalkPanel.transform.Find (ui.nowTalkPanel.name + "_sub/backBoard/talkText").GetComponent<Text> ().text;
 	}
@@ -49,6 +16,7 @@ public class EventTests : GameTest {
 		DataSet dataSet = BuildField ();
 		UIOperator ui = dataSet.ui;
 		EventLoader el = Meet (dataSet, 2);
+		Host.Run (0.5f);
 		Assert.True (dataSet.eo.eventOperating);
 		Assert.Same (el.gameObject, dataSet.eo.nowEventPoint);
 		Assert.Equal (0f, ui.playUI.topRight.alpha);

@@ -29,10 +29,6 @@ public class FieldJobTests : GameTest {
 		return dataSet;
 	}
 
-	static Collider Checker (DataSet dataSet) {
-		return dataSet.playerObj.transform.Find ("eventChecker").GetComponent<Collider> ();
-	}
-
 	[Fact]
 	public void SceneStartShowsTheHudNightAndSkipsTheEnding () {
 		Projector night = new GameObject ("nightProjector").AddComponent<Projector> ();

@@ -17,6 +17,44 @@ public abstract class GameTest : IDisposable {
 		Host.Reset ();
 	}
 
+	// A field map ("DampWood") with the player, as its scene holds it, started by SceneStarter.
+	protected static DataSet BuildField () {
+		DataSet dataSet = GameHost.BuildSystem ();
+		Host.Frame ();
+		dataSet.nowSceneName = "DampWood";
+		GameHost.BuildField ();
+		Host.Frame ();
+		return dataSet;
+	}
+
+	// The player's event checker, the collider that map triggers meet.
+	protected static Collider Checker (DataSet dataSet) {
+		return dataSet.playerObj.transform.Find ("eventChecker").GetComponent<Collider> ();
+	}
+
+	// an event point of the map running EventFiles/event_<num>, met by the player
+	protected static EventLoader Meet (DataSet dataSet, int num, string enemy = "", string item = "") {
+		EventLoader el = new GameObject ("eventPoint").AddComponent<EventLoader> ();
+		el.itemID = item;
+		el.transform.position = new Vector3 (0f, 0f, 6f);
+		el.eventName = "EventFiles/event_" + num;
+		el.meetingRange = 2f;
+		el.enemyID = enemy;
+		el.enemyObjID = enemy.Split ('_') [0];
+		Host.Frame ();
+		el.SendMessage ("OnTriggerStay", Checker (dataSet));
+		Host.Frame ();
+		return el;
+	}
+
+	// A tap on the screen, and the time to answer it.
+	protected static void Tap () {
+		Host.SetMouse (Vector3.zero, true);
+		Host.Frame ();
+		Host.SetMouse (Vector3.zero, false);
+		Host.Run (0.5f);
+	}
+
 	protected static GameObject Child (GameObject parent, string name) {
 		GameObject child = new GameObject (name);
 		child.transform.SetParent (parent.transform);
