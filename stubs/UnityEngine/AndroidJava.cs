@@ -1,22 +1,16 @@
-// Stand-in for Unity's AndroidJavaClass / AndroidJavaObject: there is no device, calls are recorded and answer default values.
-using System.Collections.Generic;
-
+// Stand-in for Unity's AndroidJavaClass / AndroidJavaObject: there is no device, calls answer default values.
 namespace UnityEngine
 {
 	public class AndroidJavaObject
 	{
-		/// <summary>Every call made on a Java object, as "className.method".</summary>
-		public static readonly List<string> calls = new List<string> ();
-
 		public readonly string className;
 
 		public AndroidJavaObject (string className, params object[] args) { this.className = className; }
 
-		public void Call (string methodName, params object[] args) { calls.Add (className + "." + methodName); }
+		public void Call (string methodName, params object[] args) { }
 
 		public T Call<T> (string methodName, params object[] args)
 		{
-			Call (methodName, args);
 			return default (T);
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioSource, written from how the game calls it: plays nothing, records the clip it was told to play.
+// Stand-in for Unity's AudioSource, written from how the game calls it: plays nothing, holds the clip it was told to play.
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
@@ -6,13 +6,11 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		/// <summary>The clip last played with PlayOneShot.</summary>
-		public AudioClip lastOneShot;
 
 		public bool isPlaying { get; private set; }
 
 		public void Play () { isPlaying = clip != null; }
 		public void Stop () { isPlaying = false; }
-		public void PlayOneShot (AudioClip clip) { lastOneShot = clip; }
+		public void PlayOneShot (AudioClip clip) { }
 	}
 }
