@@ -37,11 +37,11 @@ public class EventOperator : MonoBehaviour {
 				DoNextEvent ();
 			}
 		}
-		GameObject rigObj = GameObject.Find ("mainCamera");
-		if (!rigObj) {
+		Camera eye = ui.mainCamera;
+		if (!eye) {
 			return;
 		}
-		Transform rig = rigObj.transform;
+		Transform rig = eye.transform.parent;
 		if (cameraFollow) {
 			cameraTarget = cameraFollow.transform.position;
 		}
@@ -49,7 +49,6 @@ public class EventOperator : MonoBehaviour {
 			rig.position += (cameraTarget - rig.position) * 0.15f;
 			cameraMoving = Vector3.Distance (rig.position, cameraTarget) > 0.05f;
 		}
-		Camera eye = rig.Find ("camera").GetComponent<Camera> ();
 		if (cameraView > 0f) {
 			eye.fieldOfView += (cameraView - eye.fieldOfView) * 0.15f;
 		}
@@ -196,7 +195,7 @@ public class EventOperator : MonoBehaviour {
 	public void SetCameraTargetFinal (GameObject target, bool follow, float view, bool smooth) {
 		CameraMove (target, view, follow);
 		if (!smooth) {
-			GameObject.Find ("mainCamera").transform.position = cameraTarget;
+			ui.mainCamera.transform.parent.position = cameraTarget;
 		}
 	}
 
@@ -211,7 +210,7 @@ public class EventOperator : MonoBehaviour {
 
 	public void ShakeCamera (float power, float times) {
 		if (shakeTime <= 0f) {
-			shakeBase = GameObject.Find ("mainCamera/camera").transform.localPosition;
+			shakeBase = ui.mainCamera.transform.localPosition;
 		}
 		shakePower = power;
 		shakeTime = times;
@@ -266,8 +265,7 @@ public class EventOperator : MonoBehaviour {
 
 	// a magic quest's target is a part of the magic's id (e.g. "innc7")
 	public void CheckSimpleQuest_Magic (string id, int num) {
-		foreach (string quest in dataSet.simpleQuestList.ToArray ()) {
-			string target = quest.Split (',') [2];
+		foreach (string target in dataSet.simpleQuestList.Select (q => q.Split (',') [2]).Distinct ().ToArray ()) {
 			if (id.Contains (target)) {
 				CheckSimpleQuest (target, num);
 			}

@@ -105,7 +105,7 @@ public class BattleInfo : MonoBehaviour {
 	}
 	public long ResultSTRPower () {
 		if (gameObject == bs.dataSet.playerObj) {
-			return (long)(bs.dataSet.GetSTR () * (1f + bs.dataSet.strEffect_weapon_plusRate));
+			return bs.dataSet.GetSTR ();
 		}
 		return str;
 	}
@@ -194,7 +194,8 @@ public class BattleInfo : MonoBehaviour {
 		}
 		hp += p;
 		tired = hp <= 0L;
-		if (teamNum == 0 && dollID.Length == 0) {
+		//the player's DataSet hp is BattleSystem's own bookkeeping when it heals her (SoulRecover); GetDamage brings it up to date
+		if (teamNum == 0 && dollID.Length == 0 && num != 0) {
 			bs.dataSet.hp [num] = hp;
 		}
 		bs.SetHpBar (num);

@@ -187,6 +187,7 @@ public class DataSet : MonoBehaviour {
 			TextAsset asset = Resources.Load("Data/" + language + "/" + t, typeof(TextAsset)) as TextAsset;
 			LoadTable(t, (asset ?? Resources.Load("Data/en/" + t, typeof(TextAsset)) as TextAsset).text);
 		}
+		SetNameLists();
 	}
 
 	void Start () {
@@ -232,7 +233,10 @@ public class DataSet : MonoBehaviour {
 			texts[table] = rows.ToDictionary(r => r[0], r => r.Skip(1).ToArray());
 			break;
 		}
-		// names follow the order of their stat rows, so one index serves both lists
+	}
+
+	// names follow the order of their stat rows, so one index serves both lists
+	void SetNameLists () {
 		itemNameInfo = itemInfo.Select(s => new itemNameStat {id = s.id, name = Text("itemNames", s.id, 0)}).ToList();
 		magicNameStats = magicStats.Select(s => new magicNameStat {id = s.ID, name = Text("magicNames", s.ID, 0), explain = Text("magicNames", s.ID, 1)}).ToList();
 		enemyNameStat = enemyStats.Select(s => new enemyNameStat {id = s.enemyID, name = Text("enemyNames", s.enemyID, 0), explain = Text("enemyNames", s.enemyID, 1)}).ToList();
@@ -252,6 +256,7 @@ public class DataSet : MonoBehaviour {
 			yield return www;
 			if (www.text.Length > 0) LoadTable(t, www.text);
 		}
+		SetNameLists();
 	}
 
 	public string GetInfoText (int num) {
@@ -333,6 +338,7 @@ public class DataSet : MonoBehaviour {
 	// ---------- inventory: "id" (one) or "id+count" entries ----------
 
 	public void AddItem (string id, int count) {
+		id = id.Split('+')[0];
 		if (id == "gold") {
 			gold += count;
 		} else if (id == "soul") {
