@@ -78,7 +78,7 @@ public static class GameHost {
 		return title;
 	}
 
-	static GameObject Child (GameObject parent, string name) {
+	public static GameObject Child (GameObject parent, string name) {
 		GameObject child = new GameObject (name);
 		child.transform.SetParent (parent.transform);
 		return child;

@@ -6,13 +6,6 @@ using Xunit;
 // Jobs 9, 14, 20, 22, 23: fades, toasts, icons over the field, the party following, outlines.
 public class ComponentTests : GameTest {
 
-	static UIOperator BuildUI () {
-		DataSet dataSet = GameHost.BuildSystem ();
-		Host.Frame ();
-		dataSet.ui.SetStart ();
-		return dataSet.ui;
-	}
-
 	// scene changes, each new scene with its camera
 	static List<string> Loads () {
 		List<string> loads = new List<string> ();
@@ -25,7 +18,7 @@ public class ComponentTests : GameTest {
 
 	[Fact]
 	public void FadeCallsItsTargetOnceWhenBlackAndTheDoubleFadeClearsAgain () {
-		UIOperator ui = BuildUI ();
+		UIOperator ui = BuildUI ().ui;
 		List<string> loads = Loads ();
 		ui.dataSet.nowSceneName = "DampWood";
 		ui.SetFadePanel (ui.dataSet.gameObject, "ReloadScene", 2f, false);
@@ -37,7 +30,7 @@ public class ComponentTests : GameTest {
 		Assert.Equal (new [] { "DampWood" }, loads);
 
 		Host.Reset ();
-		ui = BuildUI ();
+		ui = BuildUI ().ui;
 		Fader fader = new GameObject ("homeUI").AddComponent<Fader> ();
 		ui.SetFadePanel_double (fader.gameObject, "CameraToUnderFloor", 1f);
 		Host.Run (1.1f);
@@ -55,7 +48,7 @@ public class ComponentTests : GameTest {
 
 	[Fact]
 	public void ToastsCloseAfterTheirTimeOrOnATap () {
-		UIOperator ui = BuildUI ();
+		UIOperator ui = BuildUI ().ui;
 		ui.ShowGetSoulTextInBattle (5);
 		Host.Run (1.5f);
 		Assert.NotNull (GameObject.Find ("getSoulBar"));
@@ -74,7 +67,7 @@ public class ComponentTests : GameTest {
 
 	[Fact]
 	public void IconsNumbersEmotionsAndTalkBoxesStayOverTheirMasterForTheirTime () {
-		UIOperator ui = BuildUI ();
+		UIOperator ui = BuildUI ().ui;
 		GameObject npc = new GameObject ("npc");
 		npc.transform.position = new Vector3 (3f, 0f, 20f);
 		ui.ShowMiniTalk (npc, 2, 1f);

@@ -17,6 +17,16 @@ public abstract class GameTest : IDisposable {
 		Host.Reset ();
 	}
 
+	protected static GameObject Child (GameObject parent, string name) => GameHost.Child (parent, name);
+
+	// The running system with its UI set up, as a scene's start does (title, panels, home).
+	protected static DataSet BuildUI () {
+		DataSet dataSet = GameHost.BuildSystem ();
+		Host.Frame ();
+		dataSet.ui.SetStart ();
+		return dataSet;
+	}
+
 	// A field map ("DampWood") with the player, as its scene holds it, started by SceneStarter.
 	protected static DataSet BuildField () {
 		DataSet dataSet = GameHost.BuildSystem ();
@@ -53,11 +63,5 @@ public abstract class GameTest : IDisposable {
 		Host.Frame ();
 		Host.SetMouse (Vector3.zero, false);
 		Host.Run (0.5f);
-	}
-
-	protected static GameObject Child (GameObject parent, string name) {
-		GameObject child = new GameObject (name);
-		child.transform.SetParent (parent.transform);
-		return child;
 	}
 }

@@ -8,13 +8,6 @@ using Xunit;
 // Jobs 33-41: the home room and its panels (item box, crafting, merchant, magic book, dolls, training, status, tutorials).
 public class HomeJobTests : GameTest {
 
-	static DataSet BuildUI () {
-		DataSet dataSet = GameHost.BuildSystem ();
-		Host.Frame ();
-		dataSet.ui.SetStart ();
-		return dataSet;
-	}
-
 	static Transform Sub (string panel) {
 		return GameObject.Find (panel + "/" + panel + "_sub").transform;
 	}

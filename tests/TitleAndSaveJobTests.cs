@@ -9,20 +9,13 @@ public class TitleAndSaveJobTests : GameTest {
 
 	// the title scene, its first frame run
 	static TitleManager Title (out DataSet dataSet) {
-		dataSet = Field ();
+		dataSet = BuildUI ();
 		TitleManager title = GameHost.BuildTitle ();
 		Host.Frame ();
 		return title;
 	}
 
 	// the running system, its UI bound to the scene's Canvas (what SetScene's ui.SetStart does)
-	static DataSet Field () {
-		DataSet dataSet = GameHost.BuildSystem ();
-		Host.Frame ();
-		dataSet.ui.SetStart ();
-		return dataSet;
-	}
-
 	// a ButtonBasic click, once its Start has run
 	static void Click (string path) {
 		Host.Run (0.25f);
@@ -77,7 +70,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void OptionsSwitchSoundMusicMovingAndSpeedAndLeaveForTheTitle () {
-		DataSet dataSet = Field ();
+		DataSet dataSet = BuildUI ();
 		dataSet.ui.MakePanel ("optionPanel");
 		Host.Frame ();
 		GameObject panel = GameObject.Find ("Canvas/NormalUI/optionPanel");
@@ -110,7 +103,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void SaveCodePanelOpensAfterThirteenTapsAndTalksToTheSaveServer () {
-		DataSet dataSet = Field ();
+		DataSet dataSet = BuildUI ();
 		dataSet.ui.MakePanel ("optionPanel");
 		Host.Frame ();
 		OptionPanel options = GameObject.Find ("optionPanel").GetComponent<OptionPanel> ();
@@ -147,7 +140,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void DiaryWritesANamedSlotClearsOneAndReadsOneBackIntoItsScene () {
-		DataSet dataSet = Field ();
+		DataSet dataSet = BuildUI ();
 		dataSet.titleMode = false;
 		dataSet.nowSceneName = "DampWood";
 		dataSet.days = 4;
@@ -180,7 +173,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void HistoryShowsTheStoryTwoAPageNewestFirstAndTheQuests () {
-		DataSet dataSet = Field ();
+		DataSet dataSet = BuildUI ();
 		dataSet.switchList[248] = true;
 		dataSet.storyList.AddRange (new [] { "1,301", "3,302", "5,303" });
 		dataSet.questList.AddRange (new [] { "2,quest310", "4,questOK311" });
@@ -208,7 +201,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void GalleryStepsThroughTheSeenIllustsAndTheEndingCreditsLightTheMetOnes () {
-		DataSet dataSet = Field ();
+		DataSet dataSet = BuildUI ();
 		foreach (string ill in new [] { "ill_a", "ill_b", "ill_c" }) {
 			dataSet.AddIllustList (ill);
 		}
@@ -246,7 +239,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void GooglePlaySignsOutAndInShowsAchievementsAndSavesTheDiariesToTheCloudAndBack () {
-		DataSet dataSet = Field ();
+		DataSet dataSet = BuildUI ();
 		dataSet.ui.MakePanel ("googlePlayPanel");
 		Host.Frame ();
 		GameObject panel = GameObject.Find ("Canvas/NormalUI/googlePlayPanel");
@@ -277,7 +270,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void JoystickIsDraggedWhileTheFieldMenuIsOpenAndTheNextHudStartsThere () {
-		DataSet dataSet = Field ();
+		DataSet dataSet = BuildUI ();
 		PlayerPrefs.SetInt ("movingMode", 1);
 		new GameObject ("playerObj");
 		dataSet.ui.SetPlayUI (); // the HUD as DataSet.SetScene lays it out
