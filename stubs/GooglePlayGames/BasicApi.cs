@@ -5,16 +5,10 @@ namespace GooglePlayGames.BasicApi
 
 	public class PlayGamesClientConfiguration
 	{
-		public readonly bool enableSavedGames;
-
-		PlayGamesClientConfiguration (bool enableSavedGames) { this.enableSavedGames = enableSavedGames; }
-
 		public class Builder
 		{
-			bool savedGames;
-
-			public Builder EnableSavedGames () { savedGames = true; return this; }
-			public PlayGamesClientConfiguration Build () => new PlayGamesClientConfiguration (savedGames);
+			public Builder EnableSavedGames () { return this; }
+			public PlayGamesClientConfiguration Build () => new PlayGamesClientConfiguration ();
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for Google Play Games' platform and local user, written from how GPGSManager calls them: the local user signs in successfully.
 using System;
-using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
@@ -23,15 +22,11 @@ namespace GooglePlayGames
 			return Instance;
 		}
 
-		public readonly PlayGamesClientConfiguration configuration;
 		internal bool signedIn;
-		/// <summary>Achievement progress and leaderboard scores reported, by id.</summary>
-		public readonly Dictionary<string, double> achievements = new Dictionary<string, double> ();
-		public readonly Dictionary<string, long> scores = new Dictionary<string, long> ();
 		/// <summary>The platform screen last asked for ("achievements" or "leaderboard").</summary>
 		public string shownUI;
 
-		PlayGamesPlatform (PlayGamesClientConfiguration configuration) { this.configuration = configuration; }
+		PlayGamesPlatform (PlayGamesClientConfiguration configuration) { }
 
 		public ILocalUser localUser => new PlayGamesLocalUser (this);
 		public ISavedGameClient SavedGame { get; } = new MemorySavedGameClient ();
@@ -40,13 +35,11 @@ namespace GooglePlayGames
 
 		public void ReportProgress (string achievementID, double progress, Action<bool> callback)
 		{
-			achievements[achievementID] = progress;
 			callback (true);
 		}
 
 		public void ReportScore (long score, string board, Action<bool> callback)
 		{
-			scores[board] = score;
 			callback (true);
 		}
 

@@ -12,25 +12,15 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	public interface ISavedGameMetadata
 	{
 		string Filename { get; }
-		string Description { get; }
-		TimeSpan TotalTimePlayed { get; }
 	}
 
 	public class SavedGameMetadataUpdate
 	{
-		public readonly TimeSpan? playedTime;
-		public readonly string description;
-
-		SavedGameMetadataUpdate (TimeSpan? playedTime, string description) { this.playedTime = playedTime; this.description = description; }
-
 		public class Builder
 		{
-			TimeSpan? playedTime;
-			string description;
-
-			public Builder WithUpdatedPlayedTime (TimeSpan newPlayedTime) { playedTime = newPlayedTime; return this; }
-			public Builder WithUpdatedDescription (string newDescription) { description = newDescription; return this; }
-			public SavedGameMetadataUpdate Build () => new SavedGameMetadataUpdate (playedTime, description);
+			public Builder WithUpdatedPlayedTime (TimeSpan newPlayedTime) { return this; }
+			public Builder WithUpdatedDescription (string newDescription) { return this; }
+			public SavedGameMetadataUpdate Build () => new SavedGameMetadataUpdate ();
 		}
 	}
 
@@ -46,8 +36,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		public class File : ISavedGameMetadata
 		{
 			public string Filename { get; internal set; }
-			public string Description { get; internal set; } = "";
-			public TimeSpan TotalTimePlayed { get; internal set; }
 			public byte[] data = new byte[0];
 		}
 
@@ -64,8 +52,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		{
 			File file = files[metadata.Filename];
 			file.data = (byte[])updatedBinaryData.Clone ();
-			if (updateForMetadata.playedTime.HasValue) file.TotalTimePlayed = updateForMetadata.playedTime.Value;
-			if (updateForMetadata.description != null) file.Description = updateForMetadata.description;
 			callback (SavedGameRequestStatus.Success, file);
 		}
 

@@ -14,13 +14,12 @@ namespace UnityEngine
 		public string state = "";
 		/// <summary>The trigger last set.</summary>
 		public string trigger;
-		public readonly Dictionary<string, bool> bools = new Dictionary<string, bool> ();
 		public float speed = 1f;
 
 		public void Play (string stateName) { state = stateName; }
 		public void CrossFade (string stateName, float transitionDuration) { state = stateName; }
 		public void SetTrigger (string name) { trigger = name; }
-		public void SetBool (string name, bool value) { bools[name] = value; }
+		public void SetBool (string name, bool value) { }
 		public bool IsInTransition (int layerIndex) => false;
 
 		// The game's states sit on the layer it names "base".

@@ -10,10 +10,8 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public readonly System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object> ();
-
-		public void SetColor (string propertyName, Color color) { values[propertyName] = color; }
-		public void SetTexture (string propertyName, Texture texture) { values[propertyName] = texture; }
+		public void SetColor (string propertyName, Color color) { }
+		public void SetTexture (string propertyName, Texture texture) { }
 	}
 
 	public class TextAsset : Object

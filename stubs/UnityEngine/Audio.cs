@@ -7,10 +7,8 @@ namespace UnityEngine
 		public float volume = 1f;
 		public bool loop;
 
-		public bool isPlaying { get; private set; }
-
-		public void Play () { isPlaying = clip != null; }
-		public void Stop () { isPlaying = false; }
+		public void Play () { }
+		public void Stop () { }
 		public void PlayOneShot (AudioClip clip) { }
 	}
 }

@@ -36,22 +36,11 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public int[] triangles = new int[0];
 		public Vector2[] uv = new Vector2[0];
-		public Vector3[] normals = new Vector3[0];
 
-		public void Clear () { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; }
+		public void Clear () { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
 
-		// Each vertex's normal: the normalized sum of its triangles' face normals.
-		public void RecalculateNormals ()
-		{
-			normals = new Vector3[vertices.Length];
-			for (int i = 0; i + 2 < triangles.Length; i += 3)
-			{
-				int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-				Vector3 n = Vector3.Cross (vertices[b] - vertices[a], vertices[c] - vertices[a]);
-				normals[a] += n; normals[b] += n; normals[c] += n;
-			}
-			for (int i = 0; i < normals.Length; i++) normals[i] = normals[i].normalized;
-		}
+		// Nothing is lit here.
+		public void RecalculateNormals () { }
 	}
 
 	public class MeshFilter : Component
