@@ -160,8 +160,9 @@ public class TalkJobTests : GameTest {
 
 		Tap ();
 		Assert.InRange (illust.alpha, 0.01f, 0.99f);
-		Host.Run (1f);
+		Host.Run (0.5f);
 		Assert.False (illust);
+		Assert.InRange (fade.GetComponent<Image> ().color.a, 0.01f, 0.99f);
 		Host.Run (1.5f);
 		Assert.Equal (0f, fade.GetComponent<Image> ().color.a);
 		Assert.False (dataSet.eo.eventOperating);

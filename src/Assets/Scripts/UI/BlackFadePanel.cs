@@ -10,14 +10,25 @@ public class BlackFadePanel : MonoBehaviour {
 	public GameObject target;
 	public string functionName;
 	CanvasGroup cg;
+	Image image;
 	float t;
+	// UIOperator reuses its fadePanel and sets a new colour on it: the panel turns from the colour it showed to _color over maxTime
+	Color from, shown;
+	float colorTime;
 
 	void Start () {
 		cg = GetComponent<CanvasGroup> ();
-		GetComponent<Image> ().color = _color;
+		image = GetComponent<Image> ();
+		image.color = from = shown = _color;
 	}
 
 	void Update () {
+		if (image.color != shown) {
+			from = shown;
+			colorTime = 0f;
+		}
+		colorTime += Time.deltaTime;
+		image.color = shown = Color.Lerp (from, _color, colorTime / maxTime);
 		t += Time.deltaTime;
 		cg.alpha = Mathf.Clamp01 (outStep ? 1f - t / maxTime : t / maxTime);
 		if (t < maxTime) {
