@@ -327,6 +327,8 @@ public class HomeJobTests : GameTest {
 		Assert.Equal (5, dataSet.days);
 		Assert.Equal (2, dataSet.defenceLevel);
 		Assert.Null (GameObject.Find ("sportPanel"));
+		Assert.StartsWith ("Defence step 2 learned!", TextOf (Sub ("newDefencePanel"), "infoText"));
+		Assert.False (dataSet.switchList[271] || dataSet.eo.eventOperating);
 	}
 
 	[Fact]

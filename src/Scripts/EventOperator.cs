@@ -97,6 +97,18 @@ public class EventOperator : MonoBehaviour {
 			waitTime = float.Parse (e [2]);
 			waitBegin = true;
 			break;
+		// a level-up notice, when the training week (SportPanel) has set its switch; the panel stays over the event's end
+		case "MakeNewDefencePanel":
+		case "MakeFencingPanel":
+		case "MakeNewMakingPanel":
+		case "MakeNewMagicPanel":
+		case "MakeMagicSwordPanel":
+			if (dataSet.switchList [int.Parse (e [1])]) {
+				dataSet.switchList [int.Parse (e [1])] = false;
+				ui.SendMessage (e [0]);
+			}
+			DoNextEvent ();
+			break;
 		case "ShowStoryLine":
 			dataSet.nowStoryLine = int.Parse (e [1]);
 			ui.ShowStoryLine ();
