@@ -5,10 +5,17 @@ using UnityEngine.SceneManagement;
 
 public static class Program {
 	public static void Main () {
-		SceneManager.LoadScene ("Title");
-		Host.SceneLoaded = scene => Console.WriteLine ("scene change: " + scene + " (not laid out by this host)");
 		DataSet dataSet = GameHost.BuildSystem ();
-		TitleManager title = GameHost.BuildTitle ();
+		TitleManager title = null;
+		Host.SceneLoaded = scene => {
+			GameHost.BuildScene ();
+			if (scene == "Title") {
+				title = GameHost.BuildTitle ();
+			} else {
+				Console.WriteLine ("scene change: " + scene + " (its own objects not laid out by this host)");
+			}
+		};
+		SceneManager.LoadScene ("Title");
 		Host.Run (1f);
 		Console.WriteLine ("language: " + dataSet.language);
 		Console.WriteLine ("title image: " + (title.titleImage ? title.titleImage.sprite.name : "none (English title)"));

@@ -6,12 +6,12 @@ using Xunit;
 // Jobs 9, 14, 20, 22, 23: fades, toasts, icons over the field, the party following, outlines.
 public class ComponentTests : GameTest {
 
-	// scene changes, each new scene with its camera
+	// scene changes, each new scene with what every scene holds
 	static List<string> Loads () {
 		List<string> loads = new List<string> ();
 		Host.SceneLoaded = s => {
 			loads.Add (s);
-			Child (new GameObject ("mainCamera"), "camera").AddComponent<Camera> ();
+			GameHost.BuildScene ();
 		};
 		return loads;
 	}

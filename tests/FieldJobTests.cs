@@ -24,8 +24,7 @@ public class FieldJobTests : GameTest {
 			setup?.Invoke (dataSet, starter);
 		};
 		dataSet.ChangeScene (map);
-		Host.Frame ();
-		Host.Frame ();
+		Host.Run (0.06f);
 		return dataSet;
 	}
 
@@ -60,14 +59,7 @@ public class FieldJobTests : GameTest {
 	[Fact]
 	public void WalkGoesToTheTouchedFloorOrAlongTheStick () {
 		DataSet dataSet = BuildField ("BoarField");
-		GameObject floor = new GameObject ("floor");
-		floor.tag = "walkFloor";
-		Collider ground = floor.AddComponent<BoxCollider> ();
-		Host.Raycast = (ray, mask) => new RaycastHit { point = new Vector3 (4f, 0f, 3f), collider = ground };
-		Host.SetMouse (new Vector3 (900f, 200f, 0f), true);
-		Host.Frame ();
-		Host.SetMouse (new Vector3 (900f, 200f, 0f), false);
-		Host.Run (2f);
+		WalkTo (new Vector3 (4f, 0f, 3f));
 		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
 
 		PlayerPrefs.SetString ("joystickPos", "100,100");
@@ -101,7 +93,7 @@ public class FieldJobTests : GameTest {
 		Assert.NotNull (GameObject.Find ("playerObj/talkPoint"));
 
 		dataSet.ChangeScene ("BoarField");
-		Host.Frame ();
+		Host.Run (0.06f);
 		dataSet.ui.playUI.SendMessage ("GoHomeMagic");
 		Host.Run (6f);
 		Assert.Equal ("WitchHouse", SceneManager.GetActiveScene ().name);
@@ -147,9 +139,12 @@ public class FieldJobTests : GameTest {
 		Assert.Null (GameObject.Find ("warpListPanel/warpListPanel_sub/warpList_1"));
 
 		button.GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.5f);
 		Assert.Equal ("CenterValley", SceneManager.GetActiveScene ().name);
-		Assert.Equal (180f, dataSet.startAngle);
-		Assert.True (dataSet.warped);
+		Assert.Empty (dataSet.ui.panelList);
+		Assert.Equal (180f, dataSet.playerObj.transform.rotation.eulerAngles.y, 3);
+		WalkTo (new Vector3 (4f, 0f, 3f));
+		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
 	}
 
 	[Fact]

@@ -10,7 +10,7 @@ public abstract class GameTest : IDisposable {
 	protected GameTest () {
 		Environment.SetEnvironmentVariable ("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory ().FullName);
 		Host.Reset ();
-		Host.SceneLoaded = null;
+		Host.SceneLoaded = scene => GameHost.BuildScene ();
 	}
 
 	public void Dispose () {
@@ -19,11 +19,10 @@ public abstract class GameTest : IDisposable {
 
 	protected static GameObject Child (GameObject parent, string name) => GameHost.Child (parent, name);
 
-	// The running system with its UI set up, as a scene's start does (title, panels, home).
+	// The running system after its first frame (title, panels, home).
 	protected static DataSet BuildUI () {
 		DataSet dataSet = GameHost.BuildSystem ();
 		Host.Frame ();
-		dataSet.ui.SetStart ();
 		return dataSet;
 	}
 
@@ -55,6 +54,19 @@ public abstract class GameTest : IDisposable {
 		el.SendMessage ("OnTriggerStay", Checker (dataSet));
 		Host.Frame ();
 		return el;
+	}
+
+	// A tap on the field's floor at that point, and the time to walk there.
+	protected static void WalkTo (Vector3 point) {
+		GameObject floor = new GameObject ("floor");
+		floor.tag = "walkFloor";
+		Collider ground = floor.AddComponent<BoxCollider> ();
+		Host.Raycast = (ray, mask) => new RaycastHit { point = point, collider = ground };
+		Host.SetMouse (new Vector3 (900f, 200f, 0f), true);
+		Host.Frame ();
+		Host.SetMouse (new Vector3 (900f, 200f, 0f), false);
+		Host.Run (2f);
+		Host.Raycast = null;
 	}
 
 	// A tap on the screen, and the time to answer it.

@@ -113,6 +113,9 @@ public class HomeJobTests : GameTest {
 		Assert.Equal ("WitchHouse", dataSet.GetNowSceneName ());
 		Assert.Equal (1, dataSet.days);
 		Assert.Equal (new long[] { 103, 103 }, new [] { dataSet.hp[0], dataSet.maxHp[0] });
+		Tap (GameObject.Find ("box"));
+		Host.Run (4f);
+		Assert.NotNull (GameObject.Find ("Canvas/NormalUI/itemBoxPanel"));
 	}
 
 	[Fact]

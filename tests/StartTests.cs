@@ -30,6 +30,7 @@ public class StartTests : GameTest {
 
 		panel.SendMessage ("SetLanuage", "en");
 		Assert.Equal ("en", PlayerPrefs.GetString ("languageOption"));
+		Host.Frame ();
 		Assert.Equal ("LoadingScene", SceneManager.GetActiveScene ().name);
 	}
 

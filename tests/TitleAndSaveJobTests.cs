@@ -99,11 +99,13 @@ public class TitleAndSaveJobTests : GameTest {
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Host.Run (1.5f);
 		Assert.Equal ("Title", SceneManager.GetActiveScene ().name);
+		dataSet.ui.MakePanel ("optionPanel");
+		Assert.NotNull (GameObject.Find ("Canvas/NormalUI/optionPanel"));
 	}
 
 	[Fact]
 	public void SaveCodePanelOpensAfterThirteenTapsAndTalksToTheSaveServer () {
-		DataSet dataSet = BuildUI ();
+		TitleManager title = Title (out DataSet dataSet);
 		dataSet.ui.MakePanel ("optionPanel");
 		Host.Frame ();
 		OptionPanel options = GameObject.Find ("optionPanel").GetComponent<OptionPanel> ();
@@ -115,22 +117,36 @@ public class TitleAndSaveJobTests : GameTest {
 		Assert.Equal (1f, options.savePanel.alpha);
 		Assert.True (options.savePanel.interactable);
 
+		dataSet.nowSceneName = "DampWood";
+		dataSet.days = 5;
+		dataSet.AutoSave ();
+		string diary = PlayerPrefs.GetString ("diary_1000");
 		options.codeText.text = "witch42";
 		options.SendMessage ("SaveUp");
 		Host.Frame ();
 		Assert.Equal ("Upload Success", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
 		Click ("Canvas/TopUI/infoPanel/infoPanel_sub/button_close");
-		dataSet.AutoSave ();
+		options.codeText.text = "nobody";
+		options.SendMessage ("SaveDown");
+		Host.Frame ();
+		Assert.Equal ("", PlayerPrefs.GetString ("diary_1000"));
+		Click ("Canvas/TopUI/infoPanel/infoPanel_sub/button_close");
+		options.codeText.text = "witch42";
 		options.SendMessage ("SaveDown");
 		Host.Frame ();
 		Assert.Equal ("Download Success", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
-		Assert.Equal ("", PlayerPrefs.GetString ("diary_1000"));
-
+		Assert.Equal (diary, PlayerPrefs.GetString ("diary_1000"));
 		int items = dataSet.itemInfo.Count;
 		options.SendMessage ("ResetXML");
 		Host.Run (0.5f);
 		Assert.Equal (1, PlayerPrefs.GetInt ("reset"));
 		Assert.Equal (items, dataSet.itemInfo.Count);
+		dataSet.days = 0;
+		Click ("Canvas/NormalUI/optionPanel/optionPanel_sub/button_close");
+		title.SendMessage ("Continue");
+		Host.Run (2f);
+		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
+		Assert.Equal (5, dataSet.days);
 	}
 
 	// the diary slot whose number reads n
@@ -164,11 +180,17 @@ public class TitleAndSaveJobTests : GameTest {
 
 		dataSet.days = 9;
 		dataSet.nowSceneName = "WitchHouse";
+		Host.SceneLoaded = scene => {
+			GameHost.BuildScene ();
+			GameHost.BuildField ();
+		};
 		panel.SendMessage ("ReadDiary", 2);
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Host.Run (2.5f);
 		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
 		Assert.Equal (4, dataSet.days);
+		WalkTo (new Vector3 (4f, 0f, 3f));
+		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
 	}
 
 	[Fact]

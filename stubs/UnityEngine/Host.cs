@@ -23,8 +23,9 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine> ();
 		internal static bool loadingTemplate;
 		internal static int frameCount;
+		internal static string nextScene;
 
-		/// <summary>Called with the scene name after Application.LoadLevel / SceneManager.LoadScene cleared the old scene.</summary>
+		/// <summary>Called with the scene name once Application.LoadLevel / SceneManager.LoadScene cleared the old scene at the frame's end; the host lays out the new one.</summary>
 		public static Action<string> SceneLoaded;
 
 		/// <summary>What Physics.Raycast(ray, layerMask) hits: unset or null = nothing.</summary>
@@ -48,6 +49,7 @@ namespace UnityEngine
 			foreach (string step in new[] { "LateUpdate", "OnGUI" })
 				foreach (MonoBehaviour m in Running ()) if (m.started && Live (m)) Call (m, step);
 			DestroyQueued ();
+			if (nextScene != null) LoadNextScene ();
 			Input.EndFrame ();
 			Time.deltaTime = Time.fixedStep * Time.timeScale;
 			Time.time += Time.deltaTime;
@@ -65,6 +67,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in objects) g.destroyed = true;
 			objects.Clear (); destroyQueue.Clear (); invokes.Clear (); coroutines.Clear ();
+			nextScene = null;
 			Raycast = null;
 			SceneManagement.SceneManager.activeName = "";
 			Resources.cache.Clear ();
@@ -127,12 +130,18 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
-		/// <summary>Destroy every root object that is not DontDestroyOnLoad (a scene change).</summary>
-		internal static void ChangeScene (string name)
+		/// <summary>A scene change, done at the end of the frame (LoadNextScene).</summary>
+		internal static void ChangeScene (string name) { nextScene = name; }
+
+		// Destroy every root object that is not DontDestroyOnLoad, let the host lay out the new scene, then send OnLevelWasLoaded.
+		static void LoadNextScene ()
 		{
+			string name = nextScene;
+			nextScene = null;
 			SceneManagement.SceneManager.activeName = name;
 			foreach (GameObject g in objects.ToList ()) if (!g.destroyed && g.transform.parent == null && !g.keep) Kill (g, false);
 			SceneLoaded?.Invoke (name);
+			foreach (MonoBehaviour m in Running ()) Call (m, "OnLevelWasLoaded");
 		}
 
 		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]> ();

@@ -196,6 +196,13 @@ public class DataSet : MonoBehaviour {
 		bs = GetComponent<BattleSystem>();
 		DontDestroyOnLoad(gameObject);
 		dataSetSetting = true;
+		ui.SetStart();
+	}
+
+	// a new scene: the UI binds to its Canvas and camera, and no event runs yet
+	void OnLevelWasLoaded () {
+		ui.SetStart();
+		eo.eventOperating = false;
 	}
 
 	void Update () {
@@ -608,6 +615,7 @@ public class DataSet : MonoBehaviour {
 		if (warped) {
 			warped = false;
 			PlaySound("warpSound2");
+			playerObj.transform.rotation = Quaternion.Euler(0f, startAngle, 0f);
 			Instantiate(Resources.Load("Effect/warpEffect2") as GameObject, playerObj.transform.position, Quaternion.identity);
 		}
 
