@@ -56,15 +56,23 @@ public static class GameHost {
 		return GameObject.Find ("Canvas").AddComponent<SceneStarter> ();
 	}
 
-	// The title scene: the objects and inspector fields that TitleManager reads.
+	// The title scene: the objects and inspector fields that TitleManager reads, and the title's buttons.
 	public static TitleManager BuildTitle () {
 		GameObject player = new GameObject ("iruddy_0");
 		player.AddComponent<Animator> ();
 		Child (player, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
-		foreach (string name in new [] { "musicButton", "button_login", "failureObj", "failure" }) {
+		foreach (string name in new [] { "failureObj", "failure" }) {
 			new GameObject (name);
 		}
 		TitleManager title = new GameObject ("TitleManager").AddComponent<TitleManager> ();
+		GameObject music = new GameObject ("musicButton");
+		AddButton (Child (music, "button_pre"), title.gameObject, "ChangeBGM", -1);
+		AddButton (Child (music, "button_next"), title.gameObject, "ChangeBGM", 1);
+		AddButton (new GameObject ("button_newStory"), title.gameObject, "NewStory");
+		AddButton (new GameObject ("button_continue"), title.gameObject, "Continue");
+		AddButton (new GameObject ("button_diary"), title.gameObject, "OpenDiary");
+		AddButton (new GameObject ("button_option"), null, "MakePanel", "optionPanel");
+		AddButton (new GameObject ("button_login"), null, "MakePanel", "googlePlayPanel");
 		title.playerObj = player;
 		title.playerFace = player.transform.Find ("head").gameObject;
 		title.musicNameText = new GameObject ("musicNameText").AddComponent<Text> ();
@@ -76,6 +84,17 @@ public static class GameHost {
 		}
 		title.whitePlan = new Material ();
 		return title;
+	}
+
+	// A button sending functionName, with its message if one is given, to target (with none, to the SystemManager).
+	static void AddButton (GameObject obj, GameObject target, string functionName, object message = null) {
+		obj.AddComponent<Button> ();
+		ButtonBasic button = obj.AddComponent<ButtonBasic> ();
+		button.targetObj = target;
+		button.targetToSystemManager = target == null;
+		button.functionName = functionName;
+		button.multiValues = message != null;
+		if (message is int n) button.intMessage = n; else if (message != null) button.stringMessage = (string)message;
 	}
 
 	public static GameObject Child (GameObject parent, string name) {

@@ -70,6 +70,7 @@ public class EventTests : GameTest {
 		Assert.Equal ("+ " + dataSet.GetInfoText (472).Replace ("#num", "1"), GameObject.Find ("newSimpleQuestPanel/newSimpleQuestPanel/clearText").GetComponent<Text> ().text);
 		Host.Run (6f);
 		Assert.False (dataSet.eo.eventOperating);
+		Assert.Null (GameObject.Find ("newSimpleQuestPanel"));
 		Assert.Equal (new [] { "1,quest270,DampWood,1" }, dataSet.simpleQuestList);
 
 		new GameObject ("questPoint").AddComponent<SimpleQuestChecker> ();

@@ -102,7 +102,7 @@ public class FieldJobTests : GameTest {
 
 		dataSet.ChangeScene ("BoarField");
 		Host.Frame ();
-		dataSet.ui.playUI.SendMessage ("GoHomeMagic");
+		Click ("playUI/TopLeft/FieldMenu/button_home");
 		Host.Run (6f);
 		Assert.Equal ("WitchHouse", SceneManager.GetActiveScene ().name);
 	}

@@ -57,6 +57,12 @@ public abstract class GameTest : IDisposable {
 		return el;
 	}
 
+	// A click on the button at path (a ButtonBasic), once its Start has run and the last click's wait is over.
+	protected static void Click (string path) {
+		Host.Run (0.25f);
+		GameObject.Find (path).GetComponent<ButtonBasic> ().DoAction ();
+	}
+
 	// A tap on the screen, and the time to answer it.
 	protected static void Tap () {
 		Host.SetMouse (Vector3.zero, true);

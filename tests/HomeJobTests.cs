@@ -99,6 +99,7 @@ public class HomeJobTests : GameTest {
 		Assert.Equal ("Item box", GameObject.Find ("roomObjSign(Clone)/roomObjSign/Text").GetComponent<Text> ().text);
 		Assert.Null (GameObject.Find ("itemBoxPanel"));
 		Host.Run (4f);
+		Assert.Null (GameObject.Find ("roomObjSign(Clone)"));
 		Assert.Equal (GameObject.Find ("boxPoint").transform.position, playerObj.transform.position);
 		Assert.NotNull (GameObject.Find ("Canvas/NormalUI/itemBoxPanel"));
 
@@ -161,6 +162,7 @@ public class HomeJobTests : GameTest {
 		Children (content)[1].GetComponent<ButtonBasic> ().DoAction ();
 		Transform info = Sub ("itemInfoPanel");
 		Assert.Equal ("< HP Potion >\nYou have 2.\n\nRecovers 50 HP.", TextOf (info, "Scroll View/Viewport/Content/infoText"));
+		Assert.Equal (0f, info.Find ("skillPanel").GetComponent<CanvasGroup> ().alpha);
 		Click (info, "button_use");
 		Assert.Equal (70, dataSet.hp[0]);
 		Assert.Equal ("potion_hp+1", dataSet.myItemList[0]);
@@ -332,20 +334,27 @@ public class HomeJobTests : GameTest {
 	}
 
 	[Fact]
-	public void StatusWindowShowsStatsWeaponAndPendantFillsBarsAndExplainsTheAttackStep () {
-		DataSet dataSet = BuildUI ();
+	public void StatusWindowFromTheHomeMenuShowsStatsWeaponAndPendantFillsBarsAndExplainsThem () {
+		DataSet dataSet = BuildHome ();
 		dataSet.maxHp[0] = 300;
 		dataSet.sp[0] = 40;
 		dataSet.str[0] = 25;
 		dataSet.spEffect_weapon = 1.5f;
 		dataSet.weapon = "wand_2";
 		dataSet.pendant = "windPendant";
-		dataSet.ui.MakePanel ("statWindow");
+		GameObject center = GameObject.Find ("centerPoint");
+		center.tag = "roomObject";
+		center.AddComponent<SphereCollider> ();
+		Tap (center);
+		Host.Run (4f);
+		Transform menu = Sub ("homeCharacterMenu");
+		Assert.Null (menu.Find ("button_warp"));
+		Click (menu, "button_stat");
 		Host.Run (1f);
 		Transform stats = Sub ("statWindow").Find ("statPanel");
 		Assert.Equal ("300", TextOf (stats, "statText_0"));
 		Assert.Equal ("60(+20)", TextOf (stats, "statText_2"));
-		Assert.Equal ("25", TextOf (stats, "statText_3"));
+		Assert.StartsWith (dataSet.GetSTR () + "(+", TextOf (stats, "statText_3"));
 		Assert.Equal ("Equipped: Oak Wand", TextOf (stats, "weaponText"));
 		Assert.Equal ("Equipped: Wind Pendant", TextOf (stats, "pendantText"));
 		Assert.Equal ("Sword step 2", TextOf (stats, "levelText_attack"));
@@ -353,6 +362,12 @@ public class HomeJobTests : GameTest {
 
 		stats.Find ("button_attack").GetComponent<ButtonBasic> ().DoAction ();
 		Assert.Equal ("Magic sword skill 2", TextOf (Sub ("magicInfoPanel"), "infoText"));
+		Click (Sub ("magicInfoPanel"), "button_close");
+		Click (stats, "button_pendant");
+		Transform item = Sub ("itemInfoPanel_forStatWindow");
+		Assert.StartsWith ("< Wind Pendant >", TextOf (item, "Scroll View/Viewport/Content/infoText"));
+		Click (item, "button_close");
+		Assert.Equal ("statWindow", dataSet.ui.nowPanel.name);
 	}
 
 	[Fact]

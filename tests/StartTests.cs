@@ -28,7 +28,7 @@ public class StartTests : GameTest {
 		Assert.NotNull (panel);
 		Assert.Equal ("", SceneManager.GetActiveScene ().name);
 
-		panel.SendMessage ("SetLanuage", "en");
+		panel.transform.Find ("button_en").GetComponent<Button> ().onClick.Invoke ();
 		Assert.Equal ("en", PlayerPrefs.GetString ("languageOption"));
 		Assert.Equal ("LoadingScene", SceneManager.GetActiveScene ().name);
 	}

@@ -111,6 +111,7 @@ public class TalkJobTests : GameTest {
 		Assert.Equal (new [] { "4,questOK270" }, dataSet.questList);
 		Host.Run (6f);
 		Assert.False (dataSet.eo.eventOperating);
+		Assert.Null (GameObject.Find ("storyTitlePanel") ?? GameObject.Find ("newQuestPanel") ?? GameObject.Find ("clearQuestPanel"));
 
 		GameObject npc = new GameObject ("boar");
 		dataSet.ui.MakeRedText (npc, 12);

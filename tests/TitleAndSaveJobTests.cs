@@ -15,13 +15,6 @@ public class TitleAndSaveJobTests : GameTest {
 		return title;
 	}
 
-	// the running system, its UI bound to the scene's Canvas (what SetScene's ui.SetStart does)
-	// a ButtonBasic click, once its Start has run
-	static void Click (string path) {
-		Host.Run (0.25f);
-		GameObject.Find (path).GetComponent<ButtonBasic> ().DoAction ();
-	}
-
 	static string Shown (string path) {
 		return GameObject.Find (path).GetComponent<Text> ().text;
 	}
@@ -31,9 +24,13 @@ public class TitleAndSaveJobTests : GameTest {
 		TitleManager title = Title (out DataSet dataSet);
 		dataSet.switchList[228] = true;
 		dataSet.myItemList.Add ("potion_hp+3");
-		title.SendMessage ("NewStory");
+		Click ("button_newStory");
+		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_close");
+		Host.Frame ();
+		Assert.Null (GameObject.Find ("questionPanel"));
+		Assert.Empty (dataSet.ui.panelList);
+		Click ("button_newStory");
 		Assert.Equal (dataSet.GetInfoText (628), Shown ("Canvas/NormalUI/questionPanel/questionPanel_sub/infoText"));
-
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Assert.True (dataSet.eo.eventOperating);
 		Assert.Equal ("", SceneManager.GetActiveScene ().name);
@@ -50,7 +47,7 @@ public class TitleAndSaveJobTests : GameTest {
 	[Fact]
 	public void ContinueLoadsTheAutosaveAndGoesToItsSceneOrSaysThereIsNone () {
 		TitleManager title = Title (out DataSet dataSet);
-		title.SendMessage ("Continue");
+		Click ("button_continue");
 		Assert.Equal (dataSet.GetInfoText (247), Shown ("Canvas/NormalUI/infoTextBox/infoTextBox_sub/Text"));
 
 		dataSet.nowSceneName = "DampWood";
@@ -59,7 +56,7 @@ public class TitleAndSaveJobTests : GameTest {
 		dataSet.AutoSave ();
 		dataSet.days = 0;
 		dataSet.myItemList.Clear ();
-		title.SendMessage ("Continue");
+		Click ("button_continue");
 		Assert.Equal (dataSet.GetInfoText (245), Shown ("Canvas/NormalUI/infoTextBox/infoTextBox_sub/Text"));
 		Host.Run (2f);
 		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
@@ -69,32 +66,34 @@ public class TitleAndSaveJobTests : GameTest {
 	}
 
 	[Fact]
-	public void OptionsSwitchSoundMusicMovingAndSpeedAndLeaveForTheTitle () {
-		DataSet dataSet = BuildUI ();
-		dataSet.ui.MakePanel ("optionPanel");
+	public void OptionsFromTheFieldMenuSwitchSoundMusicMovingAndSpeedAndLeaveForTheTitle () {
+		DataSet dataSet = BuildField ();
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Click ("playUI/TopLeft/FieldMenu/button_option");
 		Host.Frame ();
-		GameObject panel = GameObject.Find ("Canvas/NormalUI/optionPanel");
 		string sub = "Canvas/NormalUI/optionPanel/optionPanel_sub/";
 		Assert.Equal (dataSet.GetInfoText (145), Shown (sub + "option_sound/infoText"));
-		panel.SendMessage ("SoundSet");
+		Click (sub + "option_sound");
 		Assert.Equal (dataSet.GetInfoText (146), Shown (sub + "option_sound/infoText"));
 		Assert.False (dataSet.soundOn);
 		dataSet.PlayBGM ("BGM_DollRoom");
-		panel.SendMessage ("BGMSet");
+		Click (sub + "option_BGM");
 		Host.Run (0.5f);
 		Assert.Equal (dataSet.GetInfoText (149), Shown (sub + "option_BGM/infoText"));
 		Assert.Equal ("", dataSet.nowBGM);
 		Assert.Equal (0, PlayerPrefs.GetInt ("BGMOption"));
-		panel.SendMessage ("SetMovingMode");
+		Click (sub + "option_moving");
 		Assert.Equal (dataSet.GetInfoText (593), Shown (sub + "option_moving/infoText"));
 		Assert.Equal (1, PlayerPrefs.GetInt ("movingMode"));
-		panel.SendMessage ("SpeedUp");
+		Assert.True (dataSet.ui.playUI.joystickMode);
+		Assert.Equal (1f, dataSet.ui.playUI.joystickText.color.a);
+		Click (sub + "button_speedUp");
 		Assert.Equal (2f, Time.timeScale);
-		panel.SendMessage ("SpeedDown");
-		panel.SendMessage ("SpeedDown");
+		Click (sub + "button_speedDown");
+		Click (sub + "button_speedDown");
 		Assert.Equal (1f, Time.timeScale);
 
-		panel.SendMessage ("ToTitle");
+		Click (sub + "option_toTitle");
 		Assert.Equal (dataSet.GetInfoText (626), Shown ("Canvas/NormalUI/questionPanel/questionPanel_sub/infoText"));
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Host.Run (1.5f);
@@ -103,31 +102,31 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void SaveCodePanelOpensAfterThirteenTapsAndTalksToTheSaveServer () {
-		DataSet dataSet = BuildUI ();
-		dataSet.ui.MakePanel ("optionPanel");
-		Host.Frame ();
+		Title (out DataSet dataSet);
+		Click ("button_option");
 		OptionPanel options = GameObject.Find ("optionPanel").GetComponent<OptionPanel> ();
+		string sub = "optionPanel/optionPanel_sub/";
 		for (int i = 0; i < 12; i++) {
-			options.CountIt ();
+			Click (sub + "button_count");
 		}
 		Assert.False (options.savePanel.interactable);
-		options.CountIt ();
+		Click (sub + "button_count");
 		Assert.Equal (1f, options.savePanel.alpha);
 		Assert.True (options.savePanel.interactable);
 
 		options.codeText.text = "witch42";
-		options.SendMessage ("SaveUp");
+		Click (sub + "savePanel/button_saveUp");
 		Host.Frame ();
 		Assert.Equal ("Upload Success", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
 		Click ("Canvas/TopUI/infoPanel/infoPanel_sub/button_close");
 		dataSet.AutoSave ();
-		options.SendMessage ("SaveDown");
+		Click (sub + "savePanel/button_saveDown");
 		Host.Frame ();
 		Assert.Equal ("Download Success", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
 		Assert.Equal ("", PlayerPrefs.GetString ("diary_1000"));
 
 		int items = dataSet.itemInfo.Count;
-		options.SendMessage ("ResetXML");
+		Click (sub + "savePanel/button_reset");
 		Host.Run (0.5f);
 		Assert.Equal (1, PlayerPrefs.GetInt ("reset"));
 		Assert.Equal (items, dataSet.itemInfo.Count);
@@ -136,6 +135,12 @@ public class TitleAndSaveJobTests : GameTest {
 	// the diary slot whose number reads n
 	static Transform Slot (int n) {
 		return Host.Objects.First (g => g.name == "numText" && g.GetComponent<Text> ().text == n.ToString ()).transform.parent;
+	}
+
+	// a click on diary slot n's button (or its part's), the list shown by then
+	static void Click (int n, string part = "") {
+		Host.Run (0.25f);
+		(part.Length > 0 ? Slot (n).Find (part) : Slot (n)).GetComponent<ButtonBasic> ().DoAction ();
 	}
 
 	[Fact]
@@ -147,24 +152,30 @@ public class TitleAndSaveJobTests : GameTest {
 		PlayerPrefs.SetString ("diary_5", dataSet.GetNowData ());
 		dataSet.ui.MakePanel ("diaryPanel");
 		Host.Frame ();
-		GameObject panel = GameObject.Find ("Canvas/NormalUI/diaryPanel");
 		Assert.Equal (dataSet.GetInfoText (214), Slot (1).Find ("Text").GetComponent<Text> ().text);
 		Assert.Contains (dataSet.GetName ("DampWood"), Slot (6).Find ("Text").GetComponent<Text> ().text);
 
-		panel.SendMessage ("ClearLine", 5);
+		Click (6, "button_clear");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Assert.False (PlayerPrefs.HasKey ("diary_5"));
 		Assert.Equal (dataSet.GetInfoText (214), Slot (6).Find ("Text").GetComponent<Text> ().text);
 
-		panel.SendMessage ("WriteDiary", 2);
+		Click (3);
 		GameObject.Find ("Canvas/NormalUI/questionPanel_diary/questionPanel_diary_sub/InputField/Text").GetComponent<Text> ().text = "rainy";
 		Click ("Canvas/NormalUI/questionPanel_diary/questionPanel_diary_sub/button_ok");
 		Assert.Equal ("#customrainy", PlayerPrefs.GetString ("diary_2").Split ('|')[1]);
 		Assert.Contains ("rainy", Slot (3).Find ("Text").GetComponent<Text> ().text);
 
+		Click ("diaryPanel/diaryPanel_sub/button_close");
+		Host.Frame ();
+		Assert.Empty (dataSet.ui.panelList);
+		Assert.Null (GameObject.Find ("diaryPanel"));
+
 		dataSet.days = 9;
 		dataSet.nowSceneName = "WitchHouse";
-		panel.SendMessage ("ReadDiary", 2);
+		dataSet.ui.MakePanel ("diaryPanel");
+		Click ("diaryPanel/diaryPanel_sub/button_read");
+		Click (3);
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Host.Run (2.5f);
 		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
@@ -185,8 +196,7 @@ public class TitleAndSaveJobTests : GameTest {
 		Assert.Contains (dataSet.GetStoryText_title (302), Shown (story + "textPanel_0/Viewport/Content/infoText"));
 		Assert.Contains (dataSet.GetStoryText_title (303), Shown (story + "textPanel_1/Viewport/Content/infoText"));
 
-		GameObject.Find (story + "pageBar/Slider").GetComponent<Slider> ().value = 1;
-		GameObject.Find ("historyPanel").SendMessage ("SetStoryPage");
+		GameObject.Find (story + "pageBar/Slider").GetComponent<Slider> ().value = 1; // the player drags the page bar
 		Assert.Equal ("1 / 2", Shown (story + "pageBar/pageText"));
 		Assert.Equal ("", Shown (story + "textPanel_0/Viewport/Content/infoText"));
 		Assert.Contains (dataSet.GetStoryText_title (301), Shown (story + "textPanel_1/Viewport/Content/infoText"));
@@ -209,23 +219,24 @@ public class TitleAndSaveJobTests : GameTest {
 		Host.Frame ();
 		GameObject panel = GameObject.Find ("Canvas/NormalUI/galleryPanel");
 		IllustPanel gallery = panel.GetComponent<IllustPanel> ();
+		string sub = "galleryPanel/galleryPanel_sub/";
 		Assert.Equal ("ill_c", gallery.mainImage.sprite.name);
-		panel.SendMessage ("NextImage");
+		Click (sub + "buttonPanel/button_next");
 		Assert.Equal ("show", gallery.imageAnim.state);
 		panel.SendMessage ("ChangeImage"); // the "show" animation's event
 		Assert.Equal ("ill_a", gallery.mainImage.sprite.name);
-		panel.SendMessage ("SetFull");
+		Click (sub + "mainImage");
 		Host.Run (0.5f);
 		Assert.Equal (1f, gallery.fullImage.alpha, 3);
 		Assert.True (gallery.fullImage.interactable);
 		Assert.False (gallery.mainImage.enabled);
 
-		panel.SendMessage ("ShowEndingIllust");
+		Click (sub + "button_ending");
 		Assert.Equal (dataSet.GetInfoText (645), Shown ("Canvas/NormalUI/infoPanel/infoPanel_sub/infoText"));
 		dataSet.switchList[228] = dataSet.switchList[360] = true;
 		dataSet.dollList.Add ("boar+2");
 		PlayerPrefs.SetString ("diary_4", dataSet.GetNowData ());
-		panel.SendMessage ("ShowEndingIllust");
+		Click (sub + "button_ending");
 		Host.Run (3f);
 		creditPanel credits = GameObject.Find ("Canvas/creditIllust").GetComponent<creditPanel> ();
 		Assert.True (credits.GetComponent<CanvasGroup> ().alpha >= 0.999f);
@@ -239,28 +250,28 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void GooglePlaySignsOutAndInShowsAchievementsAndSavesTheDiariesToTheCloudAndBack () {
-		DataSet dataSet = BuildUI ();
-		dataSet.ui.MakePanel ("googlePlayPanel");
+		Title (out DataSet dataSet);
+		Click ("button_login");
+		string sub = "Canvas/NormalUI/googlePlayPanel/googlePlayPanel_sub/", login = sub + "button_login/Text";
 		Host.Frame ();
-		GameObject panel = GameObject.Find ("Canvas/NormalUI/googlePlayPanel");
-		string login = "Canvas/NormalUI/googlePlayPanel/googlePlayPanel_sub/button_login/Text";
 		Assert.Equal (dataSet.GetInfoText (604), Shown (login));
-		panel.SendMessage ("CheckLogin");
+		Click (sub + "button_login");
 		Host.Run (0.6f);
 		Assert.Equal (dataSet.GetInfoText (603), Shown (login));
-		panel.SendMessage ("ShowCloudPanel");
+		Click (sub + "button_cloud");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Assert.Equal (dataSet.GetInfoText (604), Shown (login));
-		panel.SendMessage ("ShowAchievement");
+		Click (sub + "button_achievement");
 		Assert.Equal ("achievements", GooglePlayGames.PlayGamesPlatform.Instance.shownUI);
 
 		dataSet.days = 12;
 		PlayerPrefs.SetString ("diary_0", dataSet.GetNowData ());
-		panel.SendMessage ("ShowCloudPanel");
+		Click (sub + "button_cloud");
 		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_save");
 		Assert.Equal (dataSet.GetInfoText (617), Shown ("Canvas/NormalUI/infoPanel/infoPanel_sub/infoText"));
 		PlayerPrefs.DeleteKey ("diary_0");
-		panel.SendMessage ("CloudLoad");
+		Click (sub + "button_cloud");
+		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_load");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Assert.Equal ("12", PlayerPrefs.GetString ("diary_0").Split ('|')[0]);
 		Host.Run (3.5f);

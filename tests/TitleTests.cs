@@ -8,7 +8,7 @@ public class TitleTests : GameTest {
 	public void TitleShowsTheLanguagesImageAndStepsThroughTheTunes () {
 		PlayerPrefs.SetString ("languageOption", "ja");
 		PlayerPrefs.SetString ("music", "BGM_AiruddyHouse,BGM_DollRoom");
-		DataSet dataSet = GameHost.BuildSystem ();
+		DataSet dataSet = BuildUI ();
 		TitleManager title = GameHost.BuildTitle ();
 		Host.Run (1f);
 		Assert.Equal ("title_ja", title.titleImage.sprite.name);
@@ -16,7 +16,7 @@ public class TitleTests : GameTest {
 		Assert.Equal ("BGM_AiruddyHouse", dataSet.nowBGM);
 		Assert.NotNull (GameObject.Find ("musicButton"));
 
-		title.SendMessage ("ChangeBGM", 1);
+		Click ("musicButton/button_next");
 		Assert.Equal (dataSet.GetName ("BGM_DollRoom"), title.musicNameText.text);
 		Assert.NotEqual ("BGM_DollRoom", title.musicNameText.text);
 		Assert.Equal ("BGM_DollRoom", dataSet.nowBGM);

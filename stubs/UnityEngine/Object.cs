@@ -67,7 +67,7 @@ namespace UnityEngine
 		}
 
 		// Unity copies the inspector (public) fields of the game's scripts; the stand-in's own classes copy their
-		// values, assets and lists, and keep their own fresh listeners and tables.
+		// values, assets and lists, and keep their own fresh listeners and tables (an event gets the view's calls).
 		static void CopyFields (Object from, Object to, Dictionary<Object, Object> map)
 		{
 			bool engine = from.GetType ().Assembly == typeof (Object).Assembly;
@@ -76,6 +76,7 @@ namespace UnityEngine
 				{
 					object v = f.GetValue (from);
 					if (f.IsInitOnly || !engine && !f.IsPublic) continue;
+					if (v is Events.UnityEvent e) { foreach (var call in e.calls) ((Events.UnityEvent)f.GetValue (to)).calls.Add (((GameObject)CopyValue (call.target, map), call.method, call.text)); continue; }
 					if (engine && v != null && !(v.GetType ().IsValueType || v is string || v is Object || v is IList)) continue;
 					f.SetValue (to, CopyValue (v, map));
 				}

@@ -109,6 +109,13 @@ namespace UnityEngine
 			FieldInfo f = c.GetType ().GetField (member, flags);
 			PropertyInfo p = f == null ? c.GetType ().GetProperty (member, flags) : null;
 			Type type = f?.FieldType ?? p?.PropertyType ?? throw new Exception ("Resources: " + c.GetType ().Name + " has no " + member);
+			if (typeof (Events.UnityEvent).IsAssignableFrom (type)) // a call set in the inspector: "target.Method" or "target.Method:text"
+			{
+				string[] call = text.Split (':');
+				int dot = call[0].LastIndexOf ('.');
+				links.Add (root => ((Events.UnityEvent)f.GetValue (c)).calls.Add (((GameObject)Linked (root, call[0].Substring (0, dot), typeof (GameObject)), call[0].Substring (dot + 1), call.Length > 1 ? call[1] : null)));
+				return;
+			}
 			Type item = type.IsGenericType ? type.GetGenericArguments ()[0] : type.IsArray ? type.GetElementType () : type;
 			if (typeof (Object).IsAssignableFrom (item))
 			{

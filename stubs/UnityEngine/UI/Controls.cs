@@ -19,10 +19,11 @@ namespace UnityEngine.UI
 	public class Slider : Selectable
 	{
 		float min, max = 1f, current;
+		public Events.UnityEvent onValueChanged = new Events.UnityEvent (); // called when the value changes, by the player or by code
 
 		public float minValue { get { return min; } set { min = value; this.value = current; } }
 		public float maxValue { get { return max; } set { max = value; this.value = current; } }
-		public float value { get { return current; } set { current = Mathf.Clamp (value, min, max); } }
+		public float value { get { return current; } set { float v = Mathf.Clamp (value, min, max); if (v == current) return; current = v; onValueChanged.Invoke (); } }
 	}
 
 	public class Dropdown : Selectable
