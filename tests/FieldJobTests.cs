@@ -94,7 +94,7 @@ public class FieldJobTests : GameTest {
 
 		dataSet.ChangeScene ("BoarField");
 		Host.Run (0.06f);
-		dataSet.ui.playUI.SendMessage ("GoHomeMagic");
+		Click ("playUI/TopLeft/FieldMenu/button_home");
 		Host.Run (6f);
 		Assert.Equal ("WitchHouse", SceneManager.GetActiveScene ().name);
 	}

@@ -56,6 +56,12 @@ public abstract class GameTest : IDisposable {
 		return el;
 	}
 
+	// A click on the button at path (a ButtonBasic), once its Start has run and the last click's wait is over.
+	protected static void Click (string path) {
+		Host.Run (0.25f);
+		GameObject.Find (path).GetComponent<ButtonBasic> ().DoAction ();
+	}
+
 	// A tap on the field's floor at that point, and the time to walk there.
 	protected static void WalkTo (Vector3 point) {
 		GameObject floor = new GameObject ("floor");
