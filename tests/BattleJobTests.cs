@@ -25,6 +25,27 @@ public class BattleJobTests : GameTest {
 			.Select (b => b.GetComponent<ButtonBasic> ()).First (b => b.stringMessage == act).DoAction ();
 	}
 
+	// a level 3 fire circle in the first preset, and the magic tutorials seen
+	static void MagicReady (DataSet d) {
+		d.sp[0] = 10;
+		d.magicSlot[0] = "m#innc3fire,,";
+		d.switchList[7] = d.switchList[8] = d.switchList[9] = d.switchList[10] = true;
+	}
+
+	// the magic button, then the first preset dragged onto the center of the magic panel
+	static Transform ChoosePreset () {
+		Press ("magic");
+		RunUntil (() => GameObject.Find ("magicSelectionPanel"));
+		Host.Run (0.3f);
+		Transform panel = GameObject.Find ("magicSelectionPanel/magicSelectionPanel_sub").transform;
+		panel.Find ("button_magicSlot_0").GetComponent<MagicListButton> ().GetTouched ();
+		Host.SetMouse (Vector3.zero, true);
+		Host.Frame ();
+		Host.SetMouse (Vector3.zero, false);
+		Host.Frame ();
+		return panel;
+	}
+
 	static bool Shown (string text) {
 		return Host.Objects.Select (g => g.GetComponent<Text> ()).Any (t => t && t.text == text);
 	}
@@ -64,21 +85,9 @@ public class BattleJobTests : GameTest {
 
 	[Fact]
 	public void MagicChosenInThePanelHitsTheEnemy () {
-		BattleSystem bs = PlayerTurn (d => {
-			d.sp[0] = 10;
-			d.magicSlot[0] = "m#innc3fire,,";
-			d.switchList[7] = d.switchList[8] = d.switchList[9] = d.switchList[10] = true;	// the tutorials were seen
-		});
+		BattleSystem bs = PlayerTurn (MagicReady);
 		BattleInfo boar = bs.battleInfo[1];
-		Press ("magic");
-		RunUntil (() => GameObject.Find ("magicSelectionPanel"));
-		Host.Run (0.3f);
-		Transform panel = GameObject.Find ("magicSelectionPanel/magicSelectionPanel_sub").transform;
-		panel.Find ("button_magicSlot_0").GetComponent<MagicListButton> ().GetTouched ();	// the preset dragged onto the center
-		Host.SetMouse (Vector3.zero, true);
-		Host.Frame ();
-		Host.SetMouse (Vector3.zero, false);
-		Host.Frame ();
+		Transform panel = ChoosePreset ();
 		Assert.Equal ("Fire Circle", panel.Find ("centerText_0").GetComponent<Text> ().text);
 		panel.Find ("button_use").GetComponent<ButtonBasic> ().DoAction ();
 		RunUntil (() => boar.hp < 60L);
@@ -86,6 +95,30 @@ public class BattleJobTests : GameTest {
 		Assert.Equal (60L - damage, boar.hp);
 		Assert.True (Shown (damage.ToString ()));
 		Assert.Equal (100L - 4L * 3L * 3L, bs.dataSet.mp[0]);
+	}
+
+	[Fact]
+	public void OfTwoBoarsTheTappedOneTakesTheMagic () {
+		EventLoader el = BuildBattle ("event_31", "boar_0", d => {
+			d.maxHp[0] = d.hp[0] = d.maxMp[0] = d.mp[0] = 100;
+			d.agt[0] = 20;
+			MagicReady (d);
+		});
+		GameObject second = Object.Instantiate (Resources.Load ("Enemy/boar") as GameObject, new Vector3 (4f, 0f, 6f), Quaternion.identity);
+		second.name = "boar_b";	// the map's second boar
+		el.StartEventDirectly ();	// the boar meets the player
+		Host.Run (0.1f);
+		GameObject.Find ("questionPanel_battle/questionPanel_battle_sub/button_yes").GetComponent<ButtonBasic> ().DoAction ();
+		RunUntil (() => GameObject.Find ("attackController"));
+		Host.Run (0.5f);
+		ChoosePreset ().Find ("button_use").GetComponent<ButtonBasic> ().DoAction ();
+		RunUntil (() => Shown ("Choose which enemy to strike."));
+		Host.Raycast = (ray, mask) => new RaycastHit { collider = second.GetComponent<Collider> () };
+		Host.SetMouse (Vector3.zero, true);
+		Host.Frame ();
+		Host.SetMouse (Vector3.zero, false);
+		RunUntil (() => second.GetComponent<BattleInfo> ().hp < 60L);
+		Assert.Equal (60L, el.enemyObj.GetComponent<BattleInfo> ().hp);
 	}
 
 	[Fact]
@@ -137,7 +170,10 @@ public class BattleJobTests : GameTest {
 		BuildBattle ("event_3", "boar_0", d => { }).StartEventDirectly ();	// the boar meets the player
 		Host.Frame ();
 		DataSet dataSet = GameObject.Find ("SystemManager").GetComponent<DataSet> ();
-		Assert.Equal ("Boar", GameObject.Find ("questionPanel_battle").transform.Find ("questionPanel_battle_sub/enemyInfoPanel/enemyInfoPanel_sub/text_enemyName").GetComponent<Text> ().text);
+		Transform question = GameObject.Find ("questionPanel_battle/questionPanel_battle_sub").transform;
+		Assert.Equal ("Fight this enemy?", question.Find ("infoText").GetComponent<Text> ().text);
+		Assert.Equal ("Boar", question.Find ("enemyInfoPanel/enemyInfoPanel_sub/text_enemyName").GetComponent<Text> ().text);
+		Assert.Equal ("HP:60\nSTR:12\nSP:5\nAGT:8\nAttack DEF:2\nMagic DEF:1", question.Find ("enemyInfoPanel/enemyInfoPanel_sub/statInfoText").GetComponent<Text> ().text);	// boar_0 in Data/enemies
 		Assert.Equal (new [] { "boar_0" }, dataSet.enemyListForInfo);
 		dataSet.ui.MakePanel ("enemyListPanel");
 		Host.Run (0.1f);
@@ -145,6 +181,7 @@ public class BattleJobTests : GameTest {
 		Transform info = dataSet.ui.nowPanel.transform.Find ("enemyInfoPanel_sub");
 		Assert.Equal ("Boar", info.Find ("nameText").GetComponent<Text> ().text);
 		Assert.Contains (":60", info.Find ("statText1").GetComponent<Text> ().text);
+		Assert.Equal ("AGT:8\nAttack DEF:2\nMagic DEF:1", info.Find ("statText2").GetComponent<Text> ().text);
 	}
 
 	[Fact]

@@ -70,13 +70,13 @@ public class EventTests : GameTest {
 		Assert.Equal ("+ " + dataSet.GetInfoText (472).Replace ("#num", "1"), GameObject.Find ("newSimpleQuestPanel/newSimpleQuestPanel/clearText").GetComponent<Text> ().text);
 		Host.Run (6f);
 		Assert.False (dataSet.eo.eventOperating);
-		Assert.Equal (new [] { "1,quest270,DampWood,1" }, dataSet.simpleQuestList);
+		Assert.Equal (new [] { "1,quest312,DampWood,1" }, dataSet.simpleQuestList);
 
 		new GameObject ("questPoint").AddComponent<SimpleQuestChecker> ();
 		Host.Frame ();
 		GameObject.Find ("questPoint").SendMessage ("OnTriggerEnter", Checker (dataSet));
-		Assert.Equal (new [] { "1,questOK270,DampWood,1" }, dataSet.simpleQuestList);
+		Assert.Equal (new [] { "1,questOK312,DampWood,1" }, dataSet.simpleQuestList);
 		Assert.True (dataSet.switchList[21]);
-		Assert.Equal (dataSet.GetInfoText (493).Replace ("#num", "1") + "\n" + dataSet.GetStoryText_title (270), GameObject.Find ("endSimpleQuestBar/endSimpleQuestBar_sub/Text").GetComponent<Text> ().text);
+		Assert.Equal (dataSet.GetInfoText (493).Replace ("#num", "1") + "\n" + dataSet.GetStoryText_title (312), GameObject.Find ("endSimpleQuestBar/endSimpleQuestBar_sub/Text").GetComponent<Text> ().text);
 	}
 }

@@ -288,6 +288,8 @@ public class FieldJobTests : GameTest {
 		Assert.False (dataSet.switchList[211]);
 		Assert.Contains ("m#innc7normal+1", dataSet.magicList);
 		Assert.True (dataSet.switchList[303]);
+		Assert.Equal (1f, dataSet.ui.playUI.topRight.alpha);	// event_902 ended after its start hid the HUD
+		Assert.True (dataSet.ui.playUI.topRight.interactable);
 	}
 
 	[Fact]

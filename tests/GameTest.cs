@@ -53,7 +53,8 @@ public abstract class GameTest : IDisposable {
 		el.enemyObjID = enemy.Split ('_') [0];
 		Host.Frame ();
 		el.SendMessage ("OnTriggerStay", Checker (dataSet));
-		Host.Frame ();
+		Host.Frame ();	// its steps begin
+		Host.Frame ();	// what the first step opened starts
 		return el;
 	}
 

@@ -299,6 +299,7 @@ public class HomeJobTests : GameTest {
 		foreach (string name in new [] { "sportPoint_0,2", "sportPoint_1", "sportPoint_4", "sportPoint_5", "sportPoint_6,7" }) new GameObject (name);
 		new GameObject ("rabbitDoll").AddComponent<Animation> ();
 		dataSet.switchList[45] = dataSet.switchList[58] = dataSet.switchList[344] = true;
+		dataSet.switchList[110] = dataSet.switchList[393] = true;	// the story has reached event_77
 		dataSet.maxHp[0] = 100;
 		dataSet.str[0] = 50;
 		dataSet.agt[0] = 30;
@@ -328,7 +329,11 @@ public class HomeJobTests : GameTest {
 		Assert.Equal (2, dataSet.defenceLevel);
 		Assert.Null (GameObject.Find ("sportPanel"));
 		Assert.StartsWith ("Defence step 2 learned!", TextOf (Sub ("newDefencePanel"), "infoText"));
-		Assert.False (dataSet.switchList[271] || dataSet.eo.eventOperating);
+		Assert.False (dataSet.switchList[271]);
+		Assert.Equal (dataSet.GetTalkText (5001), TextOf (dataSet.ui.nowTalkPanel.transform, "talkWindow_sub/backBoard/talkText"));
+		Tap ();
+		Host.Run (0.5f);
+		Assert.False (dataSet.eo.eventOperating);
 	}
 
 	[Fact]
@@ -352,7 +357,7 @@ public class HomeJobTests : GameTest {
 		Assert.InRange (stats.Find ("stat_0").GetComponent<Slider> ().value, 290f / dataSet.limitHP, 300f / dataSet.limitHP);
 
 		stats.Find ("button_attack").GetComponent<ButtonBasic> ().DoAction ();
-		Assert.Equal ("Magic sword skill 2", TextOf (Sub ("magicInfoPanel"), "infoText"));
+		Assert.Equal ("Sword attack step 2", TextOf (Sub ("magicInfoPanel"), "infoText"));
 	}
 
 	[Fact]

@@ -104,13 +104,17 @@ public class TalkJobTests : GameTest {
 		Assert.Equal ("Chapter 2\n<  Story line 2  >", TextOf (GameObject.Find ("Canvas/TopUI/storyTitlePanel"), "storyTitlePanel/storyText"));
 		Assert.Null (GameObject.Find ("newQuestPanel"));
 		Host.Run (6.5f);
-		Assert.Equal (dataSet.GetStoryText_title (270), TextOf (GameObject.Find ("Canvas/NormalUI/newQuestPanel"), "newQuestPanel/clearText"));
-		Assert.Equal (new [] { "4,quest270" }, dataSet.questList);
+		Assert.Equal (dataSet.GetStoryText_title (311), TextOf (GameObject.Find ("Canvas/NormalUI/newQuestPanel"), "newQuestPanel/clearText"));
+		Assert.Equal (new [] { "4,quest311" }, dataSet.questList);
 		Host.Run (5.5f);
-		Assert.Equal (dataSet.GetStoryText_title (270), TextOf (GameObject.Find ("Canvas/NormalUI/clearQuestPanel"), "clearQuestPanel/clearText"));
-		Assert.Equal (new [] { "4,questOK270" }, dataSet.questList);
+		Assert.Equal (dataSet.GetStoryText_title (311), TextOf (GameObject.Find ("Canvas/NormalUI/clearQuestPanel"), "clearQuestPanel/clearText"));
+		Assert.Equal (new [] { "4,questOK311" }, dataSet.questList);
 		Host.Run (6f);
 		Assert.False (dataSet.eo.eventOperating);
+		dataSet.switchList[248] = true;	// the history's tutorial was seen
+		dataSet.ui.MakePanel ("historyPanel");
+		Host.Frame ();
+		Assert.Equal ("- Day 4 - \n[ A letter from the village ]\n\nThe chief of Shubet asks the witch for help.", TextOf (GameObject.Find ("historyPanel"), "historyPanel_sub/storyPanel/textPanel_1/Viewport/Content/infoText"));
 
 		GameObject npc = new GameObject ("boar");
 		dataSet.ui.MakeRedText (npc, 12);
@@ -207,7 +211,7 @@ public class TalkJobTests : GameTest {
 	}
 
 	[Fact]
-	public void MerchantQuestClearsOnItsSecondDeal () {
+	public void MerchantEventOpensTheShopWhoseSecondDealClearsTheQuestAndGoesOnWhenItCloses () {
 		DataSet dataSet = BuildField ();
 		dataSet.nowStoryLine = 3;
 		dataSet.gold = 100;
@@ -215,13 +219,13 @@ public class TalkJobTests : GameTest {
 		Host.Run (6f);
 		Assert.Equal (new [] { "3,quest310,darkMerchant,2" }, dataSet.simpleQuestList);
 
-		GameObject merchant = new GameObject ("darkMerchant");
-		MerchantInfo info = merchant.AddComponent<MerchantInfo> ();
+		MerchantInfo info = Meet (dataSet, 10).gameObject.AddComponent<MerchantInfo> ();	// the merchant's point in the map
 		info.merchantName = "darkMerchant";
 		info.itemList.Add ("potion_hp");
-		dataSet.eo.nowEventPoint = merchant;
-		dataSet.ui.MakePanel ("merchantPanel");
-		Host.Frame ();
+		Host.Run (1f);
+		Assert.Equal (dataSet.GetTalkText (5003), TextOf (dataSet.ui.nowTalkPanel, "talkWindow_sub/backBoard/talkText"));
+		Tap ();
+		Assert.Equal ("merchantPanel", dataSet.ui.nowPanel.name);
 		Click ("merchantPanel", "Scroll View/Viewport/Content/button_0/button_buy");
 		Click ("itemInfoPanel_merchant", "button_set");
 		Assert.False (dataSet.switchList[22]);
@@ -231,5 +235,13 @@ public class TalkJobTests : GameTest {
 		Assert.Equal (new [] { "3,questOK310,darkMerchant,2" }, dataSet.simpleQuestList);
 		Assert.True (dataSet.switchList[22]);
 		Assert.Equal ("Chapter 3 quest clear\n" + dataSet.GetStoryText_title (310), TextOf (GameObject.Find ("endSimpleQuestBar"), "endSimpleQuestBar_sub/Text"));
+
+		Click ("questionPanel", "button_ok");
+		Click ("merchantPanel", "button_close");
+		Host.Run (1f);
+		Assert.Empty (dataSet.ui.panelList);
+		Assert.Equal (dataSet.GetTalkText (5004), TextOf (dataSet.ui.nowTalkPanel, "talkWindow_sub/backBoard/talkText"));
+		Tap ();
+		Assert.False (dataSet.eo.eventOperating);
 	}
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.AI;
 using System.Linq;
+using System.Collections;
 
 public class EventOperator : MonoBehaviour {
 
@@ -22,6 +23,7 @@ public class EventOperator : MonoBehaviour {
 	float shakePower;
 	float shakeTime;
 	Vector3 shakeBase;
+	bool starting;
 
 	void Start () {
 		dataSet = GetComponent<DataSet> ();
@@ -60,6 +62,12 @@ public class EventOperator : MonoBehaviour {
 
 	// one step "Command:field:...:tag"
 	public void DoEvent (string s) {
+		// an event's first step waits for the next frame, once its start (EventLoader.StartEvent / StartEventDirectly) has returned
+		if (starting) {
+			starting = false;
+			StartCoroutine (BeginSteps (el, s));
+			return;
+		}
 		string[] e = s.Split (':');
 		switch (e [0]) {
 		case "CharacterTalk":
@@ -109,9 +117,15 @@ public class EventOperator : MonoBehaviour {
 			}
 			DoNextEvent ();
 			break;
+		// story line, then the story text that the history records for this day
 		case "ShowStoryLine":
 			dataSet.nowStoryLine = int.Parse (e [1]);
+			dataSet.storyList.Add (dataSet.days + "," + e [2]);
 			ui.ShowStoryLine ();
+			break;
+		// a panel whose closing goes on with the event (merchantPanel: MerchantPanel.CloseWindow)
+		case "MakePanel":
+			ui.MakePanel (e [1]);
 			break;
 		case "ShowNewQuest":
 			int[] nums = System.Array.ConvertAll (e [1].Split (','), int.Parse);
@@ -165,8 +179,20 @@ public class EventOperator : MonoBehaviour {
 
 	public void SetStarting () {
 		eventOperating = true;
+		starting = true;
 		if (el.cameraView > 0f) {
 			SetCameraView (el.cameraView);
+		}
+	}
+
+	// the event's point runs again, as another event may have ended in between
+	IEnumerator BeginSteps (EventLoader e, string s) {
+		yield return null;
+		if (e) {
+			el = e;
+			nowEventPoint = ui.nowEventPoint = e.gameObject;
+			eventOperating = true;
+			DoEvent (s);
 		}
 	}
 
