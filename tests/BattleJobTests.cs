@@ -45,6 +45,7 @@ public class BattleJobTests : GameTest {
 		Assert.Equal (hp + 3L, bs.dataSet.hp[0]);
 	}
 
+	// She runs to the boar (the battle started from its event point), pays the skill's HP and hits it.
 	[Fact]
 	public void SwordSkillCostsHpAndHitsTheEnemy () {
 		BattleSystem bs = PlayerTurn (d => d.str[0] = 30);

@@ -5,7 +5,7 @@ using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 25: a battle started by an event step, fought by the fighters BattleStart builds.
+// Job 25: a battle started when the player meets an enemy's event point, fought by the fighters BattleStart builds.
 public class BattleTests : GameTest {
 
 	// A field map with the player, and an enemy event (its boar spawned 6 m ahead); returns the event.
@@ -26,11 +26,16 @@ public class BattleTests : GameTest {
 		return el;
 	}
 
-	// The event goes on to its BattleStart step (as the battle question's "yes" does).
+	// The player meets the event point (as the game starts a battle) and says "yes" to the battle question if it asks.
 	internal static BattleSystem StartBattle (EventLoader el) {
-		el.eventStep = Array.FindIndex (el.eventList, s => s.StartsWith ("BattleStart")) - 1;
-		el.DoNextEvent ();
-		return GameObject.Find ("SystemManager").GetComponent<BattleSystem> ();
+		DataSet dataSet = GameObject.Find ("SystemManager").GetComponent<DataSet> ();
+		el.SendMessage ("OnTriggerStay", Checker (dataSet));
+		RunUntil (() => dataSet.bs.battleStart || GameObject.Find ("questionPanel_battle"));
+		if (!dataSet.bs.battleStart) {
+			Host.Run (0.5f);
+			GameObject.Find ("questionPanel_battle/questionPanel_battle_sub/button_yes").GetComponent<ButtonBasic> ().DoAction ();
+		}
+		return dataSet.bs;
 	}
 
 	// The player's turn: the action menu, its "attack" button, then "attack" in the attack list.

@@ -60,6 +60,8 @@ public class BattleInfo : MonoBehaviour {
 	void SetReadyToBattle () {
 		bs = GameObject.Find ("SystemManager").GetComponent<BattleSystem> ();
 		nav = GetComponent<NavMeshAgent> ();
+		//a member the event stopped (Player.StopMoving) sets out at her walking speed; EndActStep puts it back after each arrival
+		if (nav.speed == 0f) nav.speed = bs.dataSet.GetWalkSpeed ();
 		magicPoint = GetComponent<Obj_basic> ().magicPoint;
 		if (!attackPoint) {
 			attackPoint = magicPoint ? magicPoint : gameObject;
