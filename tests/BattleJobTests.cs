@@ -63,6 +63,34 @@ public class BattleJobTests : GameTest {
 		Assert.Equal ((60L - damage) / 60f, boar.myBar.transform.Find ("hpBar").GetComponent<Image> ().fillAmount, 3);
 	}
 
+	// The soul stone and magic sword 2 (at each hit) heal her: each heal shows on her bar and in DataSet, once.
+	[Fact]
+	public void HealsShowOnThePlayersBar () {
+		BattleSystem bs = PlayerTurn (d => {
+			d.hp[0] = 50;
+			d.soul = 10f;
+			d.magicSwordLevel = 2;
+			d.actPattern[0] = "controll,attack,magicSword,soulStone";
+		});
+		long hp = bs.dataSet.hp[0] + 10L;
+		Press ("soulStone");
+		RunUntil (() => bs.dataSet.soul == 0f);
+		Assert.Equal (new [] { hp, hp }, new [] { bs.dataSet.hp[0], bs.battleInfo[0].hp });
+		RunUntil (() => GameObject.Find ("attackController"));
+		Host.Run (0.5f);
+		Press ("magicSword");
+		RunUntil (() => GameObject.Find ("attackController") && GameObject.Find ("attackController").GetComponent<AttackController> ().magicSwordListPanel);
+		Host.Run (0.5f);
+		Press ("magicSword_2");
+		RunUntil (() => bs.magicSwordEffect_recover > 0 && GameObject.Find ("attackController"));
+		PressAttack ();
+		RunUntil (() => bs.dataSet.playerObj.GetComponent<Animator> ().state == "attack");
+		hp = bs.dataSet.hp[0] + (long)(bs.dataSet.GetSTR () * 0.1f) + 9L;
+		bs.AttackEffect ();	// the attack clip's event
+		Assert.Equal (new [] { hp, hp }, new [] { bs.dataSet.hp[0], bs.battleInfo[0].hp });
+		Assert.Equal (hp / 100f, bs.dataSet.ui.playUI.playUIParent.Find ("hpmpTextPanel/hpBar").GetComponent<Image> ().fillAmount, 3);
+	}
+
 	[Fact]
 	public void MagicChosenInThePanelHitsTheEnemy () {
 		BattleSystem bs = PlayerTurn (d => {

@@ -79,6 +79,9 @@ public class BattleTests : GameTest {
 		player.GetDamage (500L, 1);
 		Assert.True (player.tired && bs.playerDown);
 		Assert.True (dataSet.hp[0] <= 0L);
+		bs.SoulRecover ();	// the soul stone raises her from 0, once
+		Assert.Equal (new [] { 33L, 33L }, new [] { dataSet.hp[0], player.hp });
+		Assert.False (player.tired);
 	}
 
 	[Fact]

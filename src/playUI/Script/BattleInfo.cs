@@ -191,13 +191,16 @@ public class BattleInfo : MonoBehaviour {
 	}
 	public long RecoverHP (int num, float power) {
 		long p = (long)power;
+		//a knocked-out fighter heals from 0, as SoulRecover counts it
+		if (hp < 0L) {
+			hp = 0L;
+		}
 		if (hp + p > maxHp) {
 			p = maxHp - hp;
 		}
 		hp += p;
 		tired = hp <= 0L;
-		//the player's DataSet hp is BattleSystem's own bookkeeping when it heals her (SoulRecover); GetDamage brings it up to date
-		if (teamNum == 0 && dollID.Length == 0 && num != 0) {
+		if (teamNum == 0 && dollID.Length == 0) {
 			bs.dataSet.hp [num] = hp;
 		}
 		bs.SetHpBar (num);

@@ -1137,7 +1137,6 @@ public class BattleSystem : MonoBehaviour {
     if (dataSet.hp [0] < 0L) {
       dataSet.hp [0] = 0L;
     }
-    dataSet.hp [0] += p;
     if (dataSet.mp [0] < 0L) {
       dataSet.mp [0] = 0L;
     }
