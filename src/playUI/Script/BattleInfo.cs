@@ -60,6 +60,8 @@ public class BattleInfo : MonoBehaviour {
 	void SetReadyToBattle () {
 		bs = GameObject.Find ("SystemManager").GetComponent<BattleSystem> ();
 		nav = GetComponent<NavMeshAgent> ();
+		//a member the event stopped (Player.StopMoving) sets out at her walking speed; EndActStep puts it back after each arrival
+		if (nav.speed == 0f) nav.speed = bs.dataSet.GetWalkSpeed ();
 		magicPoint = GetComponent<Obj_basic> ().magicPoint;
 		if (!attackPoint) {
 			attackPoint = magicPoint ? magicPoint : gameObject;
@@ -189,13 +191,16 @@ public class BattleInfo : MonoBehaviour {
 	}
 	public long RecoverHP (int num, float power) {
 		long p = (long)power;
+		//a knocked-out fighter heals from 0, as SoulRecover counts it
+		if (hp < 0L) {
+			hp = 0L;
+		}
 		if (hp + p > maxHp) {
 			p = maxHp - hp;
 		}
 		hp += p;
 		tired = hp <= 0L;
-		//the player's DataSet hp is BattleSystem's own bookkeeping when it heals her (SoulRecover); GetDamage brings it up to date
-		if (teamNum == 0 && dollID.Length == 0 && num != 0) {
+		if (teamNum == 0 && dollID.Length == 0) {
 			bs.dataSet.hp [num] = hp;
 		}
 		bs.SetHpBar (num);
