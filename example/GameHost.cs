@@ -21,12 +21,13 @@ public static class GameHost {
 		return dataSet;
 	}
 
-	// What every scene holds: "Canvas" with its layers, and "mainCamera/camera".
+	// What every scene holds: "Canvas" (a screen's canvas: its centre at the screen's) with its layers, and "mainCamera/camera".
 	public static void BuildScene () {
 		GameObject camera = Child (new GameObject ("mainCamera"), "camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera> ();
 		GameObject canvas = new GameObject ("Canvas");
+		canvas.transform.position = new Vector3 (Screen.width / 2f, Screen.height / 2f, 0f);
 		foreach (string layer in new [] { "BackgroundUI", "NormalUI", "TopUI" }) {
 			Child (canvas, layer);
 		}

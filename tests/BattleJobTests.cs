@@ -75,9 +75,9 @@ public class BattleJobTests : GameTest {
 		Host.Run (0.3f);
 		Transform panel = GameObject.Find ("magicSelectionPanel/magicSelectionPanel_sub").transform;
 		panel.Find ("button_magicSlot_0").GetComponent<MagicListButton> ().GetTouched ();	// the preset dragged onto the center
-		Host.SetMouse (Vector3.zero, true);
+		Host.SetMouse (new Vector3 (640f, 376f, 0f), true);
 		Host.Frame ();
-		Host.SetMouse (Vector3.zero, false);
+		Host.SetMouse (new Vector3 (640f, 376f, 0f), false);
 		Host.Frame ();
 		Assert.Equal ("Fire Circle", panel.Find ("centerText_0").GetComponent<Text> ().text);
 		panel.Find ("button_use").GetComponent<ButtonBasic> ().DoAction ();

@@ -251,12 +251,17 @@ public class HomeJobTests : GameTest {
 		Assert.Equal (new [] { "potion_hp+2" }, dataSet.myItemList);
 	}
 
+	// A button touched, dragged to a point of the screen and let go there.
+	static void Drag (System.Action touch, Vector3 to) {
+		touch ();
+		Host.SetMouse (to, true);
+		Host.Frame ();
+		Host.SetMouse (to, false);
+		Host.Frame ();
+	}
+
 	static void DragToCenter (MagicBookListButton circle) {
-		circle.GetTouched ();
-		Host.SetMouse (new Vector3 (640f, 376f, 0f), true);
-		Host.Frame ();
-		Host.SetMouse (new Vector3 (640f, 376f, 0f), false);
-		Host.Frame ();
+		Drag (circle.GetTouched, new Vector3 (640f, 376f, 0f));
 	}
 
 	[Fact]
@@ -270,6 +275,9 @@ public class HomeJobTests : GameTest {
 		Assert.Equal ("No magic set in this slot.", TextOf (book, "centerText_2"));
 		List<GameObject> circles = Children (book.Find ("Circle/mask/center"));
 		Assert.Equal ("m#innc3fire", Assert.Single (circles).GetComponent<MagicBookListButton> ().myID);
+		Drag (circles[0].GetComponent<MagicBookListButton> ().GetTouched, new Vector3 (640f, 560f, 0f));	// let go away from the slot
+		Assert.Equal (",,", dataSet.magicSlot[0]);
+		Assert.Equal (book.Find ("Circle/mask/center"), circles[0].transform.parent);
 		DragToCenter (circles[0].GetComponent<MagicBookListButton> ());
 		Assert.Equal ("m#innc3fire,,", dataSet.magicSlot[0]);
 		Assert.Equal ("Fire Circle", TextOf (book, "centerText_0"));
@@ -309,9 +317,10 @@ public class HomeJobTests : GameTest {
 		Host.Run (0.3f);
 		Transform panel = Sub ("sportPanel");
 		SportPanel sport = panel.parent.GetComponent<SportPanel> ();
-		panel.Find ("sportListPanel/button_0").GetComponent<SportButton> ().GetTouched ();
-		Tap ();
-		Assert.Equal (new [] { 0, -1, -1, -1, -1 }, sport.slots);
+		Drag (panel.Find ("sportListPanel/button_0").GetComponent<SportButton> ().GetTouched, new Vector3 (1200f, 700f, 0f));	// far from the days
+		Assert.Equal (new [] { -1, -1, -1, -1, -1 }, sport.slots);
+		Drag (panel.Find ("sportListPanel/button_0").GetComponent<SportButton> ().GetTouched, panel.Find ("putPanel/slot_2").position + new Vector3 (20f, -20f, 0f));
+		Assert.Equal (new [] { -1, -1, 0, -1, -1 }, sport.slots);
 		Assert.Equal ("52(+2)", TextOf (panel, "statPanel_new/statText_3"));
 		Click (panel, "sportListPanel/button_start");
 		Assert.Equal ("Fill all five days first.", TextOf (Sub ("infoPanel"), "infoText"));

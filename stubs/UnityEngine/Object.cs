@@ -57,7 +57,6 @@ namespace UnityEngine
 			Transform s = src.transform, t = g.transform;
 			if (parent != null) t.SetParent (parent, false);
 			t.localPosition = s.localPosition; t.localRotation = s.localRotation; t.localScale = s.localScale;
-			((RectTransform)t).anchoredPosition = ((RectTransform)s).anchoredPosition;
 			((RectTransform)t).sizeDelta = ((RectTransform)s).sizeDelta;
 			map[src] = g; map[s] = t;
 			foreach (Component c in src.components)

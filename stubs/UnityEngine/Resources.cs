@@ -50,7 +50,8 @@ namespace UnityEngine
 		}
 
 		// One line a GameObject, two spaces of indent per level: name, then component type names,
-		// each optionally followed by field=value tokens for that component. A reference's value is a path inside
+		// each optionally followed by field=value tokens for that component (tokens before the first component set the
+		// transform's, e.g. anchoredPosition=x,y; a vector is x,y or x,y,z). A reference's value is a path inside
 		// the view (its own name for the top) or else a Resources path; a list's values are joined by ','.
 		static GameObject Prefab (string[] lines) => Template (() =>
 		{
@@ -132,8 +133,9 @@ namespace UnityEngine
 				if (f != null) f.SetValue (c, array ?? values); else p.SetValue (c, array ?? values);
 				return;
 			}
-			float[] rgba = type == typeof (Color) ? text.Split (',').Select (x => float.Parse (x, CultureInfo.InvariantCulture)).ToArray () : null;
-			object value = rgba != null ? new Color (rgba[0], rgba[1], rgba[2], rgba[3]) : type.IsEnum ? Enum.Parse (type, text) : Convert.ChangeType (text, type, CultureInfo.InvariantCulture);
+			float[] n = type == typeof (Color) || type == typeof (Vector2) || type == typeof (Vector3) ? text.Split (',').Select (x => float.Parse (x, CultureInfo.InvariantCulture)).ToArray () : null;
+			object value = type == typeof (Color) ? new Color (n[0], n[1], n[2], n[3]) : type == typeof (Vector2) ? new Vector2 (n[0], n[1])
+				: type == typeof (Vector3) ? new Vector3 (n[0], n[1], n.Length > 2 ? n[2] : 0f) : type.IsEnum ? Enum.Parse (type, text) : Convert.ChangeType (text, type, CultureInfo.InvariantCulture);
 			if (f != null) f.SetValue (c, value); else p.SetValue (c, value);
 		}
 	}

@@ -79,7 +79,12 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition;
+		// Its place within its parent (anchors and pivot at the parent's centre): the local position's x and y.
+		public Vector2 anchoredPosition
+		{
+			get { return new Vector2 (localPosition.x, localPosition.y); }
+			set { localPosition = new Vector3 (value.x, value.y, localPosition.z); }
+		}
 		public Vector2 sizeDelta;
 	}
 }
