@@ -152,19 +152,23 @@ public class FieldJobTests : GameTest {
 		Assert.True (dataSet.warped);
 	}
 
-	[Fact]
-	public void WorldMapMarksUnvisitedAreasFlagsTheMapAndScales () {
-		DataSet dataSet = BuildField ("BoarField");
+	[Theory]
+	[InlineData ("BoarField", "Boar Field")]
+	[InlineData ("DampWood", "Damp Wood")]
+	public void WorldMapMarksUnvisitedAreasFlagsTheMapAndScales (string mapName, string shown) {
+		DataSet dataSet = BuildField (mapName);
 		dataSet.areaList.Add ("WitchHouse");
 		GameObject.Find ("playUI/TopRight/fieldMenu_worldMap").GetComponent<ButtonBasic> ().DoAction ();
 		Host.Frame ();
 		GameObject map = GameObject.Find ("Canvas/NormalUI/mapPanel");
 		Transform image = map.transform.Find ("mapPanel_sub/contents/imageRect/mainImage");
-		Assert.Equal ("mapIcon", image.Find ("BoarField/button_BoarField").GetComponent<Image> ().sprite.name);
+		Assert.Equal ("mapIcon", image.Find (mapName + "/button_" + mapName).GetComponent<Image> ().sprite.name);
 		Assert.Equal ("mapIcon_red", image.Find ("CenterValley/button_CenterValley").GetComponent<Image> ().sprite.name);
-		Assert.Equal ("Boar Field", image.Find ("namePanel/space/space/nameText").GetComponent<Text> ().text);
+		Assert.Equal (shown, image.Find ("namePanel/space/space/nameText").GetComponent<Text> ().text);
+		Assert.Equal (image.Find (mapName).position, image.Find ("flag").position);
+		Assert.NotEqual (image.Find ("CenterValley").position, image.Find ("flag").position);
 		Transform list = map.transform.Find ("mapPanel_sub/areaList");
-		Assert.Equal (new [] { "Boar Field", "Witch's House" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
+		Assert.Equal (new [] { shown, "Witch's House" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
 
 		map.transform.Find ("mapPanel_sub/Slider").GetComponent<Slider> ().value = 1f;
 		map.GetComponent<WorldMap> ().SetScale ();
