@@ -46,6 +46,16 @@ public class BattleJobTests : GameTest {
 	}
 
 	[Fact]
+	public void FirstBattleSignsTheMagicButtonAndLocksTheOthers () {
+		BattleSystem bs = PlayerTurn (d => d.switchList[6] = false);
+		Transform menu = GameObject.Find ("attackController").transform;
+		Assert.Equal (menu.Find ("attackControllButton_1"), GameObject.Find ("signObj").transform.parent);
+		Assert.Equal ("magic", menu.Find ("attackControllButton_1").GetComponent<ButtonBasic> ().stringMessage);
+		Assert.Equal (new [] { false, true }, new [] { 0, 1 }.Select (i => menu.Find ("attackControllButton_" + i).GetComponent<Button> ().interactable));
+		Assert.True (bs.dataSet.switchList[6]);
+	}
+
+	[Fact]
 	public void SwordSkillCostsHpAndHitsTheEnemy () {
 		BattleSystem bs = PlayerTurn (d => d.str[0] = 30);
 		BattleInfo boar = bs.battleInfo[1];

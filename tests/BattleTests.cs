@@ -8,7 +8,7 @@ using Xunit;
 // Job 25: a battle started by an event step, fought by the fighters BattleStart builds.
 public class BattleTests : GameTest {
 
-	// A field map with the player, and an enemy event (its boar spawned 6 m ahead); returns the event.
+	// A field map with the player, and an enemy event (its enemy, Enemy/<kind of enemyID>, spawned 6 m ahead); returns the event.
 	internal static EventLoader BuildBattle (string eventName, string enemyID, Action<DataSet> setup, bool hideWeapon = false) {
 		DataSet dataSet = GameHost.BuildSystem ();
 		Host.Frame ();
@@ -20,7 +20,7 @@ public class BattleTests : GameTest {
 		EventLoader el = new GameObject ("enemyEvent").AddComponent<EventLoader> ();
 		el.transform.position = new Vector3 (0f, 0f, 6f);
 		el.eventName = "EventFiles/" + eventName;
-		el.enemyObjID = "boar";
+		el.enemyObjID = enemyID.Split ('_') [0];
 		el.enemyID = enemyID;
 		Host.Frame ();
 		return el;
@@ -119,12 +119,13 @@ public class BattleTests : GameTest {
 	}
 
 	[Fact]
-	public void DefeatOffersTheAutosave () {
+	public void DefeatByTheWolfOffersTheAutosave () {
 		EventLoader el = BuildBattle ("event_30", "wolf_0", d => {
 			d.maxHp[0] = d.hp[0] = 10;
 			d.agt[0] = 1;
 		});
 		BattleSystem bs = StartBattle (el);
+		Assert.Equal (new long[] { 90L, 3L, 2L }, new [] { bs.battleInfo[1].hp, bs.battleInfo[1].def_attack, bs.battleInfo[1].def_magic });	// Enemy/wolf with wolf_0's stats
 		RunUntil (() => GameObject.Find ("questionPanel_multi"));
 		Host.Frame ();
 		Assert.False (bs.battleStart);

@@ -315,6 +315,39 @@ public class FieldJobTests : GameTest {
 	}
 
 	[Fact]
+	public void RidingDollFromTheListCarriesThePlayerUntilSheGetsOff () {
+		DataSet dataSet = BuildField ("BoarField", (d, s) => d.dollList.Add ("boar+1"));
+		Player player = dataSet.playerObj.GetComponent<Player> ();
+		GameObject.Find ("playUI/TopLeft/button_fieldMenu").GetComponent<ButtonBasic> ().DoAction ();
+		dataSet.ui.MakePanel ("dollListPanel");	// the field menu's doll button (not in playUI yet)
+		Host.Run (0.3f);
+		GameObject.Find ("button_doll_0").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.3f);
+		long mp = dataSet.mp[0];
+		GameObject.Find ("dollInfoPanel/dollInfoPanel_sub/button_use").GetComponent<ButtonBasic> ().DoAction ();
+		Assert.Equal (mp - (long)(50 * (20f * 0.01f)), dataSet.mp[0]);	// the boar's 20% of the max MP, as the game rounds it
+		Host.Frame ();
+		Transform boar = dataSet.playerObj.transform.Find ("boar");
+		Assert.True (dataSet.ridingMode && boar.GetComponent<DollBasic> ());
+		Assert.Equal (boar.GetComponent<DollBasic> ().ridingPoint.position, dataSet.playerObj.transform.Find ("Bip003").position);
+		Assert.Empty (dataSet.ui.panelList);
+
+		Host.Run (0.3f);
+		GameObject.Find ("playUI/TopLeft/button_fieldMenu").GetComponent<ButtonBasic> ().DoAction ();
+		dataSet.ui.MakePanel ("dollListPanel");
+		Host.Run (0.3f);
+		GameObject.Find ("button_doll_0").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.3f);
+		Transform use = GameObject.Find ("dollInfoPanel/dollInfoPanel_sub/button_use").transform;
+		Assert.Equal ("Get off", use.Find ("Text").GetComponent<Text> ().text);
+		use.GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.5f);
+		Assert.Null (dataSet.playerObj.transform.Find ("boar"));
+		Assert.False (dataSet.ridingMode);
+		Assert.Equal ("", dataSet.ridingDollName);
+	}
+
+	[Fact]
 	public void HomeDollsAndAnimationHelpersPlayWhatTheyAreSet () {
 		DataSet dataSet = GameHost.BuildSystem ();
 		Host.Frame ();
