@@ -228,6 +228,10 @@ public class HomeJobTests : GameTest {
 		Transform panel = Sub ("potPanel");
 		Assert.StartsWith ("< HP Potion >", TextOf (panel, "Scroll View/Viewport/Content/infoText"));
 		Assert.Equal ("2/1", TextOf (panel, "IGpanel/itemCount_0"));
+		Click (panel, "IGpanel/needItemImage_0");	// the ingredient's picture
+		Assert.Equal ("Cloth", TextOf (Sub ("itemInfoPanel_small"), "nameText"));
+		Click (Sub ("itemInfoPanel_small"), "button_close");
+		Assert.Null (GameObject.Find ("itemInfoPanel_small"));
 
 		Click (panel, "button_magic");
 		Transform circle = Children (panel.Find ("itemListPanel/Viewport/Content"))[0].transform;
@@ -297,6 +301,11 @@ public class HomeJobTests : GameTest {
 		Click (book, "button_clear");
 		Assert.Equal (",,", dataSet.magicSlot[0]);
 		Assert.Equal ("Slot 1 cleared.", TextOf (Sub ("infoTextBox"), "Text"));
+
+		Click (book, "button_question");	// the magic guide, closed by its own button
+		Click (Sub ("tutoWindow_magicGuide"), "button_close");
+		Assert.Null (GameObject.Find ("tutoWindow_magicGuide"));
+		Assert.Equal ("magicBookPanel", dataSet.ui.nowPanel.name);
 	}
 
 	[Fact]
@@ -308,11 +317,13 @@ public class HomeJobTests : GameTest {
 		new GameObject ("rabbitDoll").AddComponent<Animation> ();
 		dataSet.switchList[45] = dataSet.switchList[58] = dataSet.switchList[344] = true;
 		dataSet.maxHp[0] = 100;
+		dataSet.maxMp[0] = 50;
+		dataSet.sp[0] = 10;
 		dataSet.str[0] = 50;
 		dataSet.agt[0] = 30;
 		dataSet.def[0] = 20;
 		dataSet.sportTimes = 1;
-		new [] { 0, 1, 2, 3, 0 }.CopyTo (dataSet.sportSetting, 0);
+		new [] { 0, 4, 5, 3, 0 }.CopyTo (dataSet.sportSetting, 0);
 		dataSet.ui.MakePanel ("sportPanel");
 		Host.Run (0.3f);
 		Transform panel = Sub ("sportPanel");
@@ -327,12 +338,13 @@ public class HomeJobTests : GameTest {
 		Click (Sub ("infoPanel"), "button_close");
 
 		Click (panel, "presetPanel/button_preset_0");
-		Assert.Equal (new [] { 0, 1, 2, 3, 0 }, sport.slots);
+		Assert.Equal (new [] { 0, 4, 5, 3, 0 }, sport.slots);
 		Click (panel, "sportListPanel/button_start");
 		Assert.Equal (0, dataSet.sportTimes);
 		Host.Run (30f);
-		Assert.Equal (new long[] { 104, 55, 32, 22 }, new [] { dataSet.maxHp[0], dataSet.str[0], dataSet.agt[0], dataSet.def[0] });
-		Assert.Equal (104, dataSet.hp[0]);
+		// push-ups, study (book and glasses), cooking (spoon, book, glasses), fencing, push-ups
+		Assert.Equal (new long[] { 101, 55, 11, 54, 31, 22 }, new [] { dataSet.maxHp[0], dataSet.maxMp[0], dataSet.sp[0], dataSet.str[0], dataSet.agt[0], dataSet.def[0] });
+		Assert.Equal (101, dataSet.hp[0]);
 		Assert.Equal (5, dataSet.days);
 		Assert.Equal (2, dataSet.defenceLevel);
 		Assert.Null (GameObject.Find ("sportPanel"));
