@@ -38,10 +38,10 @@ public class BattleJobTests : GameTest {
 		RunUntil (() => GameObject.Find ("magicSelectionPanel"));
 		Host.Run (0.3f);
 		Transform panel = GameObject.Find ("magicSelectionPanel/magicSelectionPanel_sub").transform;
-		panel.Find ("button_magicSlot_0").GetComponent<MagicListButton> ().GetTouched ();
-		Host.SetMouse (Vector3.zero, true);
+		panel.Find ("button_magicSlot_0").GetComponent<MagicListButton> ().GetTouched ();	// the preset dragged onto the center
+		Host.SetMouse (new Vector3 (640f, 376f, 0f), true);
 		Host.Frame ();
-		Host.SetMouse (Vector3.zero, false);
+		Host.SetMouse (new Vector3 (640f, 376f, 0f), false);
 		Host.Frame ();
 		return panel;
 	}
@@ -67,6 +67,16 @@ public class BattleJobTests : GameTest {
 	}
 
 	// She runs to the boar (the battle started from its event point), pays the skill's HP and hits it.
+	[Fact]
+	public void FirstBattleSignsTheMagicButtonAndLocksTheOthers () {
+		BattleSystem bs = PlayerTurn (d => d.switchList[6] = false);
+		Transform menu = GameObject.Find ("attackController").transform;
+		Assert.Equal (menu.Find ("attackControllButton_1"), GameObject.Find ("signObj").transform.parent);
+		Assert.Equal ("magic", menu.Find ("attackControllButton_1").GetComponent<ButtonBasic> ().stringMessage);
+		Assert.Equal (new [] { false, true }, new [] { 0, 1 }.Select (i => menu.Find ("attackControllButton_" + i).GetComponent<Button> ().interactable));
+		Assert.True (bs.dataSet.switchList[6]);
+	}
+
 	[Fact]
 	public void SwordSkillCostsHpAndHitsTheEnemy () {
 		BattleSystem bs = PlayerTurn (d => d.str[0] = 30);

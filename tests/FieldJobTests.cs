@@ -147,19 +147,23 @@ public class FieldJobTests : GameTest {
 		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
 	}
 
-	[Fact]
-	public void WorldMapMarksUnvisitedAreasFlagsTheMapAndScales () {
-		DataSet dataSet = BuildField ("BoarField");
+	[Theory]
+	[InlineData ("BoarField", "Boar Field")]
+	[InlineData ("DampWood", "Damp Wood")]
+	public void WorldMapMarksUnvisitedAreasFlagsTheMapAndScales (string mapName, string shown) {
+		DataSet dataSet = BuildField (mapName);
 		dataSet.areaList.Add ("WitchHouse");
 		GameObject.Find ("playUI/TopRight/fieldMenu_worldMap").GetComponent<ButtonBasic> ().DoAction ();
 		Host.Frame ();
 		GameObject map = GameObject.Find ("Canvas/NormalUI/mapPanel");
 		Transform image = map.transform.Find ("mapPanel_sub/contents/imageRect/mainImage");
-		Assert.Equal ("mapIcon", image.Find ("BoarField/button_BoarField").GetComponent<Image> ().sprite.name);
+		Assert.Equal ("mapIcon", image.Find (mapName + "/button_" + mapName).GetComponent<Image> ().sprite.name);
 		Assert.Equal ("mapIcon_red", image.Find ("CenterValley/button_CenterValley").GetComponent<Image> ().sprite.name);
-		Assert.Equal ("Boar Field", image.Find ("namePanel/space/space/nameText").GetComponent<Text> ().text);
+		Assert.Equal (shown, image.Find ("namePanel/space/space/nameText").GetComponent<Text> ().text);
+		Assert.Equal (image.Find (mapName).position, image.Find ("flag").position);
+		Assert.NotEqual (image.Find ("CenterValley").position, image.Find ("flag").position);
 		Transform list = map.transform.Find ("mapPanel_sub/areaList");
-		Assert.Equal (new [] { "Boar Field", "Witch's House" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
+		Assert.Equal (new [] { shown, "Witch's House" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
 
 		map.transform.Find ("mapPanel_sub/Slider").GetComponent<Slider> ().value = 1f;
 		map.GetComponent<WorldMap> ().SetScale ();
@@ -305,6 +309,39 @@ public class FieldJobTests : GameTest {
 		GameObject philia = GameObject.Find ("philia");
 		Assert.Contains (philia.transform.position, new [] { 0, 1, 2, 3 }.Select (i => GameObject.Find ("philiaPoint_" + i).transform.position));
 		Assert.Null (GameObject.Find ("philiaMaker"));
+	}
+
+	[Fact]
+	public void RidingDollFromTheListCarriesThePlayerUntilSheGetsOff () {
+		DataSet dataSet = BuildField ("BoarField", (d, s) => d.dollList.Add ("boar+1"));
+		Player player = dataSet.playerObj.GetComponent<Player> ();
+		GameObject.Find ("playUI/TopLeft/button_fieldMenu").GetComponent<ButtonBasic> ().DoAction ();
+		dataSet.ui.MakePanel ("dollListPanel");	// the field menu's doll button (not in playUI yet)
+		Host.Run (0.3f);
+		GameObject.Find ("button_doll_0").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.3f);
+		long mp = dataSet.mp[0];
+		GameObject.Find ("dollInfoPanel/dollInfoPanel_sub/button_use").GetComponent<ButtonBasic> ().DoAction ();
+		Assert.Equal (mp - (long)(50 * (20f * 0.01f)), dataSet.mp[0]);	// the boar's 20% of the max MP, as the game rounds it
+		Host.Frame ();
+		Transform boar = dataSet.playerObj.transform.Find ("boar");
+		Assert.True (dataSet.ridingMode && boar.GetComponent<DollBasic> ());
+		Assert.Equal (boar.GetComponent<DollBasic> ().ridingPoint.position, dataSet.playerObj.transform.Find ("Bip003").position);
+		Assert.Empty (dataSet.ui.panelList);
+
+		Host.Run (0.3f);
+		GameObject.Find ("playUI/TopLeft/button_fieldMenu").GetComponent<ButtonBasic> ().DoAction ();
+		dataSet.ui.MakePanel ("dollListPanel");
+		Host.Run (0.3f);
+		GameObject.Find ("button_doll_0").GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.3f);
+		Transform use = GameObject.Find ("dollInfoPanel/dollInfoPanel_sub/button_use").transform;
+		Assert.Equal ("Get off", use.Find ("Text").GetComponent<Text> ().text);
+		use.GetComponent<ButtonBasic> ().DoAction ();
+		Host.Run (0.5f);
+		Assert.Null (dataSet.playerObj.transform.Find ("boar"));
+		Assert.False (dataSet.ridingMode);
+		Assert.Equal ("", dataSet.ridingDollName);
 	}
 
 	[Fact]

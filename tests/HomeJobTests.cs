@@ -233,6 +233,10 @@ public class HomeJobTests : GameTest {
 		Transform panel = Sub ("potPanel");
 		Assert.StartsWith ("< HP Potion >", TextOf (panel, "Scroll View/Viewport/Content/infoText"));
 		Assert.Equal ("2/1", TextOf (panel, "IGpanel/itemCount_0"));
+		Click (panel, "IGpanel/needItemImage_0");	// the ingredient's picture
+		Assert.Equal ("Cloth", TextOf (Sub ("itemInfoPanel_small"), "nameText"));
+		Click (Sub ("itemInfoPanel_small"), "button_close");
+		Assert.Null (GameObject.Find ("itemInfoPanel_small"));
 
 		Click (panel, "button_magic");
 		Transform circle = Children (panel.Find ("itemListPanel/Viewport/Content"))[0].transform;
@@ -256,12 +260,17 @@ public class HomeJobTests : GameTest {
 		Assert.Equal (new [] { "potion_hp+2" }, dataSet.myItemList);
 	}
 
+	// A button touched, dragged to a point of the screen and let go there.
+	static void Drag (System.Action touch, Vector3 to) {
+		touch ();
+		Host.SetMouse (to, true);
+		Host.Frame ();
+		Host.SetMouse (to, false);
+		Host.Frame ();
+	}
+
 	static void DragToCenter (MagicBookListButton circle) {
-		circle.GetTouched ();
-		Host.SetMouse (new Vector3 (640f, 376f, 0f), true);
-		Host.Frame ();
-		Host.SetMouse (new Vector3 (640f, 376f, 0f), false);
-		Host.Frame ();
+		Drag (circle.GetTouched, new Vector3 (640f, 376f, 0f));
 	}
 
 	[Fact]
@@ -275,6 +284,9 @@ public class HomeJobTests : GameTest {
 		Assert.Equal ("No magic set in this slot.", TextOf (book, "centerText_2"));
 		List<GameObject> circles = Children (book.Find ("Circle/mask/center"));
 		Assert.Equal ("m#innc3fire", Assert.Single (circles).GetComponent<MagicBookListButton> ().myID);
+		Drag (circles[0].GetComponent<MagicBookListButton> ().GetTouched, new Vector3 (640f, 560f, 0f));	// let go away from the slot
+		Assert.Equal (",,", dataSet.magicSlot[0]);
+		Assert.Equal (book.Find ("Circle/mask/center"), circles[0].transform.parent);
 		DragToCenter (circles[0].GetComponent<MagicBookListButton> ());
 		Assert.Equal ("m#innc3fire,,", dataSet.magicSlot[0]);
 		Assert.Equal ("Fire Circle", TextOf (book, "centerText_0"));
@@ -294,6 +306,11 @@ public class HomeJobTests : GameTest {
 		Click (book, "button_clear");
 		Assert.Equal (",,", dataSet.magicSlot[0]);
 		Assert.Equal ("Slot 1 cleared.", TextOf (Sub ("infoTextBox"), "Text"));
+
+		Click (book, "button_question");	// the magic guide, closed by its own button
+		Click (Sub ("tutoWindow_magicGuide"), "button_close");
+		Assert.Null (GameObject.Find ("tutoWindow_magicGuide"));
+		Assert.Equal ("magicBookPanel", dataSet.ui.nowPanel.name);
 	}
 
 	[Fact]
@@ -306,30 +323,34 @@ public class HomeJobTests : GameTest {
 		dataSet.switchList[45] = dataSet.switchList[58] = dataSet.switchList[344] = true;
 		dataSet.switchList[110] = dataSet.switchList[393] = true;	// the story has reached event_77
 		dataSet.maxHp[0] = 100;
+		dataSet.maxMp[0] = 50;
+		dataSet.sp[0] = 10;
 		dataSet.str[0] = 50;
 		dataSet.agt[0] = 30;
 		dataSet.def[0] = 20;
 		dataSet.sportTimes = 1;
-		new [] { 0, 1, 2, 3, 0 }.CopyTo (dataSet.sportSetting, 0);
+		new [] { 0, 4, 5, 3, 0 }.CopyTo (dataSet.sportSetting, 0);
 		dataSet.ui.MakePanel ("sportPanel");
 		Host.Run (0.3f);
 		Transform panel = Sub ("sportPanel");
 		SportPanel sport = panel.parent.GetComponent<SportPanel> ();
-		panel.Find ("sportListPanel/button_0").GetComponent<SportButton> ().GetTouched ();
-		Tap ();
-		Assert.Equal (new [] { 0, -1, -1, -1, -1 }, sport.slots);
+		Drag (panel.Find ("sportListPanel/button_0").GetComponent<SportButton> ().GetTouched, new Vector3 (1200f, 700f, 0f));	// far from the days
+		Assert.Equal (new [] { -1, -1, -1, -1, -1 }, sport.slots);
+		Drag (panel.Find ("sportListPanel/button_0").GetComponent<SportButton> ().GetTouched, panel.Find ("putPanel/slot_2").position + new Vector3 (20f, -20f, 0f));
+		Assert.Equal (new [] { -1, -1, 0, -1, -1 }, sport.slots);
 		Assert.Equal ("52(+2)", TextOf (panel, "statPanel_new/statText_3"));
 		Click (panel, "sportListPanel/button_start");
 		Assert.Equal ("Fill all five days first.", TextOf (Sub ("infoPanel"), "infoText"));
 		Click (Sub ("infoPanel"), "button_close");
 
 		Click (panel, "presetPanel/button_preset_0");
-		Assert.Equal (new [] { 0, 1, 2, 3, 0 }, sport.slots);
+		Assert.Equal (new [] { 0, 4, 5, 3, 0 }, sport.slots);
 		Click (panel, "sportListPanel/button_start");
 		Assert.Equal (0, dataSet.sportTimes);
 		Host.Run (30f);
-		Assert.Equal (new long[] { 104, 55, 32, 22 }, new [] { dataSet.maxHp[0], dataSet.str[0], dataSet.agt[0], dataSet.def[0] });
-		Assert.Equal (104, dataSet.hp[0]);
+		// push-ups, study (book and glasses), cooking (spoon, book, glasses), fencing, push-ups
+		Assert.Equal (new long[] { 101, 55, 11, 54, 31, 22 }, new [] { dataSet.maxHp[0], dataSet.maxMp[0], dataSet.sp[0], dataSet.str[0], dataSet.agt[0], dataSet.def[0] });
+		Assert.Equal (101, dataSet.hp[0]);
 		Assert.Equal (5, dataSet.days);
 		Assert.Equal (2, dataSet.defenceLevel);
 		Assert.Null (GameObject.Find ("sportPanel"));
