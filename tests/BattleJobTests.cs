@@ -214,7 +214,10 @@ public class BattleJobTests : GameTest {
 		Assert.Equal ("Boar", question.Find ("enemyInfoPanel/enemyInfoPanel_sub/text_enemyName").GetComponent<Text> ().text);
 		Assert.Equal ("HP:60\nSTR:12\nSP:5\nAGT:8\nAttack DEF:2\nMagic DEF:1", question.Find ("enemyInfoPanel/enemyInfoPanel_sub/statInfoText").GetComponent<Text> ().text);	// boar_0 in Data/enemies
 		Assert.Equal (new [] { "boar_0" }, dataSet.enemyListForInfo);
-		dataSet.ui.MakePanel ("enemyListPanel");
+		Click ("questionPanel_battle/questionPanel_battle_sub/button_no");
+		Host.Run (1f);
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Click ("playUI/TopLeft/FieldMenu/button_enemy");
 		Host.Run (0.1f);
 		GameObject.Find ("button_enemy_0").GetComponent<ButtonBasic> ().DoAction ();
 		Transform info = dataSet.ui.nowPanel.transform.Find ("enemyInfoPanel_sub");

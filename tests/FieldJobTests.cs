@@ -147,13 +147,9 @@ public class FieldJobTests : GameTest {
 		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
 	}
 
-	[Theory]
-	[InlineData ("BoarField", "Boar Field")]
-	[InlineData ("DampWood", "Damp Wood")]
-	public void WorldMapMarksUnvisitedAreasFlagsTheMapAndScales (string mapName, string shown) {
-		DataSet dataSet = BuildField (mapName);
-		dataSet.areaList.Add ("WitchHouse");
-		GameObject.Find ("playUI/TopRight/fieldMenu_worldMap").GetComponent<ButtonBasic> ().DoAction ();
+	// the world map of the current map: its flag and name on the map's point; visited areas listed, the others red
+	static Transform WorldMap (string mapName, string shown) {
+		Click ("playUI/TopRight/fieldMenu_worldMap");
 		Host.Frame ();
 		GameObject map = GameObject.Find ("Canvas/NormalUI/mapPanel");
 		Transform image = map.transform.Find ("mapPanel_sub/contents/imageRect/mainImage");
@@ -162,13 +158,28 @@ public class FieldJobTests : GameTest {
 		Assert.Equal (shown, image.Find ("namePanel/space/space/nameText").GetComponent<Text> ().text);
 		Assert.Equal (image.Find (mapName).position, image.Find ("flag").position);
 		Assert.NotEqual (image.Find ("CenterValley").position, image.Find ("flag").position);
-		Transform list = map.transform.Find ("mapPanel_sub/areaList");
-		Assert.Equal (new [] { shown, "Witch's House" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
+		return map.transform;
+	}
 
-		map.transform.Find ("mapPanel_sub/Slider").GetComponent<Slider> ().value = 1f;
-		map.GetComponent<WorldMap> ().SetScale ();
-		Assert.Equal (new Vector3 (0.5f, 0.5f, 0.5f), image.Find ("flag").localScale);
-		Assert.Equal (new Vector2 (2158f, 1214f), map.transform.Find ("mapPanel_sub/contents").GetComponent<RectTransform> ().sizeDelta);
+	[Fact]
+	public void WorldMapMarksUnvisitedAreasFlagsTheMapAndScales () {
+		DataSet dataSet = BuildField ("BoarField");
+		Transform map = WorldMap ("BoarField", "Boar Field");
+		Transform list = map.Find ("mapPanel_sub/areaList");
+		Assert.Equal (new [] { "Boar Field" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
+		map.Find ("mapPanel_sub/Slider").GetComponent<Slider> ().value = 1f;
+		Assert.Equal (new Vector3 (0.5f, 0.5f, 0.5f), map.Find ("mapPanel_sub/contents/imageRect/mainImage/flag").localScale);
+		Assert.Equal (new Vector2 (2158f, 1214f), map.Find ("mapPanel_sub/contents").GetComponent<RectTransform> ().sizeDelta);
+		Click ("mapPanel/mapPanel_sub/button_close");
+
+		MapGate gate = new GameObject ("gate").AddComponent<MapGate> ();
+		gate.MapName = "DampWood";
+		Host.Run (0.5f);
+		gate.SendMessage ("OnTriggerEnter", Checker (dataSet));
+		Host.Run (1f);
+		map = WorldMap ("DampWood", "Damp Wood");
+		list = map.Find ("mapPanel_sub/areaList");
+		Assert.Equal (new [] { "Boar Field", "Damp Wood" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
 	}
 
 	[Fact]
@@ -315,8 +326,8 @@ public class FieldJobTests : GameTest {
 	public void RidingDollFromTheListCarriesThePlayerUntilSheGetsOff () {
 		DataSet dataSet = BuildField ("BoarField", (d, s) => d.dollList.Add ("boar+1"));
 		Player player = dataSet.playerObj.GetComponent<Player> ();
-		GameObject.Find ("playUI/TopLeft/button_fieldMenu").GetComponent<ButtonBasic> ().DoAction ();
-		dataSet.ui.MakePanel ("dollListPanel");	// the field menu's doll button (not in playUI yet)
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Click ("playUI/TopLeft/FieldMenu/button_doll");
 		Host.Run (0.3f);
 		GameObject.Find ("button_doll_0").GetComponent<ButtonBasic> ().DoAction ();
 		Host.Run (0.3f);
@@ -330,8 +341,8 @@ public class FieldJobTests : GameTest {
 		Assert.Empty (dataSet.ui.panelList);
 
 		Host.Run (0.3f);
-		GameObject.Find ("playUI/TopLeft/button_fieldMenu").GetComponent<ButtonBasic> ().DoAction ();
-		dataSet.ui.MakePanel ("dollListPanel");
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Click ("playUI/TopLeft/FieldMenu/button_doll");
 		Host.Run (0.3f);
 		GameObject.Find ("button_doll_0").GetComponent<ButtonBasic> ().DoAction ();
 		Host.Run (0.3f);
