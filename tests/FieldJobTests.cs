@@ -183,6 +183,37 @@ public class FieldJobTests : GameTest {
 	}
 
 	[Fact]
+	public void JoystickIsDraggedWhileTheFieldMenuIsOpenAndTheNextMapsHudStartsThere () {
+		PlayerPrefs.SetInt ("movingMode", 1);
+		DataSet dataSet = BuildField ("BoarField");
+		PlayController hud = dataSet.ui.playUI;
+		JoystickOption stick = hud.joystickCenter.GetComponent<JoystickOption> ();
+		stick.GetTouched ();
+		Assert.Equal (new Color (0, 0, 0, 0), stick.line.color);
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Host.Run (0.5f);
+		stick.GetTouched ();
+		Assert.Equal (new Color (1f, 0.3f, 0.3f, 1f), stick.line.color);
+		Host.SetMouse (new Vector3 (360, 180, 0), true);
+		Host.Frame ();
+		Assert.Equal (new Vector2 (300, 150), hud.joystickCenter.anchoredPosition);
+		Host.SetMouse (new Vector3 (360, 180, 0), false);
+		Host.Frame ();
+		Assert.Equal ("300,150", PlayerPrefs.GetString ("joystickPos"));
+		Assert.Equal (0f, stick.line.color.a);
+
+		Click ("playUI/TopLeft/button_fieldMenu");
+		MapGate gate = new GameObject ("gate").AddComponent<MapGate> ();
+		gate.MapName = "DampWood";
+		Host.Run (0.5f);
+		gate.SendMessage ("OnTriggerEnter", Checker (dataSet));
+		Host.Run (1f);
+		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
+		Assert.Equal (new Vector2 (300, 150), dataSet.ui.playUI.joystickCenter.anchoredPosition);
+		Assert.Equal (1f, dataSet.ui.playUI.joystickPanel.alpha);
+	}
+
+	[Fact]
 	public void MiniMapIsBuiltFromTheNavMeshAndToggled () {
 		DataSet dataSet = BuildField ("BoarField");
 		OutlineEffect outlines = GameObject.Find ("mainCamera/camera").AddComponent<OutlineEffect> ();

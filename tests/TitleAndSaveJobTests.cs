@@ -304,32 +304,4 @@ public class TitleAndSaveJobTests : GameTest {
 		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
 		Assert.Null (GameObject.Find ("SystemManager"));
 	}
-
-	[Fact]
-	public void JoystickIsDraggedWhileTheFieldMenuIsOpenAndTheNextHudStartsThere () {
-		DataSet dataSet = BuildUI ();
-		PlayerPrefs.SetInt ("movingMode", 1);
-		new GameObject ("playerObj");
-		dataSet.ui.SetPlayUI (); // the HUD as DataSet.SetScene lays it out
-		PlayController hud = dataSet.ui.playUI;
-		JoystickOption stick = hud.joystickCenter.GetComponent<JoystickOption> ();
-		Host.Frame ();
-		stick.GetTouched ();
-		Assert.Equal (new Color (0, 0, 0, 0), stick.line.color);
-		hud.fm.Open ();
-		Host.Run (0.5f);
-		stick.GetTouched ();
-		Assert.Equal (new Color (1f, 0.3f, 0.3f, 1f), stick.line.color);
-		Host.SetMouse (new Vector3 (360, 180, 0), true);
-		Host.Frame ();
-		Assert.Equal (new Vector2 (300, 150), hud.joystickCenter.anchoredPosition);
-		Host.SetMouse (new Vector3 (360, 180, 0), false);
-		Host.Frame ();
-		Assert.Equal ("300,150", PlayerPrefs.GetString ("joystickPos"));
-		Assert.Equal (0f, stick.line.color.a);
-
-		dataSet.ui.SetPlayUI ();
-		Assert.Equal (new Vector2 (300, 150), dataSet.ui.playUI.joystickCenter.anchoredPosition);
-		Assert.Equal (1f, dataSet.ui.playUI.joystickPanel.alpha);
-	}
 }
