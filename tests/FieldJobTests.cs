@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 8-14 and 46-51: the field scene, its menu and maps, and the map objects.
+// Jobs 8-11, 13, 14 and 46-51: the field scene, its menu and maps, and the map objects (the warp list, 12, opens at home).
 public class FieldJobTests : GameTest {
 
 	// A field map as its scene holds it: the running system; each loaded scene gets the Canvas, the camera,
@@ -85,6 +85,9 @@ public class FieldJobTests : GameTest {
 		Assert.Equal ("320", ui.transform.Find ("TopLeft/menuTitle/goldPanel/goldText").GetComponent<Text> ().text);
 		Assert.Equal ("50%", dataSet.ui.playUI.hisRateText.text);
 		Assert.Equal (0f, dataSet.ui.playUI.topRight.alpha);
+		dataSet.sportTimes = 2;
+		Click ("playUI/TopLeft/button_sportTime");
+		Assert.Equal (dataSet.GetInfoText (255).Replace ("#num", "2"), GameObject.Find ("Canvas/NormalUI/newContentTextPanel3/Panel/Text").GetComponent<Text> ().text);
 
 		dataSet.hp[0] = 20;
 		ui.transform.Find ("TopLeft/FieldMenu/button_tent").GetComponent<ButtonBasic> ().DoAction ();
@@ -124,27 +127,6 @@ public class FieldJobTests : GameTest {
 		Assert.Equal (12, dataSet.mp[0]);
 		Host.Frame ();
 		Assert.Equal ("Center Valley", dataSet.ui.mapNameText.text);
-	}
-
-	[Fact]
-	public void WarpListOffersTheVisitedMapsAndWarps () {
-		DataSet dataSet = BuildField ("BoarField");
-		dataSet.warpList.Add ("CenterValley");
-		dataSet.ui.MakePanel ("warpListPanel");
-		Host.Frame ();
-		Host.Frame ();
-		Assert.Equal (new [] { "CenterValley", "BoarField" }, dataSet.warpList);
-		GameObject button = GameObject.Find ("warpListPanel/warpListPanel_sub/warpList_0");
-		Assert.Equal ("Center Valley", button.transform.Find ("Text").GetComponent<Text> ().text);
-		Assert.Null (GameObject.Find ("warpListPanel/warpListPanel_sub/warpList_1"));
-
-		button.GetComponent<ButtonBasic> ().DoAction ();
-		Host.Run (0.5f);
-		Assert.Equal ("CenterValley", SceneManager.GetActiveScene ().name);
-		Assert.Empty (dataSet.ui.panelList);
-		Assert.Equal (180f, dataSet.playerObj.transform.rotation.eulerAngles.y, 3);
-		WalkTo (new Vector3 (4f, 0f, 3f));
-		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
 	}
 
 	[Theory]

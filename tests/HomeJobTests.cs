@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.AI;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 33-41: the home room and its panels (item box, crafting, merchant, magic book, dolls, training, status, tutorials).
+// Jobs 12, 33-41: the home room and its panels (item box, crafting, magic book, dolls, training, status, warp list, tutorials);
+// the merchant (36) opens from its map event (TalkJobTests).
 public class HomeJobTests : GameTest {
 
 	static Transform Sub (string panel) {
@@ -27,72 +28,9 @@ public class HomeJobTests : GameTest {
 		Host.Run (0.3f);
 	}
 
-	static DataSet BuildHome () {
-		DataSet dataSet = GameHost.BuildSystem ();
-		Host.Frame ();
-		for (int i = 1; i <= 4; i++) dataSet.switchList[i] = true;
-		HomeScene ();
-		Host.Run (0.5f);
-		return dataSet;
-	}
-
-	// The home scene: the player, the room's points, its objects and a doll, homeUI (HomeController) and the scene start.
-	static void HomeScene () {
-		if (!GameObject.Find ("Canvas")) {
-			Child (new GameObject ("mainCamera"), "camera").AddComponent<Camera> ();
-			GameObject layers = new GameObject ("Canvas");
-			foreach (string layer in new [] { "BackgroundUI", "NormalUI", "TopUI" }) Child (layers, layer);
-		}
-		GameObject playerObj = new GameObject ("playerObj");
-		playerObj.AddComponent<NavMeshAgent> ();
-		playerObj.AddComponent<Animator> ();
-		playerObj.AddComponent<CapsuleCollider> ();
-		playerObj.AddComponent<Obj_basic> ();
-		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
-		foreach (string part in new [] { "body", "hair" }) Child (playerObj, part);
-		Child (playerObj, "shadow").AddComponent<Projector> ();
-		GameObject bone = playerObj;
-		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) bone = Child (bone, b);
-		Player player = playerObj.AddComponent<Player> ();
-		player.hand = player.rightHand = bone.transform;
-		int x = 0;
-		foreach (string point in "makingPoint,makingPoint2,doorPoint,sleepPoint,centerPoint,diaryPoint,darkDoorPoint,bookPoint,boxPoint,underPoint,underStart,sign_door,potPoint,sign_box,magicBook,underPointTop,underStartPoint,diary,darkDoor,diaryCameraPoint,startPoint,ladderPoint_top,ladderPoint_floor,point_boar".Split (',')) {
-			new GameObject (point).transform.position = new Vector3 (x++, 0f, 2f);
-		}
-		foreach (string name in new [] { "box", "pillow" }) {
-			GameObject roomObject = new GameObject (name);
-			roomObject.tag = "roomObject";
-			roomObject.AddComponent<SphereCollider> ();
-		}
-		GameObject doll = new GameObject ("boar");
-		doll.tag = "doll";
-		doll.AddComponent<Animator> ();
-		doll.AddComponent<CapsuleCollider> ();
-		GameObject canvas = GameObject.Find ("Canvas");
-		canvas.AddComponent<SceneStarter> ().staticCamera = true;
-		GameObject home = Child (canvas, "homeUI");
-		home.AddComponent<CanvasGroup> ();
-		Child (Child (home, "soulStone"), "fillImage").AddComponent<Image> ().gameObject.AddComponent<SubSlider> ();
-		Child (home, "fullEffect").AddComponent<Image> ();
-		Child (home, "sportText").AddComponent<Text> ();
-		Child (home, "soulText").AddComponent<Text> ();
-		foreach (string bar in new [] { "hpBar", "mpBar" }) Child (home, bar).AddComponent<Image> ().gameObject.AddComponent<SubSlider> ();
-		home.AddComponent<HomeController> ().sportPercent = Child (home, "sportPercent").AddComponent<Image> ();
-	}
-
-	// A touch and release; the ray hits `hit` (room objects on their own layer, 13).
-	static void Tap (GameObject hit = null) {
-		Host.Raycast = (ray, mask) => hit && (mask == 1 << 13) == (hit.tag == "roomObject") ? new RaycastHit { collider = hit.GetComponent<Collider> () } : (RaycastHit?)null;
-		Host.SetMouse (new Vector3 (600f, 300f, 0f), true);
-		Host.Frame ();
-		Host.SetMouse (new Vector3 (600f, 300f, 0f), false);
-		Host.Frame ();
-	}
-
 	[Fact]
 	public void HomeRoomTapsWalkToTheBoxAndOpenItThenTheBedSleepsADayAway () {
 		DataSet dataSet = BuildHome ();
-		Host.SceneLoaded = scene => HomeScene ();
 		Assert.True (dataSet.nowHome);
 		GameObject playerObj = GameObject.Find ("playerObj");
 		Tap (GameObject.Find ("box"));
@@ -145,13 +83,13 @@ public class HomeJobTests : GameTest {
 	}
 
 	[Fact]
-	public void ItemBoxListsFiltersExplainsUsesItemsAndMarksQuickItems () {
-		DataSet dataSet = BuildUI ();
-		dataSet.nowHome = true;
+	public void ItemBoxFromTheFieldMenuListsFiltersExplainsUsesItemsAndMarksQuickItems () {
+		DataSet dataSet = BuildField ();
 		dataSet.myItemList.AddRange (new [] { "potion_hp+2", "wand_2", "cloth+3" });
 		dataSet.hp[0] = 20;
 		dataSet.maxHp[0] = 100;
-		dataSet.ui.MakePanel ("itemBoxPanel");
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Click ("playUI/TopLeft/FieldMenu/button_item");
 		Host.Frame ();
 		Transform box = Sub ("itemBoxPanel");
 		Transform content = box.Find ("itemListPanel/Viewport/Content");
@@ -168,6 +106,7 @@ public class HomeJobTests : GameTest {
 		Assert.Equal (0f, info.Find ("skillPanel").GetComponent<CanvasGroup> ().alpha);
 		Click (info, "button_use");
 		Assert.Equal (70, dataSet.hp[0]);
+		Assert.Equal (0.7f, GameObject.Find ("playUI/TopLeft/hpmpTextPanel/hpBar").GetComponent<Image> ().fillAmount);
 		Assert.Equal ("potion_hp+1", dataSet.myItemList[0]);
 		Assert.StartsWith ("< HP Potion >\nYou have 1.", TextOf (info, "Scroll View/Viewport/Content/infoText"));
 		Click (info, "button_fast");
@@ -176,63 +115,15 @@ public class HomeJobTests : GameTest {
 	}
 
 	[Fact]
-	public void MerchantBuysAndSellsForGold () {
-		DataSet dataSet = BuildUI ();
-		dataSet.gold = 100;
-		dataSet.myItemList.Add ("cloth+3");
-		GameObject merchant = new GameObject ("merchant");
-		merchant.AddComponent<MerchantInfo> ().itemList.AddRange (new [] { "potion_hp", "tent" });
-		dataSet.eo.nowEventPoint = merchant;
-		dataSet.ui.MakePanel ("merchantPanel");
-		Host.Frame ();
-		Transform list = Sub ("merchantPanel").Find ("Scroll View/Viewport/Content");
-		Assert.Equal ("< HP Potion >", TextOf (list, "button_0/titleText"));
-		Assert.Equal ("30", TextOf (list, "button_0/costText"));
-		Assert.Equal ("< Tent >", TextOf (list, "button_1/titleText"));
-
-		Click (list, "button_0/button_buy");
-		Transform pop = Sub ("itemInfoPanel_merchant");
-		Click (pop, "button_countUp2");
-		Assert.Equal ("Buy: 10", TextOf (pop, "countText"));
-		Click (pop, "button_set");
-		Assert.Equal ("Not enough gold.", TextOf (Sub ("infoTextBox"), "Text"));
-		Click (pop, "button_countDown2");
-		Click (pop, "button_countUp");
-		Assert.Equal ("60", TextOf (pop, "costText"));
-		Click (pop, "button_set");
-		Assert.Equal ("Buy for 60 gold?", TextOf (Sub ("questionPanel"), "infoText"));
-		Click (Sub ("questionPanel"), "button_ok");
-		Assert.Equal (40, dataSet.gold);
-		Assert.Equal (2, dataSet.CountItem ("potion_hp"));
-		Assert.Equal ("40", TextOf (Sub ("merchantPanel"), "goldText"));
-		Assert.Equal ("Owned: 2", TextOf (list, "button_0/countText"));
-
-		Click (Sub ("merchantPanel"), "button_sellList");
-		Assert.Equal ("3", TextOf (list, "button_0/costText"));
-		Click (list, "button_0/button_buy");
-		Click (Sub ("itemInfoPanel_merchant"), "button_set");
-		Click (Sub ("questionPanel"), "button_ok");
-		Assert.Equal (43, dataSet.gold);
-		Assert.Equal (2, dataSet.CountItem ("cloth"));
-	}
-
-	[Fact]
 	public void PotMakesMagicAndItemsFromTheIngredients () {
-		DataSet dataSet = BuildUI ();
-		dataSet.nowHome = true;
+		DataSet dataSet = BuildHome ();	// a new story: cloth x4, yellowDust x2 and the first recipes
 		dataSet.switchList[26] = true;
-		dataSet.makingList.AddRange (new [] { "potion_hp", "m#innc3fire" });
-		dataSet.myItemList.AddRange (new [] { "cloth+2", "yellowDust+4" });
-		GameObject pot = new GameObject ("potEffectBox");
-		Child (pot, "smog").AddComponent<ParticleSystem> ();
-		Child (pot, "particle").AddComponent<ParticleSystem> ();
-		new GameObject ("potCameraPoint");
-		new GameObject ("startPoint");
-		dataSet.ui.MakePanel ("potPanel");
-		Host.Frame ();
+		dataSet.AddItem ("yellowDust", 2);
+		Tap (GameObject.Find ("magicPot"));
+		Host.Run (4f);
 		Transform panel = Sub ("potPanel");
-		Assert.StartsWith ("< HP Potion >", TextOf (panel, "Scroll View/Viewport/Content/infoText"));
-		Assert.Equal ("2/1", TextOf (panel, "IGpanel/itemCount_0"));
+		Assert.StartsWith ("< Old Wand >", TextOf (panel, "Scroll View/Viewport/Content/infoText"));
+		Assert.Equal ("4/2", TextOf (panel, "IGpanel/itemCount_0"));
 		Click (panel, "IGpanel/needItemImage_0");	// the ingredient's picture
 		Assert.Equal ("Cloth", TextOf (Sub ("itemInfoPanel_small"), "nameText"));
 		Click (Sub ("itemInfoPanel_small"), "button_close");
@@ -252,12 +143,12 @@ public class HomeJobTests : GameTest {
 
 		Click (Sub ("getItemPanel"), "button_close");
 		Assert.Null (GameObject.Find ("getItemPanel"));
-		dataSet.ui.MakePanel ("potPanel");
+		Tap (GameObject.Find ("magicPot"));
 		panel = Sub ("potPanel");
 		Click (panel, "button_countUp");
 		Assert.Equal ("2/2", TextOf (panel, "IGpanel/itemCount_1"));
 		Click (panel, "button_make");
-		Assert.Equal (new [] { "potion_hp+2" }, dataSet.myItemList);
+		Assert.Equal (new [] { 3, 0, 0 }, new [] { dataSet.CountItem ("wand_1"), dataSet.CountItem ("cloth"), dataSet.CountItem ("yellowDust") });
 	}
 
 	// A button touched, dragged to a point of the screen and let go there.
@@ -275,11 +166,11 @@ public class HomeJobTests : GameTest {
 
 	[Fact]
 	public void MagicBookSetsCirclesIntoTheSlotsAndClearsThem () {
-		DataSet dataSet = BuildUI ();
+		DataSet dataSet = BuildHome ();
 		dataSet.sp[0] = 10;
 		dataSet.magicList.AddRange (new [] { "m#innc3fire+1", "m#midc3double+1" });
-		dataSet.ui.MakePanel ("magicBookPanel");
-		Host.Run (0.2f);
+		Tap (GameObject.Find ("magicBook"));
+		Host.Run (4f);
 		Transform book = Sub ("magicBookPanel");
 		Assert.Equal ("No magic set in this slot.", TextOf (book, "centerText_2"));
 		List<GameObject> circles = Children (book.Find ("Circle/mask/center"));
@@ -330,7 +221,7 @@ public class HomeJobTests : GameTest {
 		dataSet.def[0] = 20;
 		dataSet.sportTimes = 1;
 		new [] { 0, 4, 5, 3, 0 }.CopyTo (dataSet.sportSetting, 0);
-		dataSet.ui.MakePanel ("sportPanel");
+		HomeMenu ("button_schedule");
 		Host.Run (0.3f);
 		Transform panel = Sub ("sportPanel");
 		SportPanel sport = panel.parent.GetComponent<SportPanel> ();
@@ -371,14 +262,8 @@ public class HomeJobTests : GameTest {
 		dataSet.spEffect_weapon = 1.5f;
 		dataSet.weapon = "wand_2";
 		dataSet.pendant = "windPendant";
-		GameObject center = GameObject.Find ("centerPoint");
-		center.tag = "roomObject";
-		center.AddComponent<SphereCollider> ();
-		Tap (center);
-		Host.Run (4f);
-		Transform menu = Sub ("homeCharacterMenu");
-		Assert.Null (menu.Find ("button_warp"));
-		Click (menu, "button_stat");
+		HomeMenu ("button_stat");
+		Assert.Null (GameObject.Find ("homeCharacterMenu/homeCharacterMenu_sub/button_warp"));	// one map in the warp list
 		Host.Run (1f);
 		Transform stats = Sub ("statWindow").Find ("statPanel");
 		Assert.Equal ("300", TextOf (stats, "statText_0"));
@@ -396,15 +281,40 @@ public class HomeJobTests : GameTest {
 		Transform item = Sub ("itemInfoPanel_forStatWindow");
 		Assert.StartsWith ("< Wind Pendant >", TextOf (item, "Scroll View/Viewport/Content/infoText"));
 		Click (item, "button_close");
+		Click (stats, "button_showStyle");
+		Assert.Equal (dataSet.GetInfoText (186), TextOf (Sub ("infoPanel_sign"), "infoText"));
+		Click (Sub ("infoPanel_sign"), "button_close");
 		Assert.Equal ("statWindow", dataSet.ui.nowPanel.name);
 	}
 
 	[Fact]
+	public void WarpListFromTheHomeMenuOffersTheVisitedMapsAndWarps () {
+		DataSet dataSet = BuildHome ();
+		dataSet.warpList.AddRange (new [] { "CenterValley", "BoarField" });	// a new story's list holds the home
+		Host.SceneLoaded = scene => {
+			GameHost.BuildScene ();
+			GameHost.BuildField ();
+		};
+		HomeMenu ("button_warp");
+		Transform list = Sub ("warpListPanel");
+		Assert.Equal ("Center Valley", TextOf (list, "warpList_0/Text"));
+		Assert.Equal ("Boar Field", TextOf (list, "warpList_1/Text"));
+		Assert.Null (list.Find ("warpList_2"));
+
+		Click (list, "warpList_0");
+		Host.Run (0.5f);
+		Assert.Equal ("CenterValley", SceneManager.GetActiveScene ().name);
+		Assert.Empty (dataSet.ui.panelList);
+		Assert.Equal (180f, dataSet.playerObj.transform.rotation.eulerAngles.y, 3);
+		WalkTo (new Vector3 (4f, 0f, 3f));
+		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
+	}
+
+	[Fact]
 	public void TutorialListMarksTheSeenOnesAndOpensThem () {
-		DataSet dataSet = BuildUI ();
+		DataSet dataSet = BuildHome ();
 		dataSet.tutoWindowList.Add ("tutoWindow_item2");
-		dataSet.ui.MakePanel ("tutoWindowListPanel");
-		Host.Frame ();
+		HomeMenu ("button_tuto");
 		Transform list = Sub ("tutoWindowListPanel");
 		Assert.Equal ("1/ 21", TextOf (list, "countText"));
 		Assert.Equal ("tutoButton_blue", list.Find ("button_tutoWindow_item2").GetComponent<Image> ().sprite.name);

@@ -212,32 +212,59 @@ public class TalkJobTests : GameTest {
 	}
 
 	[Fact]
-	public void MerchantEventOpensTheShopWhoseSecondDealClearsTheQuestAndGoesOnWhenItCloses () {
+	public void MerchantEventOpensTheShopThatBuysAndSellsForGoldClearsTheQuestOnTheSecondDealAndGoesOnWhenItCloses () {
 		DataSet dataSet = BuildField ();
 		dataSet.nowStoryLine = 3;
 		dataSet.gold = 100;
+		dataSet.myItemList.Add ("cloth+3");
 		Meet (dataSet, 9);
 		Host.Run (6f);
 		Assert.Equal (new [] { "3,quest310,darkMerchant,2" }, dataSet.simpleQuestList);
 
 		MerchantInfo info = Meet (dataSet, 10).gameObject.AddComponent<MerchantInfo> ();	// the merchant's point in the map
 		info.merchantName = "darkMerchant";
-		info.itemList.Add ("potion_hp");
+		info.itemList.AddRange (new [] { "potion_hp", "tent" });
 		Host.Run (1f);
 		Assert.Equal (dataSet.GetTalkText (5003), TextOf (dataSet.ui.nowTalkPanel, "talkWindow_sub/backBoard/talkText"));
 		Tap ();
-		Assert.Equal ("merchantPanel", dataSet.ui.nowPanel.name);
+		GameObject shop = dataSet.ui.nowPanel;
+		Assert.Equal ("merchantPanel", shop.name);
+		Host.Frame ();
+		string list = "merchantPanel_sub/Scroll View/Viewport/Content/";
+		Assert.Equal ("< HP Potion >", TextOf (shop, list + "button_0/titleText"));
+		Assert.Equal ("30", TextOf (shop, list + "button_0/costText"));
+		Assert.Equal ("< Tent >", TextOf (shop, list + "button_1/titleText"));
+
 		Click ("merchantPanel", "Scroll View/Viewport/Content/button_0/button_buy");
+		GameObject pop = GameObject.Find ("itemInfoPanel_merchant");
+		Click ("itemInfoPanel_merchant", "button_countUp2");
+		Assert.Equal ("Buy: 10", TextOf (pop, "itemInfoPanel_merchant_sub/countText"));
 		Click ("itemInfoPanel_merchant", "button_set");
+		Assert.Equal ("Not enough gold.", TextOf (GameObject.Find ("infoTextBox"), "infoTextBox_sub/Text"));
 		Assert.False (dataSet.switchList[22]);
 		Assert.Null (GameObject.Find ("endSimpleQuestBar"));
-		Click ("questionPanel", "button_close");
+		Click ("itemInfoPanel_merchant", "button_countDown2");
+		Click ("itemInfoPanel_merchant", "button_countUp");
+		Assert.Equal ("60", TextOf (pop, "itemInfoPanel_merchant_sub/costText"));
 		Click ("itemInfoPanel_merchant", "button_set");
+		Assert.Equal ("Buy for 60 gold?", TextOf (GameObject.Find ("questionPanel"), "questionPanel_sub/infoText"));
 		Assert.Equal (new [] { "3,questOK310,darkMerchant,2" }, dataSet.simpleQuestList);
 		Assert.True (dataSet.switchList[22]);
 		Assert.Equal ("Chapter 3 quest clear\n" + dataSet.GetStoryText_title (310), TextOf (GameObject.Find ("endSimpleQuestBar"), "endSimpleQuestBar_sub/Text"));
-
 		Click ("questionPanel", "button_ok");
+		Assert.Equal (40, dataSet.gold);
+		Assert.Equal (2, dataSet.CountItem ("potion_hp"));
+		Assert.Equal ("40", TextOf (shop, "merchantPanel_sub/goldText"));
+		Assert.Equal ("Owned: 2", TextOf (shop, list + "button_0/countText"));
+
+		Click ("merchantPanel", "button_sellList");
+		Assert.Equal ("3", TextOf (shop, list + "button_0/costText"));
+		Click ("merchantPanel", "Scroll View/Viewport/Content/button_0/button_buy");
+		Click ("itemInfoPanel_merchant", "button_set");
+		Click ("questionPanel", "button_ok");
+		Assert.Equal (43, dataSet.gold);
+		Assert.Equal (2, dataSet.CountItem ("cloth"));
+
 		Click ("merchantPanel", "button_close");
 		Host.Run (1f);
 		Assert.Empty (dataSet.ui.panelList);

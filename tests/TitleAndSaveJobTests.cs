@@ -164,16 +164,14 @@ public class TitleAndSaveJobTests : GameTest {
 	}
 
 	[Fact]
-	public void DiaryWritesANamedSlotClearsOneAndReadsOneBackIntoItsScene () {
-		DataSet dataSet = BuildUI ();
-		dataSet.titleMode = false;
-		dataSet.nowSceneName = "DampWood";
+	public void HomeDiaryClearsASlotWritesANamedOneAndReadsItBackIntoItsScene () {
+		DataSet dataSet = BuildHome ();
 		dataSet.days = 4;
-		PlayerPrefs.SetString ("diary_5", dataSet.GetNowData ());
-		dataSet.ui.MakePanel ("diaryPanel");
-		Host.Frame ();
+		PlayerPrefs.SetString ("diary_5", dataSet.GetNowData ());	// an earlier save in slot 6
+		Tap (GameObject.Find ("diary"));
+		Host.Run (4f);
 		Assert.Equal (dataSet.GetInfoText (214), Slot (1).Find ("Text").GetComponent<Text> ().text);
-		Assert.Contains (dataSet.GetName ("DampWood"), Slot (6).Find ("Text").GetComponent<Text> ().text);
+		Assert.Contains (dataSet.GetName ("WitchHouse"), Slot (6).Find ("Text").GetComponent<Text> ().text);
 
 		Click (6, "button_clear");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
@@ -187,35 +185,32 @@ public class TitleAndSaveJobTests : GameTest {
 		Assert.Contains ("rainy", Slot (3).Find ("Text").GetComponent<Text> ().text);
 
 		Click ("diaryPanel/diaryPanel_sub/button_close");
-		Host.Frame ();
+		Host.Run (0.25f);
 		Assert.Empty (dataSet.ui.panelList);
 		Assert.Null (GameObject.Find ("diaryPanel"));
 
 		dataSet.days = 9;
-		dataSet.nowSceneName = "WitchHouse";
-		Host.SceneLoaded = scene => {
-			GameHost.BuildScene ();
-			GameHost.BuildField ();
-		};
-		dataSet.ui.MakePanel ("diaryPanel");
+		GameObject room = GameObject.Find ("homeUI");
+		Tap (GameObject.Find ("diary"));
 		Click ("diaryPanel/diaryPanel_sub/button_read");
 		Click (3);
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Host.Run (2.5f);
-		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
+		Assert.False (room);
+		Assert.Equal ("WitchHouse", SceneManager.GetActiveScene ().name);
 		Assert.Equal (4, dataSet.days);
-		WalkTo (new Vector3 (4f, 0f, 3f));
-		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
+		Tap (GameObject.Find ("box"));	// the loaded room answers a tap
+		Host.Run (4f);
+		Assert.NotNull (GameObject.Find ("Canvas/NormalUI/itemBoxPanel"));
 	}
 
 	[Fact]
 	public void HistoryShowsTheStoryTwoAPageNewestFirstAndTheQuests () {
-		DataSet dataSet = BuildUI ();
+		DataSet dataSet = BuildHome ();
 		dataSet.switchList[248] = true;
 		dataSet.storyList.AddRange (new [] { "1,301", "3,302", "5,303" });
 		dataSet.questList.AddRange (new [] { "2,quest310", "4,questOK311" });
-		dataSet.ui.MakePanel ("historyPanel");
-		Host.Frame ();
+		HomeMenu ("button_history");
 		string story = "Canvas/NormalUI/historyPanel/historyPanel_sub/storyPanel/", quest = "Canvas/NormalUI/historyPanel/historyPanel_sub/questPanel/";
 		Assert.Equal ("2 / 2", Shown (story + "pageBar/pageText"));
 		Assert.StartsWith ("- " + dataSet.GetInfoText (202).Replace ("#day", "3"), Shown (story + "textPanel_0/Viewport/Content/infoText"));
@@ -237,12 +232,11 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void GalleryStepsThroughTheSeenIllustsAndTheEndingCreditsLightTheMetOnes () {
-		DataSet dataSet = BuildUI ();
+		DataSet dataSet = BuildHome ();
 		foreach (string ill in new [] { "ill_a", "ill_b", "ill_c" }) {
 			dataSet.AddIllustList (ill);
 		}
-		dataSet.ui.MakePanel ("galleryPanel");
-		Host.Frame ();
+		HomeMenu ("button_gallery");
 		GameObject panel = GameObject.Find ("Canvas/NormalUI/galleryPanel");
 		IllustPanel gallery = panel.GetComponent<IllustPanel> ();
 		string sub = "galleryPanel/galleryPanel_sub/";
