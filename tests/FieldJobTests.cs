@@ -129,6 +129,15 @@ public class FieldJobTests : GameTest {
 		Assert.Equal ("Center Valley", dataSet.ui.mapNameText.text);
 	}
 
+	// the player walks into a gate of the map that leads to mapName, and the new map starts
+	static void ThroughGate (DataSet dataSet, string mapName) {
+		MapGate gate = new GameObject ("gate").AddComponent<MapGate> ();
+		gate.MapName = mapName;
+		Host.Run (0.5f);
+		gate.SendMessage ("OnTriggerEnter", Checker (dataSet));
+		Host.Run (1f);
+	}
+
 	// the world map of the current map: its flag and name on the map's point; visited areas listed, the others red
 	static Transform WorldMap (string mapName, string shown) {
 		Click ("playUI/TopRight/fieldMenu_worldMap");
@@ -154,11 +163,7 @@ public class FieldJobTests : GameTest {
 		Assert.Equal (new Vector2 (2158f, 1214f), map.Find ("mapPanel_sub/contents").GetComponent<RectTransform> ().sizeDelta);
 		Click ("mapPanel/mapPanel_sub/button_close");
 
-		MapGate gate = new GameObject ("gate").AddComponent<MapGate> ();
-		gate.MapName = "DampWood";
-		Host.Run (0.5f);
-		gate.SendMessage ("OnTriggerEnter", Checker (dataSet));
-		Host.Run (1f);
+		ThroughGate (dataSet, "DampWood");
 		map = WorldMap ("DampWood", "Damp Wood");
 		list = map.Find ("mapPanel_sub/areaList");
 		Assert.Equal (new [] { "Boar Field", "Damp Wood" }, Host.Objects.Where (g => g.transform.parent == list).Select (g => g.transform.Find ("Text").GetComponent<Text> ().text));
@@ -185,11 +190,7 @@ public class FieldJobTests : GameTest {
 		Assert.Equal (0f, stick.line.color.a);
 
 		Click ("playUI/TopLeft/button_fieldMenu");
-		MapGate gate = new GameObject ("gate").AddComponent<MapGate> ();
-		gate.MapName = "DampWood";
-		Host.Run (0.5f);
-		gate.SendMessage ("OnTriggerEnter", Checker (dataSet));
-		Host.Run (1f);
+		ThroughGate (dataSet, "DampWood");
 		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
 		Assert.Equal (new Vector2 (300, 150), dataSet.ui.playUI.joystickCenter.anchoredPosition);
 		Assert.Equal (1f, dataSet.ui.playUI.joystickPanel.alpha);

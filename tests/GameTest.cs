@@ -54,7 +54,7 @@ public abstract class GameTest : IDisposable {
 	}
 
 	// The home scene: the player, the room's points, its objects and a doll, homeUI (HomeController) and the scene start.
-	static void HomeScene () {
+	protected static void HomeScene () {
 		GameObject playerObj = new GameObject ("playerObj");
 		playerObj.AddComponent<NavMeshAgent> ();
 		playerObj.AddComponent<Animator> ();

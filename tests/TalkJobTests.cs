@@ -112,9 +112,16 @@ public class TalkJobTests : GameTest {
 		Host.Run (6f);
 		Assert.False (dataSet.eo.eventOperating);
 		Assert.Null (GameObject.Find ("storyTitlePanel") ?? GameObject.Find ("newQuestPanel") ?? GameObject.Find ("clearQuestPanel"));
+		dataSet.switchList[1] = dataSet.switchList[2] = dataSet.switchList[3] = dataSet.switchList[4] = true;	// the first tutorials are over
 		dataSet.switchList[248] = true;	// the history's tutorial was seen
-		dataSet.ui.MakePanel ("historyPanel");
-		Host.Frame ();
+		Host.SceneLoaded = scene => {
+			GameHost.BuildScene ();
+			HomeScene ();
+		};
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Click ("playUI/TopLeft/FieldMenu/button_home");
+		Host.Run (6f);
+		HomeMenu ("button_history");
 		Assert.Equal ("- Day 4 - \n[ A letter from the village ]\n\nThe chief of Shubet asks the witch for help.", TextOf (GameObject.Find ("historyPanel"), "historyPanel_sub/storyPanel/textPanel_1/Viewport/Content/infoText"));
 
 		GameObject npc = new GameObject ("boar");
