@@ -21,7 +21,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void NewStoryAsksThenResetsTheStateAndFadesToTheWitchHouse () {
-		TitleManager title = Title (out DataSet dataSet);
+		Title (out DataSet dataSet);
 		dataSet.switchList[228] = true;
 		dataSet.myItemList.Add ("potion_hp+3");
 		Click ("button_newStory");
@@ -46,7 +46,7 @@ public class TitleAndSaveJobTests : GameTest {
 
 	[Fact]
 	public void ContinueLoadsTheAutosaveAndGoesToItsSceneOrSaysThereIsNone () {
-		TitleManager title = Title (out DataSet dataSet);
+		Title (out DataSet dataSet);
 		Click ("button_continue");
 		Assert.Equal (dataSet.GetInfoText (247), Shown ("Canvas/NormalUI/infoTextBox/infoTextBox_sub/Text"));
 
