@@ -583,7 +583,6 @@ public class DataSet : MonoBehaviour {
 	// every scene's SceneStarter: UI, player and party at the start point, camera, map name, music, autosave
 	public void SetScene (bool staticCamera, float view, Color color, bool noAutoSave) {
 		SceneStarter starter = GameObject.Find("Canvas").GetComponent<SceneStarter>();
-		ui.SetStart();
 		GameObject home = GameObject.Find("homeUI");
 		nowHome = home;
 		homeController = nowHome ? home.GetComponent<HomeController>() : null;
