@@ -7,6 +7,30 @@ using UnityEngine.UI;
 
 public static class GameHost {
 
+	// Unity's part on a scene load: lays out what each scene the game loads holds (Host.SceneLoaded).
+	public static void LoadScene (string scene) {
+		switch (scene) {
+		case "StartScene": BuildScene (); BuildLogo (); break;
+		case "LoadingScene": BuildSystem (); break;
+		case "Title": BuildScene (); BuildTitle (); break;
+		default: BuildScene (); BuildField (); break;
+		}
+	}
+
+	// The first scene: the logo as RogoAnimation looks it up (its panel, the black cover, the logo's parts).
+	public static RogoAnimation BuildLogo () {
+		GameObject rogo = new GameObject ("rogo");
+		rogo.AddComponent<CanvasGroup> ().alpha = 1f;
+		GameObject panel = Child (rogo, "Panel");
+		Child (panel, "blackImage").AddComponent<CanvasGroup> ().alpha = 1f;
+		foreach (string name in new [] { "kiwiImage", "companyName", "Image" }) {
+			Child (panel, name);
+		}
+		RogoAnimation logo = rogo.AddComponent<RogoAnimation> ();
+		logo.multiLanguage = true;
+		return logo;
+	}
+
 	// "SystemManager" with the game's systems, and what every scene holds.
 	public static DataSet BuildSystem () {
 		Screen.width = 1280;

@@ -1,22 +1,24 @@
-// The start: does Unity's part for the title scene, runs it, and prints what the title shows.
+// The start: does Unity's part (lays out each scene the game loads), starts the game at its first scene,
+// the logo, picks a language on a first start, goes on through the loading scene to the title and prints what it shows.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class Program {
 	public static void Main () {
-		DataSet dataSet = GameHost.BuildSystem ();
-		TitleManager title = null;
-		Host.SceneLoaded = scene => {
-			GameHost.BuildScene ();
-			if (scene == "Title") {
-				title = GameHost.BuildTitle ();
-			} else {
-				Console.WriteLine ("scene change: " + scene + " (its own objects not laid out by this host)");
+		Host.SceneLoaded = GameHost.LoadScene;
+		SceneManager.LoadScene ("StartScene");
+		for (int frame = 0; frame < 2000 && SceneManager.GetActiveScene ().name != "Title"; frame++) {
+			Host.Frame ();
+			GameObject panel = GameObject.Find ("Canvas/languagePanel");
+			if (panel) {
+				Console.WriteLine ("first start: the language panel, English chosen");
+				panel.transform.Find ("button_en").GetComponent<UnityEngine.UI.Button> ().onClick.Invoke ();
 			}
-		};
-		SceneManager.LoadScene ("Title");
+		}
 		Host.Run (1f);
+		DataSet dataSet = GameObject.Find ("SystemManager").GetComponent<DataSet> ();
+		TitleManager title = GameObject.Find ("TitleManager").GetComponent<TitleManager> ();
 		Console.WriteLine ("language: " + dataSet.language);
 		Console.WriteLine ("title image: " + (title.titleImage ? title.titleImage.sprite.name : "none (English title)"));
 		Console.WriteLine ("tune: " + title.musicNameText.text + " " + title.musicCountText.text);

@@ -3,46 +3,42 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 and 15: the logo and language choice, and the dragon viewer.
+// Jobs 1 and 15: the game's start (logo, language, loading scene, title), and the dragon viewer.
 public class StartTests : GameTest {
 
-	static RogoAnimation BuildLogo () {
-		new GameObject ("Canvas");
-		GameObject rogo = new GameObject ("rogo");
-		rogo.AddComponent<CanvasGroup> ().alpha = 1f;
-		GameObject panel = Child (rogo, "Panel");
-		Child (panel, "blackImage").AddComponent<CanvasGroup> ().alpha = 1f;
-		foreach (string name in new [] { "kiwiImage", "companyName", "Image" }) {
-			Child (panel, name);
-		}
-		RogoAnimation logo = rogo.AddComponent<RogoAnimation> ();
-		logo.multiLanguage = true;
-		return logo;
+	// The game from its first scene, the logo, each scene laid out by the host as it loads.
+	static void StartGame () {
+		Host.SceneLoaded = GameHost.LoadScene;
+		SceneManager.LoadScene ("StartScene");
+		Host.Frame ();
 	}
 
 	[Fact]
-	public void LogoAsksForTheLanguageThenTheChoiceIsStoredAndLoads () {
-		BuildLogo ();
+	public void AFirstStartAsksForTheLanguageThenGoesThroughLoadingToTheTitle () {
+		StartGame ();
 		Host.Run (6f);
 		GameObject panel = GameObject.Find ("Canvas/languagePanel");
 		Assert.NotNull (panel);
-		Assert.Equal ("", SceneManager.GetActiveScene ().name);
+		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
 
-		panel.transform.Find ("button_en").GetComponent<Button> ().onClick.Invoke ();
-		Assert.Equal ("en", PlayerPrefs.GetString ("languageOption"));
-		Host.Frame ();
-		Assert.Equal ("LoadingScene", SceneManager.GetActiveScene ().name);
+		panel.transform.Find ("button_ja").GetComponent<Button> ().onClick.Invoke ();
+		Assert.Equal ("ja", PlayerPrefs.GetString ("languageOption"));
+		Host.Run (0.5f);
+		Assert.Equal ("Title", SceneManager.GetActiveScene ().name);
+		Assert.Equal ("ja", GameObject.Find ("SystemManager").GetComponent<DataSet> ().language);
+		Assert.Equal ("title_ja", GameObject.Find ("titleImage").GetComponent<Image> ().sprite.name);
 	}
 
 	[Fact]
-	public void LogoWithAStoredLanguageGoesStraightToLoading () {
-		PlayerPrefs.SetString ("languageOption", "ja");
-		BuildLogo ();
+	public void ALaterStartGoesStraightThroughLoadingToTheTitle () {
+		PlayerPrefs.SetString ("languageOption", "en");
+		StartGame ();
 		Host.Run (3f);
-		Assert.Equal ("", SceneManager.GetActiveScene ().name);
-		Host.Run (3f);
-		Assert.Equal ("LoadingScene", SceneManager.GetActiveScene ().name);
+		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
+		Host.Run (3.5f);
+		Assert.Equal ("Title", SceneManager.GetActiveScene ().name);
 		Assert.Null (GameObject.Find ("languagePanel"));
+		Assert.True (GameObject.Find ("SystemManager").GetComponent<DataSet> ().titleMode);
 	}
 
 	[Fact]

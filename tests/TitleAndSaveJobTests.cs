@@ -87,23 +87,34 @@ public class TitleAndSaveJobTests : GameTest {
 		Assert.Equal (1, PlayerPrefs.GetInt ("movingMode"));
 		Assert.True (dataSet.ui.playUI.joystickMode);
 		Assert.Equal (1f, dataSet.ui.playUI.joystickText.color.a);
+		Click (sub + "option_moving");
 		Click (sub + "button_speedUp");
 		Assert.Equal (2f, Time.timeScale);
 		Click (sub + "button_speedDown");
 		Click (sub + "button_speedDown");
 		Assert.Equal (1f, Time.timeScale);
 
-		Host.SceneLoaded = scene => {
-			GameHost.BuildScene ();
-			GameHost.BuildTitle ();
-		};
+		Host.SceneLoaded = GameHost.LoadScene;
 		Click (sub + "option_toTitle");
 		Assert.Equal (dataSet.GetInfoText (626), Shown ("Canvas/NormalUI/questionPanel/questionPanel_sub/infoText"));
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Host.Run (1.5f);
 		Assert.Equal ("Title", SceneManager.GetActiveScene ().name);
-		Click ("button_option");
-		Assert.NotNull (GameObject.Find ("Canvas/NormalUI/optionPanel"));
+		Click ("button_diary");
+		Host.Run (0.5f);
+		Assert.NotNull (GameObject.Find ("Canvas/NormalUI/diaryPanel"));
+		Assert.Null (GameObject.Find ("diaryPanel/diaryPanel_sub/button_write"));
+		Click ("diaryPanel/diaryPanel_sub/button_close");
+		Host.Frame ();
+
+		Click ("button_continue");
+		Host.Run (2f);
+		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
+		Assert.Empty (dataSet.ui.panelList);
+		WalkTo (new Vector3 (4f, 0f, 3f));
+		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
+		EventLoader el = Meet (dataSet, 2);
+		Assert.Same (el.gameObject, dataSet.eo.nowEventPoint);
 	}
 
 	[Fact]
@@ -294,8 +305,14 @@ public class TitleAndSaveJobTests : GameTest {
 		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_load");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Assert.Equal ("12", PlayerPrefs.GetString ("diary_0").Split ('|')[0]);
+		Host.SceneLoaded = GameHost.LoadScene;
 		Host.Run (3.5f);
 		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
 		Assert.Null (GameObject.Find ("SystemManager"));
+		Host.Run (7f);
+		GameObject.Find ("Canvas/languagePanel/button_en").GetComponent<Button> ().onClick.Invoke ();
+		Host.Run (0.5f);
+		Assert.Equal ("Title", SceneManager.GetActiveScene ().name);
+		Assert.NotSame (dataSet, GameObject.Find ("SystemManager").GetComponent<DataSet> ());
 	}
 }

@@ -197,12 +197,18 @@ public class DataSet : MonoBehaviour {
 		DontDestroyOnLoad(gameObject);
 		dataSetSetting = true;
 		ui.SetStart();
+		// the loading scene's system goes on to the scene the start stored (the title)
+		if (GetNowSceneName() == "LoadingScene") ChangeScene(PlayerPrefs.GetString("StartScene"));
 	}
 
-	// a new scene: the UI binds to its Canvas and camera, and no event runs yet
+	// a new scene: the UI binds to its Canvas and camera, no event runs yet and no old panel is open
 	void OnLevelWasLoaded () {
+		if (!dataSetSetting) return;	// the system that comes with this scene: its Start sets it up
 		ui.SetStart();
 		eo.eventOperating = false;
+		ui.panelList.Clear();
+		ui.nowPanel = null;
+		titleMode = GetNowSceneName() == "Title";
 	}
 
 	void Update () {
