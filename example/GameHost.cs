@@ -13,7 +13,12 @@ public static class GameHost {
 		case "StartScene": BuildScene (); BuildLogo (); break;
 		case "LoadingScene": BuildSystem (); break;
 		case "Title": BuildScene (); BuildTitle (); break;
-		default: BuildScene (); BuildField (); break;
+		case "WitchHouse": BuildScene (); BuildHome (); break;
+		default:
+			BuildScene ();
+			BuildField ();
+			new GameObject ("warpOut_0").transform.position = new Vector3 (2f, 0f, -3f);	// where the home's door leads
+			break;
 		}
 	}
 
@@ -79,6 +84,77 @@ public static class GameHost {
 		player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
 		player.miniMapPoint = new GameObject ("miniMapPoint").transform;
 		return GameObject.Find ("Canvas").AddComponent<SceneStarter> ();
+	}
+
+	// The home ("WitchHouse"): the player, the room's points, its objects and a doll, the prologue's and the failure doll's
+	// event points, the training week's places, homeUI (HomeController) with its button, and the scene start.
+	public static HomeController BuildHome () {
+		GameObject playerObj = new GameObject ("playerObj");
+		playerObj.AddComponent<NavMeshAgent> ();
+		playerObj.AddComponent<Animator> ();
+		playerObj.AddComponent<CapsuleCollider> ();
+		playerObj.AddComponent<Obj_basic> ();
+		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
+		foreach (string part in new [] { "body", "hair" }) Child (playerObj, part);
+		Child (playerObj, "shadow").AddComponent<Projector> ();
+		GameObject checker = Child (playerObj, "eventChecker");
+		checker.layer = 12;
+		checker.AddComponent<SphereCollider> ();
+		GameObject bone = playerObj;
+		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) bone = Child (bone, b);
+		Player player = playerObj.AddComponent<Player> ();
+		player.hand = player.rightHand = bone.transform;
+		int x = 0;
+		foreach (string point in "makingPoint,makingPoint2,doorPoint,sleepPoint,diaryPoint,darkDoorPoint,bookPoint,boxPoint,underPoint,underStart,sign_door,potPoint,sign_box,underPointTop,underStartPoint,darkDoor,diaryCameraPoint,startPoint,ladderPoint_top,ladderPoint_floor,point_boar,potCameraPoint".Split (',')) {
+			new GameObject (point).transform.position = new Vector3 (x++, 0f, 2f);
+		}
+		foreach (string point in new [] { "enterPoint", "outPoint", "failurePoint" }) {	// by the door
+			new GameObject (point).transform.position = new Vector3 (2f, 0f, x++ - 19f);
+		}
+		foreach (string name in new [] { "box", "pillow", "magicPot", "magicBook", "diary", "centerPoint", "door" }) {
+			new GameObject (name);
+		}
+		GameObject.Find ("door").AddComponent<Animator> ();
+		foreach (string name in new [] { "box", "pillow", "magicPot", "magicBook", "diary", "centerPoint", "door", "underPointTop", "underStartPoint" }) {
+			GameObject roomObject = GameObject.Find (name);
+			roomObject.tag = "roomObject";
+			roomObject.AddComponent<SphereCollider> ();
+		}
+		EventLoader prologue = new GameObject ("event_pro_0").AddComponent<EventLoader> ();	// where a new story's player stands
+		prologue.eventName = "EventFiles/event_pro_0";
+		prologue.noStartSwitchNum = 1;
+		EventLoader failure = new GameObject ("23_tuto_failure").AddComponent<EventLoader> ();	// started by HomeController.SetFailure
+		failure.transform.position = new Vector3 (-6f, 0f, 2f);
+		failure.eventName = "EventFiles/event_23";
+		failure.startSwitch = 50;
+		failure.noStartSwitchNum = 4;
+		foreach (EventLoader point in new [] { prologue, failure }) point.meetingRange = 1f;
+		GameObject pot = new GameObject ("potEffectBox");
+		Child (pot, "smog").AddComponent<ParticleSystem> ();
+		Child (pot, "particle").AddComponent<ParticleSystem> ();
+		GameObject doll = new GameObject ("boar");
+		doll.tag = "doll";
+		doll.AddComponent<Animator> ();
+		doll.AddComponent<CapsuleCollider> ();
+		for (int i = 0; i < 8; i++) new GameObject ("sportCamera_" + i).transform.position = new Vector3 (i, 3f, 0f);
+		for (int i = 0; i < 4; i++) new GameObject ("runPoint_" + i).transform.position = new Vector3 (i % 2 * 4, 0f, i / 2 * 4);
+		foreach (string name in new [] { "sportPoint_0,2", "sportPoint_1", "sportPoint_4", "sportPoint_5", "sportPoint_6,7" }) new GameObject (name);
+		new GameObject ("rabbitDoll").AddComponent<Animation> ();
+		GameObject canvas = GameObject.Find ("Canvas");
+		canvas.AddComponent<SceneStarter> ().staticCamera = true;
+		GameObject home = Child (canvas, "homeUI");
+		home.AddComponent<CanvasGroup> ();
+		Child (Child (home, "soulStone"), "fillImage").AddComponent<Image> ().gameObject.AddComponent<SubSlider> ();
+		Child (home, "fullEffect").AddComponent<Image> ();
+		Child (home, "sportText").AddComponent<Text> ();
+		Child (home, "soulText").AddComponent<Text> ();
+		foreach (string bar in new [] { "hpBar", "mpBar" }) Child (home, bar).AddComponent<Image> ().gameObject.AddComponent<SubSlider> ();
+		GameObject sportTime = Child (home, "button_sportTime");
+		AddButton (sportTime, home, "ShowSportTimeInfo");
+		HomeController controller = home.AddComponent<HomeController> ();
+		controller.sportPercent = Child (home, "sportPercent").AddComponent<Image> ();
+		controller.homeButtons = new [] { sportTime };
+		return controller;
 	}
 
 	// The title scene: the objects and inspector fields that TitleManager reads, and the title's buttons.

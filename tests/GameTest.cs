@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
@@ -38,61 +37,22 @@ public abstract class GameTest : IDisposable {
 		return dataSet;
 	}
 
-	// The home ("WitchHouse") as a new story from the title reaches it, the first tutorials over.
-	protected static DataSet BuildHome () {
+	// The home ("WitchHouse") as a new story from the title reaches it.
+	protected static DataSet NewStory () {
 		DataSet dataSet = BuildUI ();
 		GameHost.BuildTitle ();
-		Host.SceneLoaded = scene => {
-			GameHost.BuildScene ();
-			HomeScene ();
-		};
+		Host.SceneLoaded = GameHost.LoadScene;
 		Click ("button_newStory");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Host.Run (1.5f);
-		for (int i = 1; i <= 4; i++) dataSet.switchList[i] = true;
 		return dataSet;
 	}
 
-	// The home scene: the player, the room's points, its objects and a doll, homeUI (HomeController) and the scene start.
-	protected static void HomeScene () {
-		GameObject playerObj = new GameObject ("playerObj");
-		playerObj.AddComponent<NavMeshAgent> ();
-		playerObj.AddComponent<Animator> ();
-		playerObj.AddComponent<CapsuleCollider> ();
-		playerObj.AddComponent<Obj_basic> ();
-		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
-		foreach (string part in new [] { "body", "hair" }) Child (playerObj, part);
-		Child (playerObj, "shadow").AddComponent<Projector> ();
-		GameObject bone = playerObj;
-		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) bone = Child (bone, b);
-		Player player = playerObj.AddComponent<Player> ();
-		player.hand = player.rightHand = bone.transform;
-		int x = 0;
-		foreach (string point in "makingPoint,makingPoint2,doorPoint,sleepPoint,diaryPoint,darkDoorPoint,bookPoint,boxPoint,underPoint,underStart,sign_door,potPoint,sign_box,underPointTop,underStartPoint,darkDoor,diaryCameraPoint,startPoint,ladderPoint_top,ladderPoint_floor,point_boar,potCameraPoint".Split (',')) {
-			new GameObject (point).transform.position = new Vector3 (x++, 0f, 2f);
-		}
-		foreach (string name in new [] { "box", "pillow", "magicPot", "magicBook", "diary", "centerPoint" }) {
-			GameObject roomObject = new GameObject (name);
-			roomObject.tag = "roomObject";
-			roomObject.AddComponent<SphereCollider> ();
-		}
-		GameObject pot = new GameObject ("potEffectBox");
-		Child (pot, "smog").AddComponent<ParticleSystem> ();
-		Child (pot, "particle").AddComponent<ParticleSystem> ();
-		GameObject doll = new GameObject ("boar");
-		doll.tag = "doll";
-		doll.AddComponent<Animator> ();
-		doll.AddComponent<CapsuleCollider> ();
-		GameObject canvas = GameObject.Find ("Canvas");
-		canvas.AddComponent<SceneStarter> ().staticCamera = true;
-		GameObject home = Child (canvas, "homeUI");
-		home.AddComponent<CanvasGroup> ();
-		Child (Child (home, "soulStone"), "fillImage").AddComponent<Image> ().gameObject.AddComponent<SubSlider> ();
-		Child (home, "fullEffect").AddComponent<Image> ();
-		Child (home, "sportText").AddComponent<Text> ();
-		Child (home, "soulText").AddComponent<Text> ();
-		foreach (string bar in new [] { "hpBar", "mpBar" }) Child (home, bar).AddComponent<Image> ().gameObject.AddComponent<SubSlider> ();
-		home.AddComponent<HomeController> ().sportPercent = Child (home, "sportPercent").AddComponent<Image> ();
+	// The home past its first tutorials, as a save past them holds its switches.
+	protected static DataSet BuildHome () {
+		DataSet dataSet = NewStory ();
+		for (int i = 1; i <= 4; i++) dataSet.switchList[i] = true;
+		return dataSet;
 	}
 
 	// A touch and release on `hit` in the home (room objects on their own layer, 13), and the frame that answers it.

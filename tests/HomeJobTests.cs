@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 12, 33-41: the home room and its panels (item box, crafting, magic book, dolls, training, status, warp list, tutorials);
+// Jobs 12, 33-41 and 52: a new story's way out of the home; the home room and its panels (item box, crafting, magic book, dolls, training, status, warp list, tutorials);
 // the merchant (36) opens from its map event (TalkJobTests).
 public class HomeJobTests : GameTest {
 
@@ -26,6 +26,41 @@ public class HomeJobTests : GameTest {
 		Host.Frame ();
 		panel.Find (button).GetComponent<ButtonBasic> ().DoAction ();
 		Host.Run (0.3f);
+	}
+
+	[Fact]
+	public void ANewStorysPrologueThenTheDoorAndTheFailureDollsEventLeadOutToTheForest () {
+		DataSet dataSet = NewStory ();
+		GameObject.Find ("event_pro_0").SendMessage ("OnTriggerStay", Checker (dataSet));
+		Host.Run (2f);
+		Assert.Equal (dataSet.GetTalkText (10), TextOf (dataSet.ui.nowTalkPanel.transform, "talkWindow_sub/backBoard/talkText"));
+		Tap ();
+		Host.Run (0.5f);
+		Click (Sub ("historyPanel"), "button_close");
+		Assert.True (dataSet.switchList[1]);
+		Assert.False (dataSet.eo.eventOperating);
+		Assert.False (GameObject.Find ("homeUI").GetComponent<CanvasGroup> ().interactable);
+
+		Tap (GameObject.Find ("door"));
+		Host.Run (3f);
+		Click (Sub ("questionPanel"), "button_ok");
+		Host.Run (4f);
+		Assert.Equal (GameObject.Find ("head").transform, GameObject.Find ("failureObj").transform.parent);
+		Assert.Equal (dataSet.GetTalkText (11), TextOf (dataSet.ui.nowTalkPanel.transform, "talkWindow_sub/backBoard/talkText"));
+		Tap ();
+		Host.Run (1f);
+		Tap ();
+		Assert.False (dataSet.eo.eventOperating);
+		Assert.Null (dataSet.ui.nowTalkPanel);
+
+		Tap (GameObject.Find ("door"));
+		Host.Run (1f);
+		Click (Sub ("questionPanel"), "button_ok");
+		Host.Run (6f);
+		Assert.Equal ("DampWood", SceneManager.GetActiveScene ().name);
+		Assert.Equal (GameObject.Find ("warpOut_0").transform.position, dataSet.playerObj.transform.position);
+		WalkTo (new Vector3 (4f, 0f, 3f));
+		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
 	}
 
 	[Fact]
@@ -207,10 +242,6 @@ public class HomeJobTests : GameTest {
 	[Fact]
 	public void TrainingWeekFillsTheDaysRunsFiveSportsAndRaisesTheStats () {
 		DataSet dataSet = BuildHome ();
-		for (int i = 0; i < 8; i++) new GameObject ("sportCamera_" + i).transform.position = new Vector3 (i, 3f, 0f);
-		for (int i = 0; i < 4; i++) new GameObject ("runPoint_" + i).transform.position = new Vector3 (i % 2 * 4, 0f, i / 2 * 4);
-		foreach (string name in new [] { "sportPoint_0,2", "sportPoint_1", "sportPoint_4", "sportPoint_5", "sportPoint_6,7" }) new GameObject (name);
-		new GameObject ("rabbitDoll").AddComponent<Animation> ();
 		dataSet.switchList[45] = dataSet.switchList[58] = dataSet.switchList[344] = true;
 		dataSet.switchList[110] = dataSet.switchList[393] = true;	// the story has reached event_77
 		dataSet.maxHp[0] = 100;
@@ -291,10 +322,6 @@ public class HomeJobTests : GameTest {
 	public void WarpListFromTheHomeMenuOffersTheVisitedMapsAndWarps () {
 		DataSet dataSet = BuildHome ();
 		dataSet.warpList.AddRange (new [] { "CenterValley", "BoarField" });	// a new story's list holds the home
-		Host.SceneLoaded = scene => {
-			GameHost.BuildScene ();
-			GameHost.BuildField ();
-		};
 		HomeMenu ("button_warp");
 		Transform list = Sub ("warpListPanel");
 		Assert.Equal ("Center Valley", TextOf (list, "warpList_0/Text"));

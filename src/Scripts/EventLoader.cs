@@ -1135,7 +1135,7 @@ public class EventLoader : MonoBehaviour
         ui.nowEventPoint = null;
         eventOperator.nowEventPoint = null;
         eventOperator.ignoreCheckingNextEvent = false;
-        if (!dataSet.nowHome)
+        if (!dataSet.nowHome && ui.playUI)
         {
             ui.playUI.ShowFieldMenuButton();
         }

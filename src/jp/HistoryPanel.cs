@@ -232,7 +232,7 @@ public class HistoryPanel : MonoBehaviour {
 
         for (int i = startNum; i < startNum + 2; i++)
         {
-            if (i <= storyList.Count)
+            if (i < storyList.Count)
             {
                 int openNum = 0;
                 if (i != startNum)

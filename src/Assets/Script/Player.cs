@@ -383,7 +383,7 @@ public class Player : MonoBehaviour {
 		}
 	}
 	void ShowMiniMap(){
-		if(!dataSet.nowHome){
+		if(!dataSet.nowHome && dataSet.ui.playUI){
 			dataSet.ui.playUI.topRight.alpha = 1f;
 			dataSet.ui.playUI.topRight.interactable = true;
 
