@@ -8,8 +8,8 @@ using static BattleTests;
 public class BattleJobTests : GameTest {
 
 	// The player's first turn against the boar (the player is quicker).
-	static BattleSystem PlayerTurn (System.Action<DataSet> setup = null) {
-		BattleSystem bs = StartBattle (BuildBattle ("event_3", "boar_0", d => {
+	static BattleSystem PlayerTurn (System.Action<DataSet> setup = null, string ev = "event_3") {
+		BattleSystem bs = StartBattle (BuildBattle (ev, "boar_0", d => {
 			d.maxHp[0] = d.hp[0] = 100;
 			d.maxMp[0] = d.mp[0] = 100;
 			d.agt[0] = 20;
@@ -75,6 +75,26 @@ public class BattleJobTests : GameTest {
 		Assert.Equal ("magic", menu.Find ("attackControllButton_1").GetComponent<ButtonBasic> ().stringMessage);
 		Assert.Equal (new [] { false, true }, new [] { 0, 1 }.Select (i => menu.Find ("attackControllButton_" + i).GetComponent<Button> ().interactable));
 		Assert.True (bs.dataSet.switchList[6]);
+	}
+
+	// In the battle of event_138 she cannot run: at first she says so and the menu comes back; turns later the battle is lost and the event ends.
+	[Fact]
+	public void EscapeFromTheNoEscapeBattleIsRefusedThenLosesIt () {
+		BattleSystem bs = PlayerTurn (null, "event_138");
+		Press ("escape");
+		Host.Run (0.5f);
+		Assert.True (Shown (bs.dataSet.GetTalkText (2975)));
+		RunUntil (() => GameObject.Find ("attackController"));
+		Host.Run (0.5f);
+		Press ("defence_old");	// a turn passes
+		Host.Run (1f);
+		RunUntil (() => GameObject.Find ("attackController"));
+		Host.Run (0.5f);
+		Press ("escape");
+		Host.Run (0.5f);
+		Assert.True (Shown (bs.dataSet.GetTalkText (2977)));
+		Host.Run (3f);
+		Assert.False (bs.battleStart || bs.dataSet.eo.eventOperating);
 	}
 
 	[Fact]

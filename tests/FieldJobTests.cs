@@ -62,14 +62,15 @@ public class FieldJobTests : GameTest {
 		WalkTo (new Vector3 (4f, 0f, 3f));
 		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
 
-		PlayerPrefs.SetString ("joystickPos", "100,100");
-		PlayerPrefs.SetInt ("movingMode", 1);
-		dataSet.ChangeScene ("BoarField");
-		Host.Frame ();
-		Host.Raycast = null;
+		Click ("playUI/TopLeft/button_fieldMenu");	// the stick, where a fresh install has it
+		Click ("playUI/TopLeft/FieldMenu/button_option");
+		Click ("optionPanel/optionPanel_sub/option_moving");
+		Click ("optionPanel/optionPanel_sub/button_close");
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Host.Run (0.5f);
 		Host.SetMouse (new Vector3 (120f, 300f, 0f), true);
 		Host.Run (0.5f);
-		Vector3 moved = dataSet.playerObj.transform.position;
+		Vector3 moved = dataSet.playerObj.transform.position - new Vector3 (4f, 0f, 3f);
 		Assert.True (moved.z > 0.5f && moved.x < 0f, moved.ToString ());
 	}
 

@@ -63,7 +63,8 @@ public class HomeJobTests : GameTest {
 		dataSet.switchList[16] = true;
 		dataSet.soul = 70;
 		Tap (GameObject.Find ("boar"));
-		Host.Run (4f);
+		Host.Run (6f);	// she walks to the doll's point, then its panel opens
+		Assert.Equal (GameObject.Find ("point_boar").transform.position, GameObject.Find ("playerObj").transform.position);
 		Transform panel = Sub ("dollPanel");
 		Assert.Equal ("Boar Doll", TextOf (panel, "nameText"));
 		Assert.Equal ("Souls needed: 20", TextOf (panel, "infoTextPanel/infoText"));

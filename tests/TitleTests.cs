@@ -22,4 +22,18 @@ public class TitleTests : GameTest {
 		Assert.Equal ("BGM_DollRoom", dataSet.nowBGM);
 		Assert.Equal ("<2/2>", title.musicCountText.text);
 	}
+
+	// The "friend" list a finished game stores: the doll witch sits at the title with her tune until she has returned.
+	[Theory]
+	[InlineData ("airuddy_1", "airuddy_1(Clone)", "BGM_DollRoom")]
+	[InlineData ("airuddy_1,airuddyReturn", "iruddy_0", "BGM_AiruddyHouse")]
+	public void TitleSeatsTheDollWitchWithHerTuneUntilSheReturned (string friend, string seated, string tune) {
+		PlayerPrefs.SetString ("friend", friend);
+		PlayerPrefs.SetString ("music", "BGM_AiruddyHouse,BGM_DollRoom");
+		DataSet dataSet = BuildUI ();
+		TitleManager title = GameHost.BuildTitle ();
+		Host.Run (1f);
+		Assert.Equal (seated, title.playerObj.name);
+		Assert.Equal (tune, dataSet.nowBGM);
+	}
 }

@@ -92,7 +92,7 @@ public class TitleManager : MonoBehaviour {
 							Destroy(tempX);
 							playerObj = xx;
 						}
-						else if (!wearBigHat && stemp[i] == "airuddy_1" && !PlayerPrefs.GetString("firend").Contains("airuddyReturn")) {
+						else if (!wearBigHat && stemp[i] == "airuddy_1" && !PlayerPrefs.GetString("friend").Contains("airuddyReturn")) {
 							Destroy (GameObject.Find("failure").gameObject);
 							GameObject tempX = GameObject.Find("iruddy_0").gameObject;
 							GameObject xx = Instantiate(Resources.Load("Character/airuddy_1") as GameObject, tempX.transform.position, tempX.transform.rotation) as GameObject;
@@ -124,7 +124,7 @@ public class TitleManager : MonoBehaviour {
 				}
 			}
 		}
-		else if (PlayerPrefs.GetString("firend").Contains("airuddy_1") && !PlayerPrefs.GetString("firend").Contains("airuddyReturn")) {
+		else if (PlayerPrefs.GetString("friend").Contains("airuddy_1") && !PlayerPrefs.GetString("friend").Contains("airuddyReturn")) {
 			for (int i = 0; i < musicList.Count; i++) {
 				if (musicList[i] == "BGM_DollRoom") {
 					playNum = i;

@@ -259,8 +259,8 @@ public class HomeController : MonoBehaviour{
             }
 
         if(dataSet.nowTouchedDollName!=targetDoll.name){
-            dataSet.eo.eventOperating=true;
             player.MoveToPoint(GameObject.Find("point_"+targetDoll.name).transform.position,"run","idle");
+            dataSet.eo.eventOperating=true;
             Invoke("CheckDollDistance",0.2f);
         }else{
             DollObjectCheck();
