@@ -62,8 +62,8 @@ public static class GameHost {
 		}
 	}
 
-	// What a field map holds besides: "playerObj" with the parts Player looks up, and SceneStarter on the Canvas.
-	public static SceneStarter BuildField () {
+	// "playerObj" with the parts Player looks up (its eventChecker meets the map's triggers); the hand is her right hand.
+	public static Player BuildPlayer () {
 		GameObject playerObj = new GameObject ("playerObj");
 		playerObj.AddComponent<NavMeshAgent> ();
 		playerObj.AddComponent<Animator> ();
@@ -81,6 +81,12 @@ public static class GameHost {
 		}
 		Player player = playerObj.AddComponent<Player> ();
 		player.hand = bone.transform;
+		return player;
+	}
+
+	// What a field map holds besides: the player with her mini map's camera and point, and SceneStarter on the Canvas.
+	public static SceneStarter BuildField () {
+		Player player = BuildPlayer ();
 		player.miniMapCamera = new GameObject ("miniMapCamera").AddComponent<Camera> ().transform;
 		player.miniMapPoint = new GameObject ("miniMapPoint").transform;
 		return GameObject.Find ("Canvas").AddComponent<SceneStarter> ();
@@ -89,34 +95,21 @@ public static class GameHost {
 	// The home ("WitchHouse"): the player, the room's points, its objects and a doll, the prologue's and the failure doll's
 	// event points, the training week's places, homeUI (HomeController) with its button, and the scene start.
 	public static HomeController BuildHome () {
-		GameObject playerObj = new GameObject ("playerObj");
-		playerObj.AddComponent<NavMeshAgent> ();
-		playerObj.AddComponent<Animator> ();
-		playerObj.AddComponent<CapsuleCollider> ();
-		playerObj.AddComponent<Obj_basic> ();
-		Child (playerObj, "head").AddComponent<SkinnedMeshRenderer> ().material = new Material ();
-		foreach (string part in new [] { "body", "hair" }) Child (playerObj, part);
-		Child (playerObj, "shadow").AddComponent<Projector> ();
-		GameObject checker = Child (playerObj, "eventChecker");
-		checker.layer = 12;
-		checker.AddComponent<SphereCollider> ();
-		GameObject bone = playerObj;
-		foreach (string b in "Bip003,Bip003 Pelvis,Bip003 Spine,Bip003 Spine1,Bip003 Spine2,Bip003 Spine3,Bip003 Neck,Bip003 R Clavicle,Bip003 R UpperArm,Bip003 R Forearm,Bip003 R Hand".Split (',')) bone = Child (bone, b);
-		Player player = playerObj.AddComponent<Player> ();
-		player.hand = player.rightHand = bone.transform;
+		Player player = BuildPlayer ();
+		player.gameObject.AddComponent<CapsuleCollider> ();	// HomeController turns it off and on
+		player.rightHand = player.hand;
 		int x = 0;
 		foreach (string point in "makingPoint,makingPoint2,doorPoint,sleepPoint,diaryPoint,darkDoorPoint,bookPoint,boxPoint,underPoint,underStart,sign_door,potPoint,sign_box,underPointTop,underStartPoint,darkDoor,diaryCameraPoint,startPoint,ladderPoint_top,ladderPoint_floor,point_boar,potCameraPoint".Split (',')) {
 			new GameObject (point).transform.position = new Vector3 (x++, 0f, 2f);
 		}
-		foreach (string point in new [] { "enterPoint", "outPoint", "failurePoint" }) {	// by the door
-			new GameObject (point).transform.position = new Vector3 (2f, 0f, x++ - 19f);
+		string[] byTheDoor = { "enterPoint", "outPoint", "failurePoint" };
+		for (int i = 0; i < byTheDoor.Length; i++) {
+			new GameObject (byTheDoor[i]).transform.position = new Vector3 (2f, 0f, 3f + i);
 		}
-		foreach (string name in new [] { "box", "pillow", "magicPot", "magicBook", "diary", "centerPoint", "door" }) {
-			new GameObject (name);
-		}
-		GameObject.Find ("door").AddComponent<Animator> ();
+		GameObject door = new GameObject ("door");
+		door.AddComponent<Animator> ();
 		foreach (string name in new [] { "box", "pillow", "magicPot", "magicBook", "diary", "centerPoint", "door", "underPointTop", "underStartPoint" }) {
-			GameObject roomObject = GameObject.Find (name);
+			GameObject roomObject = GameObject.Find (name) ?? new GameObject (name);	// the door and the last two are there already
 			roomObject.tag = "roomObject";
 			roomObject.AddComponent<SphereCollider> ();
 		}
