@@ -31,6 +31,9 @@ public static class GameHost {
 		foreach (string name in new [] { "kiwiImage", "companyName", "Image" }) {
 			Child (panel, name);
 		}
+		foreach (string lang in new [] { "kr", "cn", "tw", "ja", "en" }) {	// shown when the device refuses the storage permission
+			Child (GameObject.Find ("Canvas"), "PermissionText_" + lang).AddComponent<Text> ().color = new Color (1f, 1f, 1f, 0f);
+		}
 		RogoAnimation logo = rogo.AddComponent<RogoAnimation> ();
 		logo.multiLanguage = true;
 		return logo;
@@ -111,6 +114,7 @@ public static class GameHost {
 		foreach (string name in new [] { "box", "pillow", "magicPot", "magicBook", "diary", "centerPoint", "door", "underPointTop", "underStartPoint" }) {
 			GameObject roomObject = GameObject.Find (name) ?? new GameObject (name);	// the door and the last two are there already
 			roomObject.tag = "roomObject";
+			roomObject.layer = 13;	// the layer the home's tap ray asks for
 			roomObject.AddComponent<SphereCollider> ();
 		}
 		EventLoader prologue = new GameObject ("event_pro_0").AddComponent<EventLoader> ();	// where a new story's player stands
@@ -131,7 +135,7 @@ public static class GameHost {
 		doll.AddComponent<CapsuleCollider> ();
 		for (int i = 0; i < 8; i++) new GameObject ("sportCamera_" + i).transform.position = new Vector3 (i, 3f, 0f);
 		for (int i = 0; i < 4; i++) new GameObject ("runPoint_" + i).transform.position = new Vector3 (i % 2 * 4, 0f, i / 2 * 4);
-		foreach (string name in new [] { "sportPoint_0,2", "sportPoint_1", "sportPoint_4", "sportPoint_5", "sportPoint_6,7" }) new GameObject (name);
+		foreach (string name in new [] { "sportPoint_0,2", "sportPoint_1", "sportPoint_4", "sportPoint_5", "sportPoint_6,7", "sportPoint_magic_1", "sportPoint_magic_2" }) new GameObject (name);
 		new GameObject ("rabbitDoll").AddComponent<Animation> ();
 		GameObject canvas = GameObject.Find ("Canvas");
 		canvas.AddComponent<SceneStarter> ().staticCamera = true;

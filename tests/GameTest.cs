@@ -55,9 +55,9 @@ public abstract class GameTest : IDisposable {
 		return dataSet;
 	}
 
-	// A touch and release on `hit` in the home (room objects on their own layer, 13), and the frame that answers it.
+	// A touch and release on `hit` in the home, met by a ray whose layer mask holds hit's layer (room objects are on 13), and the frame that answers it.
 	protected static void Tap (GameObject hit) {
-		Host.Raycast = (ray, mask) => hit && (mask == 1 << 13) == (hit.tag == "roomObject") ? new RaycastHit { collider = hit.GetComponent<Collider> () } : (RaycastHit?)null;
+		Host.Raycast = (ray, mask) => hit && (mask & 1 << hit.layer) != 0 ? new RaycastHit { collider = hit.GetComponent<Collider> () } : (RaycastHit?)null;
 		Host.SetMouse (new Vector3 (600f, 300f, 0f), true);
 		Host.Frame ();
 		Host.SetMouse (new Vector3 (600f, 300f, 0f), false);

@@ -252,7 +252,7 @@ public class HomeJobTests : GameTest {
 		dataSet.agt[0] = 30;
 		dataSet.def[0] = 20;
 		dataSet.sportTimes = 1;
-		new [] { 0, 4, 5, 3, 0 }.CopyTo (dataSet.sportSetting, 0);
+		new [] { 6, 4, 5, 3, 0 }.CopyTo (dataSet.sportSetting, 0);
 		HomeMenu ("button_schedule");
 		Host.Run (0.3f);
 		Transform panel = Sub ("sportPanel");
@@ -267,12 +267,12 @@ public class HomeJobTests : GameTest {
 		Click (Sub ("infoPanel"), "button_close");
 
 		Click (panel, "presetPanel/button_preset_0");
-		Assert.Equal (new [] { 0, 4, 5, 3, 0 }, sport.slots);
+		Assert.Equal (new [] { 6, 4, 5, 3, 0 }, sport.slots);
 		Click (panel, "sportListPanel/button_start");
 		Assert.Equal (0, dataSet.sportTimes);
 		Host.Run (30f);
-		// push-ups, study (book and glasses), cooking (spoon, book, glasses), fencing, push-ups
-		Assert.Equal (new long[] { 101, 55, 11, 54, 31, 22 }, new [] { dataSet.maxHp[0], dataSet.maxMp[0], dataSet.sp[0], dataSet.str[0], dataSet.agt[0], dataSet.def[0] });
+		// magic (at sportPoint_magic_1), study (book and glasses), cooking (spoon, book, glasses), fencing, push-ups
+		Assert.Equal (new long[] { 101, 56, 13, 52, 31, 21 }, new [] { dataSet.maxHp[0], dataSet.maxMp[0], dataSet.sp[0], dataSet.str[0], dataSet.agt[0], dataSet.def[0] });
 		Assert.Equal (101, dataSet.hp[0]);
 		Assert.Equal (5, dataSet.days);
 		Assert.Equal (2, dataSet.defenceLevel);

@@ -42,6 +42,17 @@ public class StartTests : GameTest {
 	}
 
 	[Fact]
+	public void ARefusedPermissionKeepsTheLogoAndShowsItsTextInTheDevicesLanguage () {
+		Application.systemLanguage = SystemLanguage.Japanese;
+		StartGame ();
+		GameObject.Find ("rogo").SendMessage ("SetPermission", "no");	// the device's answer
+		Host.Run (10f);
+		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
+		Assert.Equal (1f, GameObject.Find ("PermissionText_ja").GetComponent<Text> ().color.a);
+		Assert.Equal (0f, GameObject.Find ("PermissionText_en").GetComponent<Text> ().color.a);
+	}
+
+	[Fact]
 	public void DragonViewerShowsTheChosenModelAnimatesItAndOrbits () {
 		GameObject[] dragons = new GameObject[2];
 		for (int i = 0; i < 2; i++) {

@@ -86,11 +86,11 @@ public class TitleManager : MonoBehaviour {
 							GameObject tempX = GameObject.Find("iruddy_0").gameObject;
 							GameObject xx = Instantiate(Resources.Load("Character/airuddy_2") as GameObject, tempX.transform.position, tempX.transform.rotation) as GameObject;
 							xx.GetComponent<Animator>().Play("titleSit2");
+							playerObj = xx;
 							playerFace = playerObj.transform.Find("head").gameObject;
 							Destroy (GameObject.Find("failureObj").gameObject);
 							xx.transform.localScale = tempX.transform.localScale;
 							Destroy(tempX);
-							playerObj = xx;
 						}
 						else if (!wearBigHat && stemp[i] == "airuddy_1" && !PlayerPrefs.GetString("friend").Contains("airuddyReturn")) {
 							Destroy (GameObject.Find("failure").gameObject);
