@@ -6,12 +6,12 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// Each test starts from an empty world, with PlayerPrefs kept in a fresh folder.
+// Each test starts from an empty world, each scene laid out by the host as it loads, with PlayerPrefs kept in a fresh folder.
 public abstract class GameTest : IDisposable {
 	protected GameTest () {
 		Environment.SetEnvironmentVariable ("UNITY_PLAYERPREFS_DIR", Directory.CreateTempSubdirectory ().FullName);
 		Host.Reset ();
-		Host.SceneLoaded = scene => GameHost.BuildScene ();
+		Host.SceneLoaded = GameHost.LoadScene;
 	}
 
 	public void Dispose () {
@@ -41,7 +41,6 @@ public abstract class GameTest : IDisposable {
 	protected static DataSet NewStory () {
 		DataSet dataSet = BuildUI ();
 		GameHost.BuildTitle ();
-		Host.SceneLoaded = GameHost.LoadScene;
 		Click ("button_newStory");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Host.Run (1.5f);

@@ -8,7 +8,6 @@ public class StartTests : GameTest {
 
 	// The game from its first scene, the logo, each scene laid out by the host as it loads.
 	static void StartGame () {
-		Host.SceneLoaded = GameHost.LoadScene;
 		SceneManager.LoadScene ("StartScene");
 		Host.Frame ();
 	}

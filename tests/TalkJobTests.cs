@@ -114,7 +114,6 @@ public class TalkJobTests : GameTest {
 		Assert.Null (GameObject.Find ("storyTitlePanel") ?? GameObject.Find ("newQuestPanel") ?? GameObject.Find ("clearQuestPanel"));
 		dataSet.switchList[1] = dataSet.switchList[2] = dataSet.switchList[3] = dataSet.switchList[4] = true;	// the first tutorials are over
 		dataSet.switchList[248] = true;	// the history's tutorial was seen
-		Host.SceneLoaded = GameHost.LoadScene;
 		Click ("playUI/TopLeft/button_fieldMenu");
 		Click ("playUI/TopLeft/FieldMenu/button_home");
 		Host.Run (6f);

@@ -94,7 +94,6 @@ public class TitleAndSaveJobTests : GameTest {
 		Click (sub + "button_speedDown");
 		Assert.Equal (1f, Time.timeScale);
 
-		Host.SceneLoaded = GameHost.LoadScene;
 		Click (sub + "option_toTitle");
 		Assert.Equal (dataSet.GetInfoText (626), Shown ("Canvas/NormalUI/questionPanel/questionPanel_sub/infoText"));
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
@@ -305,7 +304,6 @@ public class TitleAndSaveJobTests : GameTest {
 		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_load");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Assert.Equal ("12", PlayerPrefs.GetString ("diary_0").Split ('|')[0]);
-		Host.SceneLoaded = GameHost.LoadScene;
 		Host.Run (3.5f);
 		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
 		Assert.Null (GameObject.Find ("SystemManager"));
