@@ -31,8 +31,9 @@ public static class GameHost {
 		foreach (string name in new [] { "kiwiImage", "companyName", "Image" }) {
 			Child (panel, name);
 		}
+		GameObject canvas = GameObject.Find ("Canvas");
 		foreach (string lang in new [] { "kr", "cn", "tw", "ja", "en" }) {	// shown when the device refuses the storage permission
-			Child (GameObject.Find ("Canvas"), "PermissionText_" + lang).AddComponent<Text> ().color = new Color (1f, 1f, 1f, 0f);
+			Child (canvas, "PermissionText_" + lang).AddComponent<Text> ().color = new Color (1f, 1f, 1f, 0f);
 		}
 		RogoAnimation logo = rogo.AddComponent<RogoAnimation> ();
 		logo.multiLanguage = true;
