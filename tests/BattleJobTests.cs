@@ -156,6 +156,21 @@ public class BattleJobTests : GameTest {
 		Assert.Equal (100L - 4L * 3L * 3L, bs.dataSet.mp[0]);
 	}
 
+	// With a magic already in the center slot, the first magic tutorial takes one step: the sign on the first preset.
+	[Fact]
+	public void FirstMagicTutorialTakesOneStepWithTheCenterAlreadySet () {
+		BattleSystem bs = PlayerTurn (d => {
+			MagicReady (d);
+			d.switchList[7] = d.switchList[8] = d.switchList[9] = false;
+		});
+		bs.dataSet.centerSlot[0] = "m#innc3fire";	// as a magic used on an earlier turn leaves it
+		Press ("magic");
+		RunUntil (() => GameObject.Find ("magicSelectionPanel"));
+		Host.Run (0.5f);
+		Assert.Equal (GameObject.Find ("magicSelectionPanel/magicSelectionPanel_sub/button_magicSlot_0").transform, GameObject.Find ("signObj").transform.parent);
+		Assert.Equal (new [] { true, false, false }, new [] { 7, 8, 9 }.Select (i => bs.dataSet.switchList[i]));
+	}
+
 	[Fact]
 	public void OfTwoBoarsTheTappedOneTakesTheMagic () {
 		EventLoader el = BuildBattle ("event_31", "boar_0", d => {

@@ -62,6 +62,7 @@ public class MagicListButton : MonoBehaviour
                 else
                 {
                     transform.position = iniPosition;
+                    transform.SetParent(iniParent);
                     PutButton();
                 }
             }

@@ -167,9 +167,11 @@ public class MagicSelectionBattleWindow : MonoBehaviour
         if (dataSet.centerSlot[0].Length > 0)
         {
             nowSlotNum = bs.nowMagicSlotNum;
+            setting = true;
             SetCenterSlot(0, dataSet.centerSlot[0]);
             SetCenterSlot(1, dataSet.centerSlot[1]);
             SetCenterSlot(2, dataSet.centerSlot[2]);
+            setting = false;
         }
 
         CheckTuto();
@@ -226,6 +228,7 @@ public class MagicSelectionBattleWindow : MonoBehaviour
             cButtons.Clear();
 
             nowUnderType = type;
+            CancelInvoke("MakeUnderLine");
             Invoke("MakeUnderLine", 0.05f);
         }
     }
@@ -519,6 +522,7 @@ public class MagicSelectionBattleWindow : MonoBehaviour
     void ShowCenterResult()
     {
         string pName = string.Empty;
+        mainCircleNameText.text = string.Empty;
         subCircleNameText.text = string.Empty;
 
         for (int i = 0; i < dataSet.magicStats.Count; i++)
@@ -615,7 +619,7 @@ public class MagicSelectionBattleWindow : MonoBehaviour
     /// <summary>魔法スロットへの最初のタッチを制御する</summary>
     void CheckTuto()
     {
-        if(dataSet.bs.battleStart == true)
+        if(dataSet.bs.battleStart == true && setting == false)
         {
             if (dataSet.switchList[7] == false)
             {

@@ -44,6 +44,7 @@ public class Unir : MonoBehaviour {
 				explo.transform.localScale *= (1f + (0.4f * (powerUpCount - 1)));
 				dataSet.gameObject.SendMessage("SendUnirDamage");
 				vanishing = true;
+				scaleUp = false;
 			}
 		}
 		

@@ -29,7 +29,9 @@ public class WeaponObject : MonoBehaviour {
 			skinnedObjList[i].enabled = true;
 		}
 		for (int i = 0; i < particleList.Count; i++) {
-			particleList[i].enableEmission = true;
+			if (particleList[i] != null) {
+				particleList[i].enableEmission = true;
+			}
 		}
 	}
 	
@@ -41,7 +43,9 @@ public class WeaponObject : MonoBehaviour {
 			skinnedObjList[i].enabled = false;
 		}
 		for (int i = 0; i < particleList.Count; i++) {
-			particleList[i].enableEmission = false;
+			if (particleList[i] != null) {
+				particleList[i].enableEmission = false;
+			}
 		}
 	}
 }

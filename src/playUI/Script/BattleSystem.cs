@@ -248,7 +248,6 @@ public class BattleSystem : MonoBehaviour {
     }
     gatherUnirTimes = 0;
     gatherUnirPower = false;
-    playerDown = false;
     bonusMagicCount = 0;
     dataSet.thunderMagicMpRate = 1f;
     actNameAfterWait = "";
@@ -272,7 +271,7 @@ public class BattleSystem : MonoBehaviour {
 		dollList.Clear ();
 		spendingPower = new long[6];
 		dollCount = 0;
-		if (ObjList [1].GetComponent<Obj_basic> ().staticPosition) {
+		if (ObjList [memberCount].GetComponent<Obj_basic> ().staticPosition) {
 			if(turnCount < 6){
 				dataSet.PlusHistoryTime (10);
 			}else{
@@ -316,6 +315,7 @@ public class BattleSystem : MonoBehaviour {
         dataSet.playerObj.GetComponent<Animator>().Play("lose");
       }
     }
+    playerDown = false;
 		dataSet.spPointByItem_rate = 0L;
 		dataSet.strPointByItem_rate = 0L;
 		checkingCallingPos = false;
@@ -548,7 +548,7 @@ public class BattleSystem : MonoBehaviour {
         }else{
           battleInfo [i].groundPosition =GameObject.Find(ObjList[i].GetComponent<Obj_basic>().groundPosition).transform.position;
         }
-      }else if(Physics.Raycast(ObjList[i].transform.position + new Vector3(0f, 1f, 0f), Vector3.down, out hit, bitLayer)){
+      }else if(Physics.Raycast(ObjList[i].transform.position + new Vector3(0f, 1f, 0f), Vector3.down, out hit, 1000f, bitLayer)){
         if(hit.collider.gameObject.tag == "walkFloor"){
           battleInfo [i].groundPosition = hit.point;
         }else{
@@ -623,7 +623,7 @@ public class BattleSystem : MonoBehaviour {
         }else{
           battleInfo [memberCount + i].groundPosition =GameObject.Find(ObjList[memberCount + i].GetComponent<Obj_basic>().groundPosition).transform.position;
         }
-      }else if(Physics.Raycast(ObjList[memberCount + i].transform.position + new Vector3(0f, 1f, 0f), Vector3.down, out hit, bitLayer)){
+      }else if(Physics.Raycast(ObjList[memberCount + i].transform.position + new Vector3(0f, 1f, 0f), Vector3.down, out hit, 1000f, bitLayer)){
         if(hit.collider.gameObject.tag == "walkFloor"){
           battleInfo [memberCount + i].groundPosition = hit.point;
         }
@@ -726,7 +726,7 @@ public class BattleSystem : MonoBehaviour {
 
 
   public Vector3 BottomPosition(Vector3 pos){
-    if(Physics.Raycast(pos + new Vector3(0f, 1f, 0f), Vector3.down, out hit, bitLayer)){
+    if(Physics.Raycast(pos + new Vector3(0f, 1f, 0f), Vector3.down, out hit, 1000f, bitLayer)){
       if(hit.collider.gameObject.tag == "walkFloor"){
         pos = hit.point;
       }
@@ -958,7 +958,6 @@ public class BattleSystem : MonoBehaviour {
         if(a < ObjList [i].GetComponent<Obj_basic> ().specialBattleView){
           a = ObjList [i].GetComponent<Obj_basic> ().specialBattleView;
         }
-        break;
 			}
 		}
     return a;
@@ -977,7 +976,6 @@ public class BattleSystem : MonoBehaviour {
           if(view < ObjList [i].GetComponent<Obj_basic> ().specialBattleView){
             view = ObjList [i].GetComponent<Obj_basic> ().specialBattleView;
           }
-          break;
   			}
   		}
       eo.CameraMove (enemyCenter/CountEnemy(), view, false);
@@ -1041,7 +1039,7 @@ public class BattleSystem : MonoBehaviour {
 				}
 				int num = -1;
         if(damagedNumList.Count > 0){
-          num = damagedNumList [Random.Range (0, damagedNumList.Count - 1)];
+          num = damagedNumList [Random.Range (0, damagedNumList.Count)];
           damagedNumList.Clear ();
           damagedNumList.Add (num);
         }else{
@@ -1695,6 +1693,8 @@ public class BattleSystem : MonoBehaviour {
 		}
 		if (c < replacedNumList.Count) {
 			c = replacedNumList [c];
+		} else {
+			c = turnNum;
 		}
 		if (battleInfo [turnNum].recoverMotion.Length > 0) {
 			battleInfo [turnNum].Animate (battleInfo[turnNum].recoverMotion);
@@ -2999,7 +2999,7 @@ public class BattleSystem : MonoBehaviour {
 
     ResetBufText ();
     if (shieldCount == 0) {
-      dataSet.PlaySound("magicSwordBufOff");
+      dataSet.PlaySound("magicSwordBuffOff");
       Destroy (shield);
     }
   }
@@ -3080,6 +3080,7 @@ public class BattleSystem : MonoBehaviour {
 		for (int i = 0; i < dataSet.dollStats.Count; i++) {
 			if (dataSet.dollStats [i].id == ids && dataSet.dollStats[i].att =="riding") {
 				riding = true;
+				dataSet.ridingDollName = ids;
 				SetRidingEffectText ();
 				break;
 			}
