@@ -142,8 +142,10 @@ public class TitleAndSaveJobTests : GameTest {
 		options.codeText.text = "nobody";
 		Click (sub + "savePanel/button_saveDown");
 		Host.Frame ();
-		Assert.Equal ("", PlayerPrefs.GetString ("diary_1000"));
+		Assert.Equal ("Download Failed", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
+		Assert.Equal (diary, PlayerPrefs.GetString ("diary_1000"));	// an unknown code keeps the autosave
 		Click ("Canvas/TopUI/infoPanel/infoPanel_sub/button_close");
+		PlayerPrefs.DeleteKey ("diary_1000");
 		options.codeText.text = "witch42";
 		Click (sub + "savePanel/button_saveDown");
 		Host.Frame ();

@@ -154,9 +154,13 @@ public class OptionPanel : MonoBehaviour {
 
 			yield return www;
 
-			PlayerPrefs.SetString ("diary_1000", www.text.Trim ());
+			if (www.error == null && www.text.Trim ().Length > 0) {
+				PlayerPrefs.SetString ("diary_1000", www.text.Trim ());
 
-			dataSet.ui.ShowInfoWindow ("Download Success");
+				dataSet.ui.ShowInfoWindow ("Download Success");
+			} else {
+				dataSet.ui.ShowInfoWindow ("Download Failed");
+			}
 
 		}
 	}
@@ -180,7 +184,7 @@ public class OptionPanel : MonoBehaviour {
 
 			yield return www;
 
-			dataSet.ui.ShowInfoWindow ("Upload Success");
+			dataSet.ui.ShowInfoWindow (www.error == null ? "Upload Success" : "Upload Failed");
 
 		}
 
@@ -206,7 +210,7 @@ public class OptionPanel : MonoBehaviour {
 			yield return www;
 
 
-			dataSet.ui.ShowInfoWindow ("Upload Success");
+			dataSet.ui.ShowInfoWindow (www.error == null ? "Upload Success" : "Upload Failed");
 
 		}
 
