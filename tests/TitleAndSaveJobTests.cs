@@ -298,14 +298,19 @@ public class TitleAndSaveJobTests : GameTest {
 
 		dataSet.days = 12;
 		PlayerPrefs.SetString ("diary_0", dataSet.GetNowData ());
+		dataSet.days = 20;
+		PlayerPrefs.SetString ("diary_3", dataSet.GetNowData ());	// slots 2 and 3 empty
 		Click (sub + "button_cloud");
 		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_save");
 		Assert.Equal (dataSet.GetInfoText (617), Shown ("Canvas/NormalUI/infoPanel/infoPanel_sub/infoText"));
 		PlayerPrefs.DeleteKey ("diary_0");
+		PlayerPrefs.DeleteKey ("diary_3");
 		Click (sub + "button_cloud");
 		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_load");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Assert.Equal ("12", PlayerPrefs.GetString ("diary_0").Split ('|')[0]);
+		Assert.Equal ("20", PlayerPrefs.GetString ("diary_3").Split ('|')[0]);
+		Assert.False (PlayerPrefs.HasKey ("diary_1"));
 		Host.Run (3.5f);
 		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
 		Assert.Null (GameObject.Find ("SystemManager"));

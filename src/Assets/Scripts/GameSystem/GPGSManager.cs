@@ -127,6 +127,8 @@ public class GPGSManager : MonoBehaviour {
 			{
 				if(PlayerPrefs.HasKey("diary_"+i))
 					txt += PlayerPrefs.GetString("diary_"+i)+"}";
+				else
+					txt += "}";
 			}
 
 			SaveGame(game, Encoding.UTF8.GetBytes(txt), DateTime.Now.TimeOfDay);
