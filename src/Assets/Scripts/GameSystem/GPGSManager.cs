@@ -131,7 +131,7 @@ public class GPGSManager : MonoBehaviour {
 					txt += "}";
 			}
 
-			SaveGame(game, Encoding.UTF8.GetBytes(txt), DateTime.Now.TimeOfDay);
+			SaveGame(game, Encoding.UTF8.GetBytes(txt), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
 	}
 
@@ -143,7 +143,7 @@ public class GPGSManager : MonoBehaviour {
 		if (status == SavedGameRequestStatus.Success)
 		{
 			music = PlayerPrefs.GetString("music");
-			SaveGame(game, Encoding.UTF8.GetBytes(music), DateTime.Now.TimeOfDay);
+			SaveGame(game, Encoding.UTF8.GetBytes(music), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
 	}
 
@@ -155,7 +155,7 @@ public class GPGSManager : MonoBehaviour {
 		if (status == SavedGameRequestStatus.Success)
 		{
 			illust = PlayerPrefs.GetString("illust");
-			SaveGame(game, Encoding.UTF8.GetBytes(illust), DateTime.Now.TimeOfDay);
+			SaveGame(game, Encoding.UTF8.GetBytes(illust), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
 	}
 
@@ -167,7 +167,7 @@ public class GPGSManager : MonoBehaviour {
 		if (status == SavedGameRequestStatus.Success)
 		{
 			recent = PlayerPrefs.GetString("diary_1000");
-			SaveGame(game, Encoding.UTF8.GetBytes(recent), DateTime.Now.TimeOfDay);
+			SaveGame(game, Encoding.UTF8.GetBytes(recent), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
 	}
 
@@ -179,7 +179,7 @@ public class GPGSManager : MonoBehaviour {
 		if (status == SavedGameRequestStatus.Success)
 		{
 			friend = PlayerPrefs.GetString("friend");
-			SaveGame(game, Encoding.UTF8.GetBytes(friend), DateTime.Now.TimeOfDay);
+			SaveGame(game, Encoding.UTF8.GetBytes(friend), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
 	}
 
