@@ -320,4 +320,35 @@ public class TitleAndSaveJobTests : GameTest {
 		Assert.Equal ("Title", SceneManager.GetActiveScene ().name);
 		Assert.NotSame (dataSet, GameObject.Find ("SystemManager").GetComponent<DataSet> ());
 	}
+
+	[Fact]
+	public void ACloudSaveOrLoadWhoseSnapshotFailsToOpenEndsWithItsMessage () {
+		Title (out DataSet dataSet);
+		PlayerPrefs.SetString ("diary_0", dataSet.GetNowData ());
+		var cloud = (GooglePlayGames.BasicApi.SavedGame.MemorySavedGameClient)GooglePlayGames.PlayGamesPlatform.Instance.SavedGame;
+		cloud.failing.Add ("friend");	// the connection drops at the last snapshot
+		Click ("button_login");
+		string info = "Canvas/NormalUI/infoPanel/infoPanel_sub/";
+		void Cloud (string button) {
+			Click ("Canvas/NormalUI/googlePlayPanel/googlePlayPanel_sub/button_cloud");
+			Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/" + button);
+			if (button == "button_load") Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
+			Host.Frame ();
+		}
+		Cloud ("button_save");
+		Assert.Equal (dataSet.GetInfoText (616), Shown (info + "infoText"));
+		Assert.DoesNotContain (Host.Objects, g => g.name.StartsWith ("loadingPanel"));
+
+		Click (info + "button_close");
+		cloud.failing.Add ("WitchDiary");
+		Cloud ("button_load");
+		Assert.Equal (dataSet.GetInfoText (619), Shown (info + "infoText"));
+		Assert.DoesNotContain (Host.Objects, g => g.name.StartsWith ("loadingPanel"));
+
+		Click (info + "button_close");
+		cloud.failing.Remove ("WitchDiary");
+		Cloud ("button_load");
+		Host.Run (3.5f);
+		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
+	}
 }

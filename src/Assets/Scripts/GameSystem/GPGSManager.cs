@@ -115,7 +115,6 @@ public class GPGSManager : MonoBehaviour {
 
 	void OnSavedGameOpenedToSave(SavedGameRequestStatus status, ISavedGameMetadata game)
 	{
-		loadingCount++;
 		string txt;
 
 		if (status == SavedGameRequestStatus.Success)
@@ -133,11 +132,12 @@ public class GPGSManager : MonoBehaviour {
 
 			SaveGame(game, Encoding.UTF8.GetBytes(txt), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
+		else
+			OnSavedGameWritten(status, game);
 	}
 
 	void OnSavedGameOpenedToSave2(SavedGameRequestStatus status, ISavedGameMetadata game)
 	{
-		loadingCount++;
 		string music;
 
 		if (status == SavedGameRequestStatus.Success)
@@ -145,11 +145,12 @@ public class GPGSManager : MonoBehaviour {
 			music = PlayerPrefs.GetString("music");
 			SaveGame(game, Encoding.UTF8.GetBytes(music), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
+		else
+			OnSavedGameWritten(status, game);
 	}
 
 	void OnSavedGameOpenedToSave3(SavedGameRequestStatus status, ISavedGameMetadata game)
 	{
-		loadingCount++;
 		string illust;
 
 		if (status == SavedGameRequestStatus.Success)
@@ -157,11 +158,12 @@ public class GPGSManager : MonoBehaviour {
 			illust = PlayerPrefs.GetString("illust");
 			SaveGame(game, Encoding.UTF8.GetBytes(illust), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
+		else
+			OnSavedGameWritten(status, game);
 	}
 
 	void OnSavedGameOpenedToSave4(SavedGameRequestStatus status, ISavedGameMetadata game)
 	{
-		loadingCount++;
 		string recent;
 
 		if (status == SavedGameRequestStatus.Success)
@@ -169,11 +171,12 @@ public class GPGSManager : MonoBehaviour {
 			recent = PlayerPrefs.GetString("diary_1000");
 			SaveGame(game, Encoding.UTF8.GetBytes(recent), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
+		else
+			OnSavedGameWritten(status, game);
 	}
 
 	void OnSavedGameOpenedToSave5(SavedGameRequestStatus status, ISavedGameMetadata game)
 	{
-		loadingCount++;
 		string friend;
 
 		if (status == SavedGameRequestStatus.Success)
@@ -181,6 +184,8 @@ public class GPGSManager : MonoBehaviour {
 			friend = PlayerPrefs.GetString("friend");
 			SaveGame(game, Encoding.UTF8.GetBytes(friend), TimeSpan.FromSeconds(GetComponent<DataSet>().playTimes));
 		}
+		else
+			OnSavedGameWritten(status, game);
 	}
 
 	void SaveGame(ISavedGameMetadata game, byte[] savedData, TimeSpan totalPlaytime)
@@ -199,6 +204,7 @@ public class GPGSManager : MonoBehaviour {
 
 	void OnSavedGameWritten (SavedGameRequestStatus status, ISavedGameMetadata game)
 	{
+		loadingCount++;
 		if (status == SavedGameRequestStatus.Success)
 		{
 			if(loadingCount == loadingOkCount)
@@ -209,7 +215,7 @@ public class GPGSManager : MonoBehaviour {
 			}
 		}
 		else{
-			if(loadingCount == loadingOkCount)
+			if(loadingOkCount != 0)
 			{//실패해도 되도록 출력
 				loadingOkCount = 0;
 				GetComponent<UIOperator>().ShowInfoWindow(616);
@@ -231,6 +237,7 @@ public class GPGSManager : MonoBehaviour {
 		else
 		{
 			GetComponent<UIOperator>().ShowInfoWindow(619);
+			GameObject.Find("googlePlayPanel").SendMessage("EndLoad");
 		}
 	}
 
@@ -242,6 +249,8 @@ public class GPGSManager : MonoBehaviour {
 			ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 			savedGameClient.ReadBinaryData(game, OnSavedGameDataRead2);
 		}
+		else
+			OnSavedGameDataRead2(status, null);
 	}
 
 	void OnSavedGameOpenedToRead3(SavedGameRequestStatus status, ISavedGameMetadata game)
@@ -252,6 +261,8 @@ public class GPGSManager : MonoBehaviour {
 			ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 			savedGameClient.ReadBinaryData(game, OnSavedGameDataRead3);
 		}
+		else
+			OnSavedGameDataRead3(status, null);
 	}
 
 	void OnSavedGameOpenedToRead4(SavedGameRequestStatus status, ISavedGameMetadata game)
@@ -262,6 +273,8 @@ public class GPGSManager : MonoBehaviour {
 			ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 			savedGameClient.ReadBinaryData(game, OnSavedGameDataRead4);
 		}
+		else
+			OnSavedGameDataRead4(status, null);
 	}
 
 	void OnSavedGameOpenedToRead5(SavedGameRequestStatus status, ISavedGameMetadata game)
@@ -272,6 +285,8 @@ public class GPGSManager : MonoBehaviour {
 			ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 			savedGameClient.ReadBinaryData(game, OnSavedGameDataRead5);
 		}
+		else
+			OnSavedGameDataRead5(status, null);
 	}
 
 	void LoadGameData(ISavedGameMetadata game)
@@ -304,11 +319,13 @@ public class GPGSManager : MonoBehaviour {
 			}else
 			{
 				GetComponent<UIOperator>().ShowInfoWindow(616);
+				GameObject.Find("googlePlayPanel").SendMessage("EndLoad");
 			}
 		}
 		else
 		{
 			GetComponent<UIOperator>().ShowInfoWindow(619);
+			GameObject.Find("googlePlayPanel").SendMessage("EndLoad");
 		}
 	}
 
