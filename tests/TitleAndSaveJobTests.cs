@@ -152,10 +152,12 @@ public class TitleAndSaveJobTests : GameTest {
 		Assert.Equal ("Download Success", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
 		Assert.Equal (diary, PlayerPrefs.GetString ("diary_1000"));
 		int items = dataSet.itemInfo.Count;
+		string sound = dataSet.GetInfoText (145);
 		Click (sub + "savePanel/button_reset");
 		Host.Run (0.5f);
 		Assert.Equal (1, PlayerPrefs.GetInt ("reset"));
 		Assert.Equal (items, dataSet.itemInfo.Count);
+		Assert.Equal (sound, dataSet.GetInfoText (145));	// the server's error page is no table
 		dataSet.days = 0;
 		Click ("Canvas/NormalUI/optionPanel/optionPanel_sub/button_close");
 		Click ("button_continue");

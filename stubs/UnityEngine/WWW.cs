@@ -1,7 +1,8 @@
 // Stand-in for Unity's WWW and WWWForm, and for the game's save server behind them (a game's server is not rebuilt):
 // a posted form with action "save" keeps its body (what follows the "}" the game puts before it) under its id, "load"
 // answers the kept body for that id, an unknown id answers empty text with an error. Kept in memory for the run.
-// Any other request (no form, as DataSet.DownloadXML's) ends at once with an error and no text.
+// Any other request (no form, as DataSet.DownloadXML's tables, which the server here does not hold) ends at once with
+// the server's error page: an error and the page's text.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,7 +17,11 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, string> saved = new Dictionary<string, string> ();
 
-		public WWW (string url) { }
+		public WWW (string url)
+		{
+			error = "404 Not Found";
+			text = "<html><head><title>404 Not Found</title></head><body>Not Found</body></html>";
+		}
 
 		public WWW (string url, WWWForm form)
 		{

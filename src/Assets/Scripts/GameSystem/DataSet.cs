@@ -267,7 +267,7 @@ public class DataSet : MonoBehaviour {
 		foreach (string t in statTables.Concat(textTables)) {
 			WWW www = new WWW("http://saveserver.example/witchSpring3Data.php?table=" + t + "&language=" + language);
 			yield return www;
-			if (www.text.Length > 0) LoadTable(t, www.text);
+			if (www.error == null && www.text.Length > 0) LoadTable(t, www.text);
 		}
 		SetNameLists();
 	}
