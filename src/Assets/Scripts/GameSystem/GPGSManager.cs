@@ -29,7 +29,7 @@ public class GPGSManager : MonoBehaviour {
 		get {
 			if(gs == null)
 			{
-				gs = new GPGSManager();
+				gs = GameObject.Find("SystemManager").GetComponent<GPGSManager>();
 			}
 			return gs;
 		}
@@ -50,7 +50,7 @@ public class GPGSManager : MonoBehaviour {
 		}else
 		{
 			PlayGamesLocalUser user = new PlayGamesLocalUser(GooglePlayGames.PlayGamesPlatform.Instance);
-			user.Authenticate((bool is_suc) => {});
+			user.Authenticate(ProcessAuthentication);
 		}
 		Invoke("CheckAutho",1f);
 	}
@@ -80,7 +80,7 @@ public class GPGSManager : MonoBehaviour {
 		}else
 		{
 			PlayGamesLocalUser user = new PlayGamesLocalUser(GooglePlayGames.PlayGamesPlatform.Instance);
-			user.Authenticate((bool is_suc) => {});
+			user.Authenticate(ProcessAuthentication);
 		}
 		Invoke("CheckAutho",1f);
 	}
