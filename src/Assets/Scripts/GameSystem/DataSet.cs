@@ -532,7 +532,7 @@ public class DataSet : MonoBehaviour {
 			nowBGM = string.Empty;
 			return;
 		}
-		if (!BGMon || bgmName == nowBGM) return;
+		if (!BGMon || (bgmName == nowBGM && !volumeDown)) return;
 		nowBGM = bgmName;
 		volumeDown = false;
 		bgmSource.volume = 1f;
