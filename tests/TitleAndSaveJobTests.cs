@@ -142,18 +142,22 @@ public class TitleAndSaveJobTests : GameTest {
 		options.codeText.text = "nobody";
 		Click (sub + "savePanel/button_saveDown");
 		Host.Frame ();
-		Assert.Equal ("", PlayerPrefs.GetString ("diary_1000"));
+		Assert.Equal ("Download Failed", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
+		Assert.Equal (diary, PlayerPrefs.GetString ("diary_1000"));	// an unknown code keeps the autosave
 		Click ("Canvas/TopUI/infoPanel/infoPanel_sub/button_close");
+		PlayerPrefs.DeleteKey ("diary_1000");
 		options.codeText.text = "witch42";
 		Click (sub + "savePanel/button_saveDown");
 		Host.Frame ();
 		Assert.Equal ("Download Success", Shown ("Canvas/TopUI/infoPanel/infoPanel_sub/infoText"));
 		Assert.Equal (diary, PlayerPrefs.GetString ("diary_1000"));
 		int items = dataSet.itemInfo.Count;
+		string sound = dataSet.GetInfoText (145);
 		Click (sub + "savePanel/button_reset");
 		Host.Run (0.5f);
 		Assert.Equal (1, PlayerPrefs.GetInt ("reset"));
 		Assert.Equal (items, dataSet.itemInfo.Count);
+		Assert.Equal (sound, dataSet.GetInfoText (145));	// the server's error page is no table
 		dataSet.days = 0;
 		Click ("Canvas/NormalUI/optionPanel/optionPanel_sub/button_close");
 		Click ("button_continue");
@@ -296,14 +300,19 @@ public class TitleAndSaveJobTests : GameTest {
 
 		dataSet.days = 12;
 		PlayerPrefs.SetString ("diary_0", dataSet.GetNowData ());
+		dataSet.days = 20;
+		PlayerPrefs.SetString ("diary_3", dataSet.GetNowData ());	// slots 2 and 3 empty
 		Click (sub + "button_cloud");
 		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_save");
 		Assert.Equal (dataSet.GetInfoText (617), Shown ("Canvas/NormalUI/infoPanel/infoPanel_sub/infoText"));
 		PlayerPrefs.DeleteKey ("diary_0");
+		PlayerPrefs.DeleteKey ("diary_3");
 		Click (sub + "button_cloud");
 		Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/button_load");
 		Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
 		Assert.Equal ("12", PlayerPrefs.GetString ("diary_0").Split ('|')[0]);
+		Assert.Equal ("20", PlayerPrefs.GetString ("diary_3").Split ('|')[0]);
+		Assert.False (PlayerPrefs.HasKey ("diary_1"));
 		Host.Run (3.5f);
 		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
 		Assert.Null (GameObject.Find ("SystemManager"));
@@ -312,5 +321,36 @@ public class TitleAndSaveJobTests : GameTest {
 		Host.Run (0.5f);
 		Assert.Equal ("Title", SceneManager.GetActiveScene ().name);
 		Assert.NotSame (dataSet, GameObject.Find ("SystemManager").GetComponent<DataSet> ());
+	}
+
+	[Fact]
+	public void ACloudSaveOrLoadWhoseSnapshotFailsToOpenEndsWithItsMessage () {
+		Title (out DataSet dataSet);
+		PlayerPrefs.SetString ("diary_0", dataSet.GetNowData ());
+		var cloud = (GooglePlayGames.BasicApi.SavedGame.MemorySavedGameClient)GooglePlayGames.PlayGamesPlatform.Instance.SavedGame;
+		cloud.failing.Add ("friend");	// the connection drops at the last snapshot
+		Click ("button_login");
+		string info = "Canvas/NormalUI/infoPanel/infoPanel_sub/";
+		void Cloud (string button) {
+			Click ("Canvas/NormalUI/googlePlayPanel/googlePlayPanel_sub/button_cloud");
+			Click ("Canvas/NormalUI/cloudPanel/cloudPanel_sub/" + button);
+			if (button == "button_load") Click ("Canvas/NormalUI/questionPanel/questionPanel_sub/button_ok");
+			Host.Frame ();
+		}
+		Cloud ("button_save");
+		Assert.Equal (dataSet.GetInfoText (616), Shown (info + "infoText"));
+		Assert.DoesNotContain (Host.Objects, g => g.name.StartsWith ("loadingPanel"));
+
+		Click (info + "button_close");
+		cloud.failing.Add ("WitchDiary");
+		Cloud ("button_load");
+		Assert.Equal (dataSet.GetInfoText (619), Shown (info + "infoText"));
+		Assert.DoesNotContain (Host.Objects, g => g.name.StartsWith ("loadingPanel"));
+
+		Click (info + "button_close");
+		cloud.failing.Remove ("WitchDiary");
+		Cloud ("button_load");
+		Host.Run (3.5f);
+		Assert.Equal ("StartScene", SceneManager.GetActiveScene ().name);
 	}
 }
