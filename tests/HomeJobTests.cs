@@ -181,10 +181,15 @@ public class HomeJobTests : GameTest {
 		Assert.Null (GameObject.Find ("getItemPanel"));
 		Tap (GameObject.Find ("magicPot"));
 		panel = Sub ("potPanel");
+		Click (panel, "button_make");	// the old wand is made once only, and she has hers
+		Assert.Equal ("You can make this only once.", TextOf (Sub ("infoPanel"), "infoText"));
+		Assert.Equal (new [] { 1, 4, 2 }, new [] { dataSet.CountItem ("wand_1"), dataSet.CountItem ("cloth"), dataSet.CountItem ("yellowDust") });
+		Click (Sub ("infoPanel"), "button_close");
+		Children (panel.Find ("itemListPanel/Viewport/Content")).First (b => b.GetComponent<ButtonBasic> ().stringMessage == "potion_hp").GetComponent<ButtonBasic> ().DoAction ();
 		Click (panel, "button_countUp");
 		Assert.Equal ("2/2", TextOf (panel, "IGpanel/itemCount_1"));
 		Click (panel, "button_make");
-		Assert.Equal (new [] { 3, 0, 0 }, new [] { dataSet.CountItem ("wand_1"), dataSet.CountItem ("cloth"), dataSet.CountItem ("yellowDust") });
+		Assert.Equal (new [] { 2, 2, 0 }, new [] { dataSet.CountItem ("potion_hp"), dataSet.CountItem ("cloth"), dataSet.CountItem ("yellowDust") });
 	}
 
 	// A button touched, dragged to a point of the screen and let go there.

@@ -219,7 +219,7 @@ public class MakingPanel : MonoBehaviour {
 					}
 				}
 				else{
-					CheckOnlyOneList(nowMakingID);
+					onceOnly = !CheckOnlyOneList(nowMakingID);
 				}
 
 				if(!onceOnly){
