@@ -151,6 +151,20 @@ public class HomeJobTests : GameTest {
 	}
 
 	[Fact]
+	public void MpLoweringFruitFromTheItemBoxTakesItsShareOfMaxMp () {
+		DataSet dataSet = BuildField ();
+		dataSet.myItemList.Add ("statDown_mp");	// power 0.1: a tenth of max MP
+		dataSet.maxHp[0] = 300;
+		dataSet.maxMp[0] = dataSet.mp[0] = 100;
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Click ("playUI/TopLeft/FieldMenu/button_item");
+		Host.Run (0.3f);
+		Object.FindObjectsOfType<ButtonBasic> ().First (b => b.stringMessage == "statDown_mp").DoAction ();
+		Click (Sub ("itemInfoPanel"), "button_use");
+		Assert.Equal (new long[] { 90, 90, 300 }, new [] { dataSet.maxMp[0], dataSet.mp[0], dataSet.maxHp[0] });
+	}
+
+	[Fact]
 	public void PotMakesMagicAndItemsFromTheIngredients () {
 		DataSet dataSet = BuildHome ();	// a new story: cloth x4, yellowDust x2 and the first recipes
 		dataSet.switchList[26] = true;
@@ -185,7 +199,7 @@ public class HomeJobTests : GameTest {
 		Assert.Equal ("You can make this only once.", TextOf (Sub ("infoPanel"), "infoText"));
 		Assert.Equal (new [] { 1, 4, 2 }, new [] { dataSet.CountItem ("wand_1"), dataSet.CountItem ("cloth"), dataSet.CountItem ("yellowDust") });
 		Click (Sub ("infoPanel"), "button_close");
-		Children (panel.Find ("itemListPanel/Viewport/Content")).First (b => b.GetComponent<ButtonBasic> ().stringMessage == "potion_hp").GetComponent<ButtonBasic> ().DoAction ();
+		Object.FindObjectsOfType<ButtonBasic> ().First (b => b.stringMessage == "potion_hp").DoAction ();
 		Click (panel, "button_countUp");
 		Assert.Equal ("2/2", TextOf (panel, "IGpanel/itemCount_1"));
 		Click (panel, "button_make");

@@ -482,7 +482,7 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = -GetNewPower ((long)((float)dataSet.maxHp [0] * powerF));
+							power = -GetNewPower ((long)((float)dataSet.maxMp [0] * powerF));
 						}
 
 						dataSet.maxMp [0] += power;
