@@ -104,11 +104,12 @@ public class TalkJobTests : GameTest {
 		Assert.Equal ("Chapter 2\n<  Story line 2  >", TextOf (GameObject.Find ("Canvas/TopUI/storyTitlePanel"), "storyTitlePanel/storyText"));
 		Assert.Null (GameObject.Find ("newQuestPanel"));
 		Host.Run (6.5f);
-		Assert.Equal (dataSet.GetStoryText_title (311), TextOf (GameObject.Find ("Canvas/NormalUI/newQuestPanel"), "newQuestPanel/clearText"));
-		Assert.Equal (new [] { "4,quest311" }, dataSet.questList);
+		Assert.Equal (dataSet.GetStoryText_title (311) + "\n" + dataSet.GetStoryText_title (312), TextOf (GameObject.Find ("Canvas/NormalUI/newQuestPanel"), "newQuestPanel/clearText"));
+		Assert.Equal (new [] { "4,quest311", "4,quest312" }, dataSet.questList);
 		Host.Run (5.5f);
 		Assert.Equal (dataSet.GetStoryText_title (311), TextOf (GameObject.Find ("Canvas/NormalUI/clearQuestPanel"), "clearQuestPanel/clearText"));
-		Assert.Equal (new [] { "4,questOK311" }, dataSet.questList);
+		Assert.Equal (new [] { "4,questOK311", "4,quest312" }, dataSet.questList);
+		Assert.True (dataSet.eo.eventOperating);	// two new quests go on to one next step
 		Host.Run (6f);
 		Assert.False (dataSet.eo.eventOperating);
 		Assert.Null (GameObject.Find ("storyTitlePanel") ?? GameObject.Find ("newQuestPanel") ?? GameObject.Find ("clearQuestPanel"));

@@ -214,8 +214,8 @@ public class UIOperator : MonoBehaviour {
 			} else {
 				mainT.text = mainT.text + "\n" + dataSet.GetStoryText (nums [i]).Split ('\n') [0];
 			}
-			Invoke ("DoNextEvent",5.5f);
 		}
+		Invoke ("DoNextEvent",5.5f);
 	}
 
     public void ShowNewSimpleQuest(int[] nums)
