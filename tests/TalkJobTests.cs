@@ -155,6 +155,7 @@ public class TalkJobTests : GameTest {
 		UIOperator ui = dataSet.ui;
 		Meet (dataSet, 6);
 		GameObject fade = GameObject.Find ("Canvas/TopUI/blackFadePanel");
+		float scale = fade.transform.localScale.x;
 		Host.Run (1.2f);
 		Assert.Equal (1f, fade.GetComponent<CanvasGroup> ().alpha);
 		Assert.Equal (new Color (0, 0, 0, 1), fade.GetComponent<Image> ().color);
@@ -172,6 +173,7 @@ public class TalkJobTests : GameTest {
 		Host.Run (0.5f);
 		Assert.False (illust);
 		Assert.InRange (fade.GetComponent<Image> ().color.a, 0.01f, 0.99f);
+		Assert.Equal (scale, fade.transform.localScale.x);	// the panel reused for the second colour keeps its size
 		Host.Run (1.5f);
 		Assert.Equal (0f, fade.GetComponent<Image> ().color.a);
 		Assert.False (dataSet.eo.eventOperating);

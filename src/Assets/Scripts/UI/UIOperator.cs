@@ -424,11 +424,11 @@ public class UIOperator : MonoBehaviour {
         if (fadePanel == null)
         {
             fadePanel = Instantiate(Resources.Load("UI/blackFadePanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+            fadePanel.transform.localScale = fadePanel.transform.localScale * multiRatio;
         }
         fadePanel.name = "blackFadePanel";
         fadePanel.transform.SetParent(topUI);
         fadePanel.GetComponent<Image>().color = colors;
-        fadePanel.transform.localScale = fadePanel.transform.localScale * multiRatio;
 
         BlackFadePanel bfp = fadePanel.GetComponent<BlackFadePanel>();
         bfp.maxTime = maxTime;
