@@ -180,6 +180,15 @@ public class TalkJobTests : GameTest {
 	}
 
 	[Fact]
+	public void IllustrationShownAgainWithItsFogKeepsOneFog () {
+		DataSet dataSet = BuildField ();
+		Meet (dataSet, 11);
+		Host.Run (3f);
+		Assert.Equal ("talkWindow2", dataSet.ui.nowTalkPanel.name);
+		Assert.Single (Host.Objects.Where (g => g.name == "UIeffect_fog"));
+	}
+
+	[Fact]
 	public void SignPostShowsItsTextWhileThePlayerStandsByAndNpcsTalkInBubbles () {
 		DataSet dataSet = BuildField ();
 		GameObject post = new GameObject ("signPost");

@@ -2290,7 +2290,7 @@ public class UIOperator : MonoBehaviour {
         bool unCreate = false;
         for (int i = 0; i < imageEffect.Count; i++)
         {
-            if (imageEffect[i].name == s)
+            if (imageEffect[i].name == "UIeffect_" + s)
             {
                 unCreate = true;
                 break;
