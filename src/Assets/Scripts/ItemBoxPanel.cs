@@ -488,7 +488,7 @@ public class ItemBoxPanel : MonoBehaviour
 						dataSet.maxMp [0] += power;
 						dataSet.mp [0] += power;
 
-						MakeWhiteBox ("statPanel/statBar_0");
+						MakeWhiteBox ("statPanel/statBar_1");
 						ui.ShowInfoText_step (62, "#power", power.ToString (), 1.4f);
 						break;
 
@@ -575,7 +575,7 @@ public class ItemBoxPanel : MonoBehaviour
 								useItem = true;
 								dataSet.PlaySound ("infoSound_1");
 								if (strPower.Contains (".")) {
-									power = 10 + (long)((float)dataSet.sp [0] * float.Parse (strPower));
+									power = 10 + (long)((float)dataSet.str [0] * float.Parse (strPower));
 								} else {
 									power = 10 + (long)powerF;
 								}
