@@ -202,7 +202,7 @@ public class SportPanel : MonoBehaviour {
             dataSet.hp[0] = dataSet.maxHp[0];
             dataSet.mp[0] = dataSet.maxMp[0];
             GameObject.Find("homeUI").GetComponent<HomeController>().SetHPMPBar();
-            rested = true;
+            rested = false;
         }
         player.DestroyWeapon();
         if (faceToNormal) player.ChangeFace("normal");
@@ -326,6 +326,8 @@ public class SportPanel : MonoBehaviour {
                 }
                 else
                 {
+                    if (book) Destroy(book);
+                    if (glasses) Destroy(glasses);
                     spoon = Instantiate(Resources.Load("Weapon/spoon") as GameObject, player.rightHand.position, player.rightHand.rotation);
                     spoon.transform.SetParent(player.rightHand);
                     book = Instantiate(Resources.Load("Weapon/book") as GameObject, player.hand.position, player.hand.rotation);
