@@ -24,7 +24,7 @@ public class TutoWindowList : MonoBehaviour
 		}
 		else
 		{
-			transform.Find("tutoWindowListPanel_sub/countText").GetComponent<Text>().text = "0 / 16";
+			transform.Find("tutoWindowListPanel_sub/countText").GetComponent<Text>().text = "0/ 21";
 			dataSet.ui.ShowInfoText(508, 0f);
 		}
 	}

@@ -137,7 +137,7 @@ public class creditPanel : MonoBehaviour {
                 OnImage("bread");
             }
 
-            if (dataSet.switchList[327])
+            if (dataSet.switchList[324])
             {
                 OnImage("weaponMaker");
             }

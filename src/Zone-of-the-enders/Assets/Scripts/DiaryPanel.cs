@@ -76,6 +76,7 @@ public class DiaryPanel : MonoBehaviour
 				subTitleText.text = dataSet.GetInfoText (212);
 				dir_0.enabled = true;
 				dir_1.enabled = false;
+				CancelInvoke ("ShowList");
 				Invoke ("ShowList", 0.1f);
 			}
 		} else {
@@ -90,6 +91,7 @@ public class DiaryPanel : MonoBehaviour
 				dir_0.enabled = false;
 				dir_1.enabled = true;
 				if (!dataSet.titleMode) {
+					CancelInvoke ("ShowList");
 					Invoke ("ShowList", 0.1f);
 				}
 			}
