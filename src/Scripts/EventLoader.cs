@@ -303,9 +303,9 @@ public class EventLoader : MonoBehaviour
 
                 if (!eventList[eventStep].Contains("CharacterTalk"))
                 {
-                    if (ui.nowTalkPanel && ui.nowTalkPanel.transform.Find("talkWindow_sub/backBoard/button"))
+                    if (ui.nowTalkPanel && ui.nowTalkPanel.transform.Find(ui.nowTalkPanel.name + "_sub/backBoard/button"))
                     {
-                        Destroy(ui.nowTalkPanel.transform.Find("talkWindow_sub/backBoard/button").gameObject);
+                        Destroy(ui.nowTalkPanel.transform.Find(ui.nowTalkPanel.name + "_sub/backBoard/button").gameObject);
                     }
                     ui.nowTalkPanel = null;
                 }

@@ -1938,9 +1938,9 @@ public class UIOperator : MonoBehaviour {
             nowTalkPanel.transform.Find(nowTalkPanel.name + "_sub/illust_" + nowTalkDirection).GetComponent<Animator>().Play("end_" + nowTalkDirection);
             nowTalkPanel.transform.Find(nowTalkPanel.name + "_sub/backBoard").GetComponent<Animator>().Play("close_" + nowTalkDirection);
         }
-        if (nowTalkPanel && nowTalkPanel.transform.Find("talkWindow_sub/backBoard/button"))
+        if (nowTalkPanel && nowTalkPanel.transform.Find(nowTalkPanel.name + "_sub/backBoard/button"))
         {
-            Destroy(nowTalkPanel.transform.Find("talkWindow_sub/backBoard/button").gameObject);
+            Destroy(nowTalkPanel.transform.Find(nowTalkPanel.name + "_sub/backBoard/button").gameObject);
         }
         if (nowTalkPanel)
         {
@@ -2081,7 +2081,7 @@ public class UIOperator : MonoBehaviour {
                 for (int i = 1; i < dataSet.newMakingList.Length; i++)
                 {
                     string[] info = dataSet.newMakingList[i].Split(',');
-                    int lastNum = 0;
+                    int lastNum = -2;
                     for (int j = 0; j < info.Length; j++)
                     {
                         if (info[j].Contains("m#"))
@@ -2090,7 +2090,7 @@ public class UIOperator : MonoBehaviour {
                             break;
                         }
                     }
-                    if (lastNum == 0)
+                    if (lastNum == -2)
                     {
                         lastNum = info.Length - 1;
                     }
