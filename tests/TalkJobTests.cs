@@ -104,11 +104,12 @@ public class TalkJobTests : GameTest {
 		Assert.Equal ("Chapter 2\n<  Story line 2  >", TextOf (GameObject.Find ("Canvas/TopUI/storyTitlePanel"), "storyTitlePanel/storyText"));
 		Assert.Null (GameObject.Find ("newQuestPanel"));
 		Host.Run (6.5f);
-		Assert.Equal (dataSet.GetStoryText_title (311), TextOf (GameObject.Find ("Canvas/NormalUI/newQuestPanel"), "newQuestPanel/clearText"));
-		Assert.Equal (new [] { "4,quest311" }, dataSet.questList);
+		Assert.Equal (dataSet.GetStoryText_title (311) + "\n" + dataSet.GetStoryText_title (312), TextOf (GameObject.Find ("Canvas/NormalUI/newQuestPanel"), "newQuestPanel/clearText"));
+		Assert.Equal (new [] { "4,quest311", "4,quest312" }, dataSet.questList);
 		Host.Run (5.5f);
 		Assert.Equal (dataSet.GetStoryText_title (311), TextOf (GameObject.Find ("Canvas/NormalUI/clearQuestPanel"), "clearQuestPanel/clearText"));
-		Assert.Equal (new [] { "4,questOK311" }, dataSet.questList);
+		Assert.Equal (new [] { "4,questOK311", "4,quest312" }, dataSet.questList);
+		Assert.True (dataSet.eo.eventOperating);	// two new quests go on to one next step
 		Host.Run (6f);
 		Assert.False (dataSet.eo.eventOperating);
 		Assert.Null (GameObject.Find ("storyTitlePanel") ?? GameObject.Find ("newQuestPanel") ?? GameObject.Find ("clearQuestPanel"));
@@ -154,6 +155,7 @@ public class TalkJobTests : GameTest {
 		UIOperator ui = dataSet.ui;
 		Meet (dataSet, 6);
 		GameObject fade = GameObject.Find ("Canvas/TopUI/blackFadePanel");
+		float scale = fade.transform.localScale.x;
 		Host.Run (1.2f);
 		Assert.Equal (1f, fade.GetComponent<CanvasGroup> ().alpha);
 		Assert.Equal (new Color (0, 0, 0, 1), fade.GetComponent<Image> ().color);
@@ -171,9 +173,19 @@ public class TalkJobTests : GameTest {
 		Host.Run (0.5f);
 		Assert.False (illust);
 		Assert.InRange (fade.GetComponent<Image> ().color.a, 0.01f, 0.99f);
+		Assert.Equal (scale, fade.transform.localScale.x);	// the panel reused for the second colour keeps its size
 		Host.Run (1.5f);
 		Assert.Equal (0f, fade.GetComponent<Image> ().color.a);
 		Assert.False (dataSet.eo.eventOperating);
+	}
+
+	[Fact]
+	public void IllustrationShownAgainWithItsFogKeepsOneFog () {
+		DataSet dataSet = BuildField ();
+		Meet (dataSet, 11);
+		Host.Run (3f);
+		Assert.Equal ("talkWindow2", dataSet.ui.nowTalkPanel.name);
+		Assert.Single (Host.Objects.Where (g => g.name == "UIeffect_fog"));
 	}
 
 	[Fact]
