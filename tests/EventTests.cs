@@ -38,6 +38,33 @@ public class EventTests : GameTest {
 		Assert.True (ui.playUI.fieldMenuButton.GetComponent<Button> ().interactable);
 	}
 
+	// an event point as a map's scene holds it, with its inspector values, set up in its first frame
+	static EventLoader Point (int num, System.Action<EventLoader> values) {
+		EventLoader el = new GameObject ("eventPoint").AddComponent<EventLoader> ();
+		el.eventName = "EventFiles/event_" + num;
+		values (el);
+		Host.Frame ();
+		return el;
+	}
+
+	[Fact]
+	public void EventPointsMeetingRangeIsTheRangeOrTheSizeOfItsLastSwitchOn () {
+		DataSet dataSet = BuildField ();
+		EventLoader wide = Point (2, el => el.meetingRange = 100f);	// no box collider
+		Assert.Equal (400f, wide.GetComponent<SphereCollider> ().radius);
+		wide.SendMessage ("OnTriggerStay", Checker (dataSet));
+		Host.Run (0.5f);
+		Assert.Equal (dataSet.GetTalkText (27), TalkText (dataSet.ui));
+		Tap ();
+		Tap ();
+
+		dataSet.switchList[310] = dataSet.switchList[311] = true;
+		EventLoader sized = Point (2, el => { el.meetingRange = 2f; el.colliderSizeSwitch = new [] { 310, 311 }; el.colliderSize = new [] { 3f, 5f }; });
+		Assert.Equal (5f, sized.GetComponent<SphereCollider> ().radius);
+		dataSet.switchList[311] = false;
+		Assert.Equal (3f, Point (2, el => { el.colliderSizeSwitch = new [] { 310, 311 }; el.colliderSize = new [] { 3f, 5f }; }).GetComponent<SphereCollider> ().radius);
+	}
+
 	[Fact]
 	public void ChoicesAndTheBattleQuestionsNoJumpToTheirTags () {
 		DataSet dataSet = BuildField ();

@@ -141,7 +141,7 @@ public class EventLoader : MonoBehaviour
         gameObject.layer = 14;
         player = dataSet.playerObj.GetComponent<Player>();
 
-        if (meetingRange == 100 || GetComponent<BoxCollider>())
+        if (GetComponent<BoxCollider>())
         {
             GetComponent<BoxCollider>().isTrigger = true;
             boxColldier = true;
@@ -203,7 +203,7 @@ public class EventLoader : MonoBehaviour
                     bool oneColliderSize = false;
                     if (colliderSizeSwitch != null && colliderSizeSwitch.Length > 0)
                     {
-                        int selectedSize = 0;
+                        int selectedSize = colliderSizeSwitch.Length - 1;
                         for(int i = 0; i < colliderSizeSwitch.Length; i++)
                         {
                             if(!dataSet.switchList[colliderSizeSwitch[i]])
