@@ -151,6 +151,23 @@ public class HomeJobTests : GameTest {
 	}
 
 	[Fact]
+	public void LampUsedFromTheItemBoxStartsItsMapEventThenGivesTheWalkBack () {
+		DataSet dataSet = BuildField ();
+		dataSet.myItemList.Add ("lamp");
+		new GameObject ("eventPoint_lamp").AddComponent<EventLoader> ().eventName = "EventFiles/event_902";
+		Click ("playUI/TopLeft/button_fieldMenu");
+		Click ("playUI/TopLeft/FieldMenu/button_item");
+		Host.Run (0.3f);
+		Children (Sub ("itemBoxPanel").Find ("itemListPanel/Viewport/Content"))[1].GetComponent<ButtonBasic> ().DoAction ();
+		Click (Sub ("itemInfoPanel"), "button_use");
+		Assert.True (dataSet.switchList[365] && dataSet.switchList[303]);
+		Host.Run (1.5f);
+		Assert.False (dataSet.eo.eventOperating);
+		WalkTo (new Vector3 (4f, 0f, 3f));
+		Assert.Equal (new Vector3 (4f, 0f, 3f), dataSet.playerObj.transform.position);
+	}
+
+	[Fact]
 	public void PotMakesMagicAndItemsFromTheIngredients () {
 		DataSet dataSet = BuildHome ();	// a new story: cloth x4, yellowDust x2 and the first recipes
 		dataSet.switchList[26] = true;

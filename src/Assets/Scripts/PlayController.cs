@@ -373,7 +373,7 @@ public class PlayController : MonoBehaviour
         else
         {
             blockMoving = false;
-            dataSet.eo.eventOperating = true;
+            dataSet.eo.eventOperating = dataSet.eo.nowEventPoint != null;
         }
 
     }
