@@ -106,12 +106,14 @@ public class FieldJobTests : GameTest {
 	[Fact]
 	public void MapGateChangesTheMapOrWarpsInsideIt () {
 		DataSet dataSet = BuildField ("BoarField");
-		dataSet.mp[0] = 10;
 		GameObject inner = new GameObject ("innerPoint");
 		inner.transform.position = new Vector3 (7f, 0f, 7f);
 		MapGate warp = new GameObject ("warpGate").AddComponent<MapGate> ();
 		warp.instWarp = true;
 		warp.warpPoint = "innerPoint";
+		MapGate magic = new GameObject ("magicGate").AddComponent<MapGate> ();
+		magic.warpMagic = magic.onlyOnThisMap = true;
+		magic.warpPoint = "innerPoint";
 		MapGate gate = new GameObject ("gate").AddComponent<MapGate> ();
 		gate.MapName = "CenterValley";
 		gate.warpPoint = "valleyEntrance";
@@ -121,6 +123,13 @@ public class FieldJobTests : GameTest {
 
 		warp.SendMessage ("OnTriggerEnter", Checker (dataSet));
 		Assert.Equal (inner.transform.position, dataSet.playerObj.transform.position);
+		for (int i = 0; i < 2; i++) {	// the magic gate warps inside the map each time she walks into it
+			WalkTo (new Vector3 (2f, 0f, 2f));
+			magic.SendMessage ("OnTriggerEnter", Checker (dataSet));
+			Host.Run (1.2f);
+			Assert.Equal (inner.transform.position, dataSet.playerObj.transform.position);
+		}
+		dataSet.mp[0] = 10;
 		gate.SendMessage ("OnTriggerEnter", Checker (dataSet));
 		Assert.True (dataSet.eo.eventOperating);
 		Host.Run (0.6f);

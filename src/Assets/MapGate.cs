@@ -109,6 +109,7 @@ public class MapGate : MonoBehaviour {
 	void SetOffWarp()
 	{
 		eventOperator.eventOperating = false;
+		warping = false;
 	}
 
 }
