@@ -87,5 +87,15 @@ public class StartTests : GameTest {
 		Host.Run (1f);
 		Assert.NotEqual (before, cam.transform.position);
 		Assert.Equal (CameraRotation.distance, Vector3.Distance (eye, cam.transform.position), 3);
+
+		CameraRotation orbit = cam.GetComponent<CameraRotation> ();
+		Host.SetKey (KeyCode.LeftArrow, false);
+		Host.SetKey (KeyCode.DownArrow, true);	// held down to the lowest view
+		Host.Run (6f);
+		Assert.InRange (orbit.y, -10.1f, -10f);
+		Host.SetKey (KeyCode.DownArrow, false);
+		Host.SetKey (KeyCode.UpArrow, true);
+		Host.Run (1f);
+		Assert.True (orbit.y > -9f, orbit.y.ToString ());
 	}
 }

@@ -104,9 +104,9 @@ public class CameraRotation : MonoBehaviour {
 		if(bRight)
 			x -= speedDegrees * 0.02f;
 		
-		if(bUp && y >= -10 && y <= 180)
+		if(bUp && y <= 180)
 			y += speedDegrees * 0.02f;
-		if(bDown && y >= -10 && y <= 180)
+		if(bDown && y >= -10)
 			y -= speedDegrees * 0.02f;		
 	}
 }
