@@ -267,6 +267,7 @@ public class Player : MonoBehaviour {
 			centerPoint = transform.Find("Bip003").transform;
 			nav.speed = dataSet.GetWalkSpeed();
 			nowRidingDollObj = dollObj;
+			ridingMode = true;
 			Animate("riding", 0f);
 			if(dataSet.bs.battleStart){
 				Invoke ("EndAct", 1.5f);
@@ -307,6 +308,7 @@ public class Player : MonoBehaviour {
 				Instantiate(Resources.Load ("Effect/warpEffect2") as GameObject, transform.position, Quaternion.identity);
 			}
 			if(!effects){
+				DestroyDoll();
 				dataSet.ridingDollName = string.Empty;
 			}
 			hasDoll = true;
@@ -527,6 +529,7 @@ public class Player : MonoBehaviour {
 								}
 								dataSet.members[i].GetComponent<Animator>().SetBool("moving", true);
 								dataSet.members[i].GetComponent<CharacterTracer>().SetTarget(nav.speed, myList);
+								cnt++;
 							}
 						}
 						Invoke("CheckMoving", 0.2f);
