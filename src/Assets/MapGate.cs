@@ -34,7 +34,7 @@ public class MapGate : MonoBehaviour {
 		
 		float ang = warpAngle;
 		if (visualAngle != null && visualAngle.Length > 0) {
-			ang = float.Parse (visualAngle);
+			ang = float.Parse (visualAngle, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		
 		if (!warpMagic && !instWarp&&!noSign) {

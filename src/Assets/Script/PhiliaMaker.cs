@@ -19,7 +19,7 @@ public class PhiliaMaker : MonoBehaviour {
             {
                 if (dataSet.switchList[427])
                 {
-                    int tmpNum = Random.Range(0, 4);
+                    int tmpNum = Random.Range(0, 5);
                     float tmpAngle = 0;
                     switch (tmpNum)
                     {
