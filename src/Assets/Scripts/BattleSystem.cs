@@ -331,7 +331,7 @@ public class BattleSystem : MonoBehaviour {
 
 		for (int i = 0; i < calledDoll.Count; i++) {
 			if (!calledDoll [i].GetComponent<BattleInfo> ().ridingDoll) {
-			GameObject warpEffect = Instantiate (Resources.Load ("Effect/warpEffect2") as GameObject, calledDoll [i].transform.position, Quaternion.identity);
+			Instantiate (Resources.Load ("Effect/warpEffect2") as GameObject, calledDoll [i].transform.position, Quaternion.identity);
 				Destroy (calledDoll [i].gameObject);
 			}
 		}
@@ -1379,7 +1379,7 @@ public class BattleSystem : MonoBehaviour {
           actedAgtAlsoPlusAgt = 0.3f + 0.1f * dataSet.defenceLevel;
           SetAgt();
           dataSet.PlaySound("magicSwordBuff");
-          dataSet.defenceModePlusDef = (long)3;
+          dataSet.defenceModePlusDef = 3L;
           ui.ShowInfoText_step(452, "#power",  "3", 1.5f);
           ui.ShowInfoText_step(453, "#power",  "10", 2f);
           ui.ShowInfoText_step(457, "#power",  "10", 2f);
@@ -1666,7 +1666,6 @@ public class BattleSystem : MonoBehaviour {
 		SetHpBar (0);
   }
 	void TargetRecover(int num){
-		List<int> replacedNumList = new List<int> ();
 		if (battleInfo [turnNum].recoverMotion.Length > 0) {
 			battleInfo [turnNum].Animate (battleInfo[turnNum].recoverMotion);
 
@@ -2422,11 +2421,11 @@ public class BattleSystem : MonoBehaviour {
       a = 10;
     }
     if(dataSet.weapon == "armedak"){
-      sendingDamagePower = (long)(dataSet.GetSTR () * 2.2f * (Mathf.Floor((float)(dataSet.hp[0] + dataSet.mp[0]))/Mathf.Floor((float)(dataSet.maxHp[0] + dataSet.maxMp[0]))));
+      sendingDamagePower = (long)(dataSet.GetSTR () * 2.2f * (hp / maxHp));
     }else if(dataSet.GetSTR() > dataSet.GetSP()){
-	  	sendingDamagePower = (long)((dataSet.GetSTR () + dataSet.GetSP () / 10L)* 2.8f * (Mathf.Floor((float)(dataSet.hp[0] + dataSet.mp[0]))/Mathf.Floor((float)(dataSet.maxHp[0] + dataSet.maxMp[0]))));
+	  	sendingDamagePower = (long)((dataSet.GetSTR () + dataSet.GetSP () / 10L)* 2.8f * (hp / maxHp));
 	  }else{
-	  	sendingDamagePower = (long)((dataSet.GetSP () + dataSet.GetSTR () / 10L)* 2.8f * (Mathf.Floor((float)(dataSet.hp[0] + dataSet.mp[0]))/Mathf.Floor((float)(dataSet.maxHp[0] + dataSet.maxMp[0]))));
+	  	sendingDamagePower = (long)((dataSet.GetSP () + dataSet.GetSTR () / 10L)* 2.8f * (hp / maxHp));
     }
     sendingDamagePower = sendingDamagePower/a;
     Debug.Log (sendingDamagePower);
@@ -2528,12 +2527,12 @@ public class BattleSystem : MonoBehaviour {
       ui.MakeRedText (battleInfo [damagedNumList [i]].attackPoint, p);
 			powerSave += p;
 			if (ObjList [turnNum] == dataSet.playerObj) {
-				bool firstNoneTired=battleInfo [num].tired;
+				bool wasTired=battleInfo [num].tired;
 				if (magicSwordEffect_explosion2 > 0) {
 					ui.MakeRedText (battleInfo [num].attackPoint, battleInfo [num].GetDamage ((long)(dataSet.GetSP () * unit_magicSword_explosion2), 1), 0f, 0f, 1f);
 					Instantiate (Resources.Load ("Effect/explosion_magicSword") as GameObject, battleInfo [num].attackPoint.transform.position + new Vector3 (Random.Range (-1, 1), Random.Range (-1, 1), Random.Range (-1, 1)), Quaternion.identity);
 				}
-				if(!firstNoneTired){
+				if(!wasTired){
 					AttackRecover ();
 				}
 			}
@@ -2546,10 +2545,10 @@ public class BattleSystem : MonoBehaviour {
   		for (int i = 0; i < battleInfo.Count; i++) {
   			if (battleInfo [i].teamNum != battleInfo [turnNum].teamNum) {
           nowAttackType = lastMagicProp;
-  				bool firstNoneTired = battleInfo [i].tired;
+  				bool wasTired = battleInfo [i].tired;
           ui.MakeRedText (battleInfo [i].attackPoint, battleInfo [i].GetDamage ((long)(lastMagicDamage * (unit_magicSword_explosion*magicSwordEffect_explosion)), 1), 0f, 0f, 1f);
   				Instantiate (Resources.Load ("Effect/explosion_magicSword2") as GameObject, battleInfo [i].attackPoint.transform.position + new Vector3 (Random.Range (-1, 1), Random.Range (-1, 1), Random.Range (-1, 1)), Quaternion.identity);
-  				if(!firstNoneTired){
+  				if(!wasTired){
   					AttackRecover ();
   				}
   			}
@@ -2560,12 +2559,12 @@ public class BattleSystem : MonoBehaviour {
   	if (ObjList [turnNum] == dataSet.playerObj && magicSwordEffect_power > 0) {
   		for (int i = 0; i < battleInfo.Count; i++) {
   			if (battleInfo [i].teamNum != battleInfo [turnNum].teamNum) {
-  				bool firstNoneTired=battleInfo [i].tired;
+  				bool wasTired=battleInfo [i].tired;
   				if (damagedNumList.Count > 0 && i != damagedNumList [0]) {
             ui.MakeRedText (battleInfo [i].attackPoint, battleInfo [i].GetDamage (ResultSendingDamage_STR ((long)(sendingDamagePower * powerMultiRate_inst * unit_magicSword_power)), 0));//자동타격
   				}
   				Instantiate (Resources.Load ("Effect/attackEffect_magicSword") as GameObject, battleInfo [i].attackPoint.transform.position, Quaternion.identity);
-  				if(!firstNoneTired){
+  				if(!wasTired){
   					AttackRecover ();
   				}
   			}
@@ -2918,11 +2917,10 @@ public class BattleSystem : MonoBehaviour {
 				pos = ObjList [damagedNumList [0]].transform.position;
 			}
 		}
-		GameObject g=null;
 		if (entireMagic) {
-			g=Instantiate (Resources.Load ("MagicPlan/magic_" + s) as GameObject, enemyMidPoint, Quaternion.identity);
+			Instantiate (Resources.Load ("MagicPlan/magic_" + s) as GameObject, enemyMidPoint, Quaternion.identity);
 		} else {
-			g=Instantiate (Resources.Load ("MagicPlan/magic_" + s) as GameObject, pos, Quaternion.identity);
+			Instantiate (Resources.Load ("MagicPlan/magic_" + s) as GameObject, pos, Quaternion.identity);
 		}
 		Invoke ("SendMagicDamage",magicShakeTiming);
 	}
@@ -2966,7 +2964,7 @@ public class BattleSystem : MonoBehaviour {
 		float plusRate = 1f;
 		for (int i = 0; i < damagedNumList.Count; i++) {
       int num = damagedNumList[i];
-      if ((bool)(battleInfo [damagedNumList [i]].magicPoint)) {
+      if (battleInfo [damagedNumList [i]].magicPoint) {
         ui.MakeRedText (ObjList[damagedNumList [i]], battleInfo [num].GetDamage ((long)(sendingDamagePower * plusRate), 1), battleInfo [damagedNumList [i]].magicPoint.transform.position.y - ObjList[damagedNumList [i]].transform.position.y, 0f, 1f);
       } else {
         ui.MakeRedText (ObjList[damagedNumList [i]], battleInfo [num].GetDamage ((long)(sendingDamagePower * plusRate), 1), battleInfo [damagedNumList [i]].attackPoint.transform.position.y - ObjList[damagedNumList [i]].transform.position.y, 0f, 1f);
