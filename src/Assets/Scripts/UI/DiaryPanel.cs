@@ -105,7 +105,7 @@ public class DiaryPanel : MonoBehaviour
 		float mrath = dataSet.ui.multiRatio * 0.8f;
 
 		for (int i = 0; i < 30; i++) {
-			GameObject newObject = GameObject.Instantiate (buttonSample, field.transform.position, Quaternion.identity) as GameObject;
+			GameObject newObject = GameObject.Instantiate (buttonSample, field.transform.position, Quaternion.identity);
 
 			newObject.transform.SetParent (field);
 			newObject.transform.localScale *= mrath;

@@ -44,7 +44,7 @@ public class DollInfoPanel : MonoBehaviour
 		for (int i = 0; i < dataSet.dollStats.Count; i++) {
 			if (dataSet.dollStats [i].id == dollName) {
 				dollName_lan = dataSet.dollNameStat [i].name;
-				subTrans.Find ("Scroll View/Viewport/Content/explainText").GetComponent<Text> ().text = dataSet.dollNameStat [i].explain + "\n" + dataSet.GetInfoText (252).Replace ("#need", (dataSet.dollStats [i].sp).ToString ());
+				subTrans.Find ("Scroll View/Viewport/Content/explainText").GetComponent<Text> ().text = dataSet.dollNameStat [i].explain + "\n" + dataSet.GetInfoText (252).Replace ("#need", dataSet.dollStats [i].sp);
 				bool alreadyHad = false;
 				for (int temp = 0; temp < dataSet.dollList.Count; temp++) {
 					if (dataSet.dollList [temp].Split ('+') [0] == dollName) {
@@ -91,7 +91,7 @@ public class DollInfoPanel : MonoBehaviour
 	void MakeDoll ()
 	{
 		CheckTuto ();
-		soul = (float)dataSet.soul / (float)needSoul;
+		soul = dataSet.soul / needSoul;
 
 		if (soul < 1) {
 			dataSet.ui.ShowInfoWindow (130);
@@ -102,7 +102,7 @@ public class DollInfoPanel : MonoBehaviour
 				dataSet.ui.ShowSubNarration (1254, 2);
 			}
 
-			ef = Instantiate (Resources.Load ("Effect/dollEffect") as GameObject, targetDoll.transform.position + new Vector3 (0, 0.2f, 0), Quaternion.Euler (new Vector3 (270, 0, 0))) as GameObject;
+			ef = Instantiate (Resources.Load ("Effect/dollEffect") as GameObject, targetDoll.transform.position + new Vector3 (0, 0.2f, 0), Quaternion.Euler (new Vector3 (270, 0, 0)));
 			ef.name = "dollEffect";
 			Invoke ("SetDoll", 2.0f);
 			dataSet.PlaySound ("magic_5");
@@ -138,7 +138,7 @@ public class DollInfoPanel : MonoBehaviour
 		GameObject turnCircle = GameObject.Find ("turnCircle").gameObject;
 		turnCircle.name = "trash";
 		Destroy (turnCircle);
-		GameObject tcO = Instantiate (Resources.Load ("Effect/turnCircleObj") as GameObject, targetDoll.transform.position + new Vector3 (0, 0.2f, 0), Quaternion.identity) as GameObject;
+		GameObject tcO = Instantiate (Resources.Load ("Effect/turnCircleObj") as GameObject, targetDoll.transform.position + new Vector3 (0, 0.2f, 0), Quaternion.identity);
 		Destroy (tcO.transform.Find ("circle_1").gameObject);
 		Destroy (ef);
 		Debug.Log (targetDoll.name);
@@ -168,7 +168,7 @@ public class DollInfoPanel : MonoBehaviour
 			if (needSoul > 2000) {
 				needSoul = 2000;
 			}
-			soul = (float)dataSet.soul / (float)needSoul;
+			soul = dataSet.soul / needSoul;
 			subTrans.Find ("infoTextPanel/infoText").GetComponent<Text> ().text = dataSet.GetInfoText (128) + needSoul;
 			if (level >= maxLevel) {
 				subTrans.Find ("maxText").GetComponent<UIText> ().infoTextNum = 249;

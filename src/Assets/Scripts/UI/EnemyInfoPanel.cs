@@ -56,10 +56,7 @@ public class EnemyInfoPanel : MonoBehaviour {
 					
 					enemyStat statList = dataSet.enemyStats [i];
 
-					string maxHPt = statList.hp;
-					string damage = statList.att;
-
-					nowEnemyStatString = dataSet.GetInfoText (13) + ":" + maxHPt + "\n" + dataSet.GetInfoText (16) + ":" + damage + "\n" + dataSet.GetInfoText (15) + ":" + statList.sp + "\n" + dataSet.GetInfoText (17) + ":" + statList.agt + "\n" + dataSet.GetInfoText (97) + ":" + statList.aDef + "\n" + dataSet.GetInfoText (98) + ":" + statList.mDef;
+					nowEnemyStatString = dataSet.GetInfoText (13) + ":" + statList.hp + "\n" + dataSet.GetInfoText (16) + ":" + statList.att + "\n" + dataSet.GetInfoText (15) + ":" + statList.sp + "\n" + dataSet.GetInfoText (17) + ":" + statList.agt + "\n" + dataSet.GetInfoText (97) + ":" + statList.aDef + "\n" + dataSet.GetInfoText (98) + ":" + statList.mDef;
 
 				} else {
 
@@ -72,7 +69,7 @@ public class EnemyInfoPanel : MonoBehaviour {
 
 		GameObject content = (this.transform.Find (windowTransform + "Scroll View/Viewport/Content/infoText")).gameObject;
 
-				(content.GetComponent<Text> () as Text).text = nowEnemyExplain;
+				content.GetComponent<Text> ().text = nowEnemyExplain;
 				(this.transform.Find (windowTransform + "statInfoText")).GetComponent<Text> ().text = nowEnemyStatString;
 
 	}

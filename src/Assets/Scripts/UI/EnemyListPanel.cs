@@ -10,7 +10,6 @@ public class EnemyListPanel : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		float da = this.transform.localScale.x;
 		dataSet = GameObject.Find("SystemManager").GetComponent<DataSet>();
 		(this.transform.Find(this.gameObject.name + "_sub/button_close")).GetComponent<ButtonBasic> ().targetObj = this.gameObject;
 
@@ -26,7 +25,7 @@ public class EnemyListPanel : MonoBehaviour {
 
 		for (int i = 0; i < dataSet.enemyListForInfo.Count; i++) {
 
-			GameObject buttonIcon = Object.Instantiate(Resources.Load ("UI/button_enemyList") as GameObject, centerPos.transform.position, Quaternion.identity) as GameObject;
+			GameObject buttonIcon = Object.Instantiate(Resources.Load ("UI/button_enemyList") as GameObject, centerPos.transform.position, Quaternion.identity);
 			buttonIcon.transform.SetParent (centerPos.transform);
 			buttonIcon.transform.localScale *= dataSet.ui.multiRatio * 0.85f;
 			buttonIcon.GetComponent<ButtonBasic> ().targetObj = this.gameObject;

@@ -147,7 +147,7 @@ public class GooglePlayPanel : MonoBehaviour {
 
 	void MakeLoadingPanel () {
 
-		loadingPanel = Object.Instantiate(Resources.Load ("UI/loadingPanel") as GameObject, ui.canvas.transform.position, Quaternion.identity) as GameObject;
+		loadingPanel = Object.Instantiate(Resources.Load ("UI/loadingPanel") as GameObject, ui.canvas.transform.position, Quaternion.identity);
 		loadingPanel.transform.SetParent (ui.canvas);
 		loadingPanel.transform.localScale *= ui.multiRatio;
 

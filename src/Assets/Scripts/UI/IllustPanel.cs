@@ -112,7 +112,7 @@ public class IllustPanel : MonoBehaviour {
         if (show)
         {
             GameObject obj = Instantiate(Resources.Load("UI/creditIllust") as GameObject,
-             dataSet.ui.canvas.transform.position, Quaternion.identity) as GameObject;
+             dataSet.ui.canvas.transform.position, Quaternion.identity);
 
             obj.name = "creditIllust";
 
