@@ -11,16 +11,16 @@ public class MiniMapGenerator : MonoBehaviour
 	private void Start()
 	{
 		triangulation = NavMesh.CalculateTriangulation();
-		MeshFilter component = GetComponent<MeshFilter>();
-		Mesh mesh = component.mesh;
+		MeshFilter meshFilter = GetComponent<MeshFilter>();
+		Mesh mesh = meshFilter.mesh;
 		mesh.Clear();
-		Vector2[] array = new Vector2[triangulation.vertices.Length];
-		for (int i = 0; i < array.Length; i++)
+		Vector2[] uv = new Vector2[triangulation.vertices.Length];
+		for (int i = 0; i < uv.Length; i++)
 		{
-			array[i] = new Vector2(triangulation.vertices[i].x, triangulation.vertices[i].z);
+			uv[i] = new Vector2(triangulation.vertices[i].x, triangulation.vertices[i].z);
 		}
 		mesh.vertices = triangulation.vertices;
-		mesh.uv = array;
+		mesh.uv = uv;
 		mesh.triangles = triangulation.indices;
 		mesh.RecalculateNormals();
 		base.gameObject.layer = 11;
@@ -28,14 +28,14 @@ public class MiniMapGenerator : MonoBehaviour
 		base.gameObject.AddComponent<Outline>();
 		base.gameObject.AddComponent<MeshCollider>();
 		base.gameObject.tag = "walkFloor";
-		DataSet component2 = GameObject.Find("SystemManager").GetComponent<DataSet>();
-		if (!component2.miniMapOn)
+		DataSet dataSet = GameObject.Find("SystemManager").GetComponent<DataSet>();
+		if (!dataSet.miniMapOn)
 		{
-			component2.playerObj.GetComponent<Player>().MiniMapOff();
+			dataSet.playerObj.GetComponent<Player>().MiniMapOff();
 		}
 		else
 		{
-			component2.playerObj.GetComponent<Player>().MiniMapOn();
+			dataSet.playerObj.GetComponent<Player>().MiniMapOn();
 		}
 	}
 
@@ -47,10 +47,10 @@ public class MiniMapGenerator : MonoBehaviour
 	private void SetOutline2()
 	{
 		base.gameObject.GetComponent<Outline>().enabled = true;
-		DataSet component = GameObject.Find("SystemManager").GetComponent<DataSet>();
-		if (!component.miniMapOn)
+		DataSet dataSet = GameObject.Find("SystemManager").GetComponent<DataSet>();
+		if (!dataSet.miniMapOn)
 		{
-			component.playerObj.GetComponent<Player>().MiniMapOff();
+			dataSet.playerObj.GetComponent<Player>().MiniMapOff();
 		}
 	}
 }

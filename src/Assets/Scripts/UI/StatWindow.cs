@@ -160,10 +160,10 @@ public class StatWindow : MonoBehaviour
     string skillName = this.dataSet.ui.CheckShowSkill(this.dataSet.weapon);
     if (skillName.Length <= 0)
       return;
-    CanvasGroup component = nowPanel.transform.Find(nowPanel.name + "_sub/skillPanel").GetComponent<CanvasGroup>();
-    component.alpha = 1f;
-    component.interactable = true;
-    component.blocksRaycasts = true;
+    CanvasGroup skillPanel = nowPanel.transform.Find(nowPanel.name + "_sub/skillPanel").GetComponent<CanvasGroup>();
+    skillPanel.alpha = 1f;
+    skillPanel.interactable = true;
+    skillPanel.blocksRaycasts = true;
     nowPanel.transform.Find(nowPanel.name + "_sub/skillPanel/button").GetComponent<Image>().sprite = (Sprite) Resources.Load("UI/" + skillName, typeof (Sprite));
     nowPanel.transform.Find(nowPanel.name + "_sub/skillPanel/button").GetComponent<ButtonBasic>().targetObj = this.gameObject;
   }

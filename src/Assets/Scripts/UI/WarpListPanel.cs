@@ -15,16 +15,16 @@ public class WarpListPanel : MonoBehaviour
 
 	private void CheckNowMap()
 	{
-		bool flag = true;
+		bool notListed = true;
 		for (int i = 0; i < dataSet.warpList.Count; i++)
 		{
 			if (dataSet.nowSceneName == dataSet.warpList[i])
 			{
-				flag = false;
+				notListed = false;
 				break;
 			}
 		}
-		if (flag)
+		if (notListed)
 		{
 			dataSet.warpList.Add(dataSet.nowSceneName);
 		}
@@ -32,42 +32,42 @@ public class WarpListPanel : MonoBehaviour
 
 	private void SetList()
 	{
-		GameObject gameObject = Resources.Load("UI/warpListButton") as GameObject;
-		Transform transform = base.transform.Find(base.gameObject.name + "_sub").transform;
-		List<GameObject> list = new List<GameObject>();
-		float num = 41f;
-		List<string> list2 = new List<string>();
+		GameObject buttonPrefab = Resources.Load("UI/warpListButton") as GameObject;
+		Transform subPanel = base.transform.Find(base.gameObject.name + "_sub").transform;
+		List<GameObject> buttons = new List<GameObject>();
+		float lineHeight = 41f;
+		List<string> maps = new List<string>();
 		for (int i = 0; i < dataSet.warpList.Count; i++)
 		{
 			if (dataSet.warpList[i] != dataSet.nowSceneName)
 			{
-				list2.Add(dataSet.warpList[i]);
+				maps.Add(dataSet.warpList[i]);
 			}
 		}
-		for (int j = 0; j < list2.Count; j++)
+		for (int j = 0; j < maps.Count; j++)
 		{
-			GameObject gameObject2 = Object.Instantiate(gameObject, base.transform.position, Quaternion.identity);
-			gameObject2.name = "warpList_" + j;
-			gameObject2.GetComponent<ButtonBasic>().targetObj = base.gameObject;
-			gameObject2.GetComponent<ButtonBasic>().stringMessage = list2[j];
-			gameObject2.transform.Find("Text").GetComponent<Text>().text = dataSet.GetName(list2[j]);
-			gameObject2.transform.SetParent(transform);
-			gameObject2.transform.localScale *= dataSet.ui.multiRatio;
-			list.Add(gameObject2);
-			for (int k = 0; k < list.Count; k++)
+			GameObject button = Object.Instantiate(buttonPrefab, base.transform.position, Quaternion.identity);
+			button.name = "warpList_" + j;
+			button.GetComponent<ButtonBasic>().targetObj = base.gameObject;
+			button.GetComponent<ButtonBasic>().stringMessage = maps[j];
+			button.transform.Find("Text").GetComponent<Text>().text = dataSet.GetName(maps[j]);
+			button.transform.SetParent(subPanel);
+			button.transform.localScale *= dataSet.ui.multiRatio;
+			buttons.Add(button);
+			for (int k = 0; k < buttons.Count; k++)
 			{
-				list[k].GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, num);
+				buttons[k].GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, lineHeight);
 			}
 		}
-		float d = num * (float)list.Count / 2f + num;
-		for (int l = 0; l < list.Count; l++)
+		float d = lineHeight * buttons.Count / 2f + lineHeight;
+		for (int l = 0; l < buttons.Count; l++)
 		{
-			list[l].GetComponent<RectTransform>().anchoredPosition -= new Vector2(0f, d);
+			buttons[l].GetComponent<RectTransform>().anchoredPosition -= new Vector2(0f, d);
 		}
-		float num2 = 60f;
-		base.transform.Find(base.gameObject.name + "_sub/infoText").GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, num * (float)list.Count / 2f + 10f);
-		base.transform.Find(base.gameObject.name + "_sub").GetComponent<RectTransform>().sizeDelta = new Vector2(400f, num * (float)list.Count + num2 * 2f);
-		base.transform.Find(base.gameObject.name + "_sub/button_close").GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, num * (float)list.Count / 2f + num2 - 5f);
+		float margin = 60f;
+		base.transform.Find(base.gameObject.name + "_sub/infoText").GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, lineHeight * buttons.Count / 2f + 10f);
+		base.transform.Find(base.gameObject.name + "_sub").GetComponent<RectTransform>().sizeDelta = new Vector2(400f, lineHeight * buttons.Count + margin * 2f);
+		base.transform.Find(base.gameObject.name + "_sub/button_close").GetComponent<RectTransform>().anchoredPosition += new Vector2(0f, lineHeight * buttons.Count / 2f + margin - 5f);
 	}
 
 	private void Warp(string s)

@@ -58,29 +58,28 @@ public class WorldMap : MonoBehaviour
 		dataSet = GameObject.Find("SystemManager").GetComponent<DataSet>();
 		for (int i = 0; i < mainPoint.Count; i++)
 		{
-			bool flag = true;
+			bool shown = true;
 			if (!dataSet.switchList[383] && (mainPoint[i].name == "House_gift" || mainPoint[i].name == "House_gallery"))
 			{
-				flag = false;
+				shown = false;
 			}
-			if (!flag)
+			if (!shown)
 			{
 				continue;
 			}
-			GameObject gameObject = null;
-			gameObject = ((!dataSet.CheckMap(mainPoint[i].name)) ? Object.Instantiate(redButton, mainPoint[i].position, Quaternion.identity) : Object.Instantiate(buttonSample, mainPoint[i].position, Quaternion.identity));
-			gameObject.name = "button_" + mainPoint[i].name;
-			gameObject.transform.localScale *= dataSet.ui.multiRatio;
-			gameObject.GetComponent<ButtonBasic>().targetObj = base.gameObject;
-			gameObject.GetComponent<ButtonBasic>().stringMessage = mainPoint[i].name;
-			gameObject.transform.SetParent(mainPoint[i].transform.parent);
-			if (gameObject.name == "button_WitchHouse")
+			GameObject button = ((!dataSet.CheckMap(mainPoint[i].name)) ? Object.Instantiate(redButton, mainPoint[i].position, Quaternion.identity) : Object.Instantiate(buttonSample, mainPoint[i].position, Quaternion.identity));
+			button.name = "button_" + mainPoint[i].name;
+			button.transform.localScale *= dataSet.ui.multiRatio;
+			button.GetComponent<ButtonBasic>().targetObj = base.gameObject;
+			button.GetComponent<ButtonBasic>().stringMessage = mainPoint[i].name;
+			button.transform.SetParent(mainPoint[i].transform.parent);
+			if (button.name == "button_WitchHouse")
 			{
-				gameObject.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
+				button.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
 			}
-			gameObject.GetComponent<RectTransform>().anchoredPosition = mainPoint[i].GetComponent<RectTransform>().anchoredPosition;
-			gameObject.transform.SetParent(mainPoint[i]);
-			rectList.Add(gameObject.GetComponent<RectTransform>());
+			button.GetComponent<RectTransform>().anchoredPosition = mainPoint[i].GetComponent<RectTransform>().anchoredPosition;
+			button.transform.SetParent(mainPoint[i]);
+			rectList.Add(button.GetComponent<RectTransform>());
 		}
 		for (int j = 0; j < allPoint.Count; j++)
 		{
@@ -91,40 +90,40 @@ public class WorldMap : MonoBehaviour
 				break;
 			}
 		}
-		List<GameObject> list = new List<GameObject>();
-		List<string> list2 = new List<string>();
+		List<GameObject> buttons = new List<GameObject>();
+		List<string> areas = new List<string>();
 		for (int k = 0; k < dataSet.areaList.Count; k++)
 		{
-			bool flag2 = false;
+			bool onMap = false;
 			for (int l = 0; l < mainPoint.Count; l++)
 			{
 				if (mainPoint[l].name == dataSet.areaList[k])
 				{
-					flag2 = true;
+					onMap = true;
 					break;
 				}
 			}
-			if (flag2)
+			if (onMap)
 			{
-				list2.Add(dataSet.areaList[k]);
+				areas.Add(dataSet.areaList[k]);
 			}
 		}
-		for (int m = 0; m < list2.Count; m++)
+		for (int m = 0; m < areas.Count; m++)
 		{
-			GameObject gameObject2 = Object.Instantiate(areaListButton, base.transform.position, Quaternion.identity);
-			gameObject2.transform.localScale *= dataSet.ui.multiRatio;
-			gameObject2.transform.SetParent(contentPanel);
-			gameObject2.GetComponent<ButtonBasic>().stringMessage = list2[m];
-			gameObject2.GetComponent<ButtonBasic>().targetObj = base.gameObject;
-			gameObject2.transform.Find("Text").GetComponent<Text>().text = dataSet.GetName(list2[m]);
-			list.Add(gameObject2);
+			GameObject areaButton = Object.Instantiate(areaListButton, base.transform.position, Quaternion.identity);
+			areaButton.transform.localScale *= dataSet.ui.multiRatio;
+			areaButton.transform.SetParent(contentPanel);
+			areaButton.GetComponent<ButtonBasic>().stringMessage = areas[m];
+			areaButton.GetComponent<ButtonBasic>().targetObj = base.gameObject;
+			areaButton.transform.Find("Text").GetComponent<Text>().text = dataSet.GetName(areas[m]);
+			buttons.Add(areaButton);
 		}
-		float num = 34f;
-		contentPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(184f, (float)list.Count * num + 20f);
-		float num2 = num / 2f * (float)(list.Count - 1);
-		for (int n = 0; n < list.Count; n++)
+		float lineHeight = 34f;
+		contentPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(184f, buttons.Count * lineHeight + 20f);
+		float centerOffset = lineHeight / 2f * (buttons.Count - 1);
+		for (int n = 0; n < buttons.Count; n++)
 		{
-			list[n].GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f - num * (float)(list.Count - n - 1) + num2);
+			buttons[n].GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f - lineHeight * (buttons.Count - n - 1) + centerOffset);
 		}
 		imageRect.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
 	}
@@ -152,9 +151,9 @@ public class WorldMap : MonoBehaviour
 				continue;
 			}
 			namePanel.anchoredPosition = allPoint[i].GetComponent<RectTransform>().anchoredPosition;
-			Text component = namePanel.transform.Find("space/space/nameText").GetComponent<Text>();
-			component.text = dataSet.GetName(n);
-			namePanel.transform.Find("space/space/Image").GetComponent<RectTransform>().sizeDelta = new Vector2(component.preferredWidth + 80f, 50f);
+			Text nameText = namePanel.transform.Find("space/space/nameText").GetComponent<Text>();
+			nameText.text = dataSet.GetName(n);
+			namePanel.transform.Find("space/space/Image").GetComponent<RectTransform>().sizeDelta = new Vector2(nameText.preferredWidth + 80f, 50f);
 			if (!pop2)
 			{
 				namePanel.transform.Find("space/space").GetComponent<Animator>().Play("pop");
@@ -203,22 +202,22 @@ public class WorldMap : MonoBehaviour
 		{
 			return;
 		}
-		float num = 1f / (1f + slider.value);
+		float inverseScale = 1f / (1f + slider.value);
 		if (!Input.GetMouseButtonUp(0))
 		{
 			return;
 		}
-		namePanel.sizeDelta = new Vector2(800f * num, 600f * num);
+		namePanel.sizeDelta = new Vector2(800f * inverseScale, 600f * inverseScale);
 		for (int i = 0; i < rectList.Count; i++)
 		{
-			if (num < 1f)
+			if (inverseScale < 1f)
 			{
-				float num2 = num;
-				if (num2 < 0.65f)
+				float iconScale = inverseScale;
+				if (iconScale < 0.65f)
 				{
-					num2 = 0.65f;
+					iconScale = 0.65f;
 				}
-				rectList[i].sizeDelta = new Vector2(30f * num2 * 0.8f, 30f * num2 * 0.8f);
+				rectList[i].sizeDelta = new Vector2(30f * iconScale * 0.8f, 30f * iconScale * 0.8f);
 			}
 			else
 			{
@@ -231,37 +230,37 @@ public class WorldMap : MonoBehaviour
 
 	public void SetScale()
 	{
-		float num = 1f + slider.value;
-		float num2 = 0.843f * num;
-		float num3 = 1f / (1f + slider.value);
+		float scale = 1f + slider.value;
+		float imageScale = 0.843f * scale;
+		float inverseScale = 1f / (1f + slider.value);
 		if (iniPos == new Vector2(0f, 0f))
 		{
-			iniPos = mainImage.anchoredPosition / num;
+			iniPos = mainImage.anchoredPosition / scale;
 		}
-		flagObj.localScale = new Vector3(num3, num3, num3);
-		namePanel.localScale = new Vector3(num3, num3, num3);
-		imageRect.transform.localScale = new Vector3(num2, num2, num2);
-		contentsPanel.sizeDelta = new Vector2(1079f * num, 607f * num);
-		Vector3 vector = iniPos * num;
-		float num4 = contentsPanel.sizeDelta.x / 2f;
-		float num5 = contentsPanel.sizeDelta.y / 2f;
-		if (vector.x < 0f - num4 - num4 / 2f)
+		flagObj.localScale = new Vector3(inverseScale, inverseScale, inverseScale);
+		namePanel.localScale = new Vector3(inverseScale, inverseScale, inverseScale);
+		imageRect.transform.localScale = new Vector3(imageScale, imageScale, imageScale);
+		contentsPanel.sizeDelta = new Vector2(1079f * scale, 607f * scale);
+		Vector3 position = iniPos * scale;
+		float halfWidth = contentsPanel.sizeDelta.x / 2f;
+		float halfHeight = contentsPanel.sizeDelta.y / 2f;
+		if (position.x < 0f - halfWidth - halfWidth / 2f)
 		{
-			vector = new Vector2(0f - num4 - num4 / 2f, vector.y);
+			position = new Vector2(0f - halfWidth - halfWidth / 2f, position.y);
 		}
-		else if (vector.x > 0f - num4 + num4 / 2f)
+		else if (position.x > 0f - halfWidth + halfWidth / 2f)
 		{
-			vector = new Vector2(0f - num4 + num4 / 2f, vector.y);
+			position = new Vector2(0f - halfWidth + halfWidth / 2f, position.y);
 		}
-		if (vector.y < num5 - num5 / 2f)
+		if (position.y < halfHeight - halfHeight / 2f)
 		{
-			vector = new Vector2(vector.x, num5 - num5 / 2f);
+			position = new Vector2(position.x, halfHeight - halfHeight / 2f);
 		}
-		else if (vector.y > num5 + num5 / 2f)
+		else if (position.y > halfHeight + halfHeight / 2f)
 		{
-			vector = new Vector2(vector.x, num5 + num5 / 2f);
+			position = new Vector2(position.x, halfHeight + halfHeight / 2f);
 		}
-		mainImage.anchoredPosition = vector;
+		mainImage.anchoredPosition = position;
 		rescale = true;
 	}
 
