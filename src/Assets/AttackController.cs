@@ -54,7 +54,7 @@ public class AttackController : MonoBehaviour {
 		
 		center.rotation = Quaternion.Euler (0, 0, -a);
 		for (int i = 0; i < actList.Count; i++) {
-			GameObject b = Instantiate (but, center.position, Quaternion.identity)as GameObject;
+			GameObject b = Instantiate (but, center.position, Quaternion.identity);
 			b.name = "attackControllButton_"+i;
 			b.transform.SetParent (transform);
 			b.transform.localScale *= ui.multiRatio;

@@ -39,7 +39,7 @@ public class MapGate : MonoBehaviour {
 		
 		if (!warpMagic && !instWarp&&!noSign) {
 			//入口看板の表示に使われる矢印
-			GameObject a = Instantiate (eventOperator.enterSign, transform.position, Quaternion.Euler (transform.rotation.eulerAngles.x, ang, 0)) as GameObject;
+			GameObject a = Instantiate (eventOperator.enterSign, transform.position, Quaternion.Euler (transform.rotation.eulerAngles.x, ang, 0));
 			a.name = "enterSign_" + MapName;
 		}
 		

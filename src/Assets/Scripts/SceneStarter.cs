@@ -17,7 +17,7 @@ public class SceneStarter : MonoBehaviour
 
 	void Start ()
 	{
-		dataSet = (GameObject.Find ("SystemManager") as GameObject).GetComponent <DataSet> ();
+		dataSet = GameObject.Find ("SystemManager").GetComponent <DataSet> ();
 
 		if (view == 0)
 		{

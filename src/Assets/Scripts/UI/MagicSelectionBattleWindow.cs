@@ -112,7 +112,7 @@ public class MagicSelectionBattleWindow : MonoBehaviour
     void Start()
     {
         //データセットに触れる
-        GameObject systemObj = GameObject.Find("SystemManager").gameObject;
+        GameObject systemObj = GameObject.Find("SystemManager");
         dataSet = systemObj.GetComponent<DataSet>();
         ui = systemObj.GetComponent<UIOperator>();
         bs = systemObj.GetComponent<BattleSystem>();
