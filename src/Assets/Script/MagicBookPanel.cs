@@ -139,7 +139,7 @@ public class MagicBookPanel : MonoBehaviour {
 			}
 
 			circle.Rotate(0,0,pAngle);
-			GameObject cb = Instantiate(listButton, centerPos.transform.position, Quaternion.identity) as GameObject;
+			GameObject cb = Instantiate(listButton, centerPos.transform.position, Quaternion.identity);
 			cb.transform.SetParent(listBoxTrans);
 			cb.transform.localScale *= ui.multiRatio*animationRatio;
 			cb.transform.Find("Image").GetComponent<Image>().sprite = Resources.Load("MagicPlan/magicCircle_"+cInfo[i].Split(new char[] {'+'})[0], typeof(Sprite)) as Sprite;
@@ -371,7 +371,7 @@ public class MagicBookPanel : MonoBehaviour {
 
 	void MakeCenterEffectPos(int num){
 		if(num != -1){
-			centerSlotEffect = Instantiate(centerSlotEffectList[num],centerEffectPos.transform.position,Quaternion.identity) as GameObject;
+			centerSlotEffect = Instantiate(centerSlotEffectList[num],centerEffectPos.transform.position,Quaternion.identity);
 			centerSlotEffect.transform.SetParent(psCamera.gameObject.transform);
 		} else {
 			if(centerSlotEffect)

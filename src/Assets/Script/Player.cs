@@ -64,7 +64,7 @@ public class Player : MonoBehaviour {
 			playUI = GameObject.Find("playUI").GetComponent<PlayController>();
 		}
 
-		GameObject sp = (GameObject)Instantiate(Resources.Load("Effect/smog") as GameObject, transform.position + new Vector3(0f, 0.35f, 0f), Quaternion.identity);
+		GameObject sp = Instantiate(Resources.Load("Effect/smog") as GameObject, transform.position + new Vector3(0f, 0.35f, 0f), Quaternion.identity);
 		sp.name = "smog";
 		sp.transform.localScale = transform.localScale;
 		sp.GetComponent<Smog>().nv = GetComponent<NavMeshAgent>();
@@ -102,7 +102,7 @@ public class Player : MonoBehaviour {
 
 	void Hide(){
 		for (int i = 0; i < 4; i++) {
-			if((GameObject)objList[i]){
+			if(objList[i]){
 				if(objList[i].GetComponent<SkinnedMeshRenderer>()){
 					objList[i].GetComponent<SkinnedMeshRenderer>().enabled = false;
 				}
@@ -113,7 +113,7 @@ public class Player : MonoBehaviour {
 		}
 
 		objList[4].GetComponent<Projector>().enabled = false;
-		if((GameObject)GameObject.Find("failureObj")){
+		if(GameObject.Find("failureObj")){
 			Destroy(GameObject.Find("failureObj").gameObject);
 		}
 		SetSmog(0);
@@ -139,7 +139,7 @@ public class Player : MonoBehaviour {
 						signTarget.SendMessage(endSignFunction);
 						signTarget = null;
 					}
-					if((GameObject)dataSet.leaderObj)dataSet.leaderObj.GetComponent<Animator>().SetBool("moving", false);
+					if(dataSet.leaderObj)dataSet.leaderObj.GetComponent<Animator>().SetBool("moving", false);
 					StopMoving("idle");
 					moving = false;
 				}
@@ -214,7 +214,7 @@ public class Player : MonoBehaviour {
 	public void SetRidingDoll(bool warpEffectBool){
 		
 		if(dataSet.ridingDollName.Length > 0){
-			if((GameObject)nowRidingDollObj){
+			if(nowRidingDollObj){
 				Destroy(nowRidingDollObj.gameObject);
 			}
 			SetRidingDollEffectOff();
@@ -253,7 +253,7 @@ public class Player : MonoBehaviour {
 				dataSet.PlaySound("warpSound2");
 				Instantiate(Resources.Load("Effect/warpEffect2") as GameObject, transform.position, Quaternion.identity);
 			}
-			GameObject dollObj = (GameObject)Instantiate(Resources.Load("Doll/" + dataSet.ridingDollName) as GameObject, transform.position, Quaternion.identity);
+			GameObject dollObj = Instantiate(Resources.Load("Doll/" + dataSet.ridingDollName) as GameObject, transform.position, Quaternion.identity);
 			dollObj.transform.rotation = transform.rotation;
 			dollObj.transform.SetParent(transform);
 			if(GetComponent<ScaleFilter>() && GetComponent<ScaleFilter>().enabled){
@@ -337,7 +337,7 @@ public class Player : MonoBehaviour {
 			signTarget = null;
 			moving = false;
 			if(nav && nav.enabled){
-				if((GameObject)dataSet.leaderObj){
+				if(dataSet.leaderObj){
 					if(dataSet.leaderObj == gameObject){
 						Animate(stopMotion, 0.05f);
 						anim.SetBool("moving", false);
@@ -700,7 +700,7 @@ public class Player : MonoBehaviour {
 
 			hand = transform.Find("Bip003/Bip003 Pelvis/Bip003 Spine/Bip003 Spine1/Bip003 Spine2/Bip003 Spine3/Bip003 Neck/Bip003 R Clavicle/Bip003 R UpperArm/Bip003 R Forearm/Bip003 R Hand").transform;
 			
-			GameObject w = (GameObject)Instantiate(Resources.Load("Weapon/" + dataSet.weapon) as GameObject, hand.transform.position, hand.transform.rotation);
+			GameObject w = Instantiate(Resources.Load("Weapon/" + dataSet.weapon) as GameObject, hand.transform.position, hand.transform.rotation);
 			w.transform.SetParent(hand);
 			w.name = "playerWeapon";
 			nowWeapon = w;
@@ -723,7 +723,7 @@ public class Player : MonoBehaviour {
 				
 				hand = transform.Find("Bip003/Bip003 Pelvis/Bip003 Spine/Bip003 Spine1/Bip003 Spine2/Bip003 Spine3/Bip003 Neck/Bip003 R Clavicle/Bip003 R UpperArm/Bip003 R Forearm/Bip003 R Hand").transform;
 				
-				GameObject w = (GameObject)Instantiate(Resources.Load("Weapon/" + targetID) as GameObject, hand.transform.position, hand.transform.rotation);
+				GameObject w = Instantiate(Resources.Load("Weapon/" + targetID) as GameObject, hand.transform.position, hand.transform.rotation);
 				w.transform.SetParent(hand);
 				w.name = "playerWeapon";
 				nowWeapon = w;
@@ -749,7 +749,7 @@ public class Player : MonoBehaviour {
 					
 					hand = transform.Find("Bip003/Bip003 Pelvis/Bip003 Spine/Bip003 Spine1/Bip003 Spine2/Bip003 Spine3/Bip003 Neck/Bip003 R Clavicle/Bip003 R UpperArm/Bip003 R Forearm/Bip003 R Hand").transform;
 					
-					GameObject w = (GameObject)Instantiate(Resources.Load("Weapon/" + targetID) as GameObject, hand.transform.position, hand.transform.rotation);
+					GameObject w = Instantiate(Resources.Load("Weapon/" + targetID) as GameObject, hand.transform.position, hand.transform.rotation);
 					w.transform.SetParent(hand);
 					w.name = "playerWeapon";
 					nowWeapon = w;
@@ -889,7 +889,7 @@ public class Player : MonoBehaviour {
 		}
 	}
 	void EndSwingEffect(){
-		if((GameObject)nowWeapon){
+		if(nowWeapon){
 			nowWeapon.transform.Find("swingEffect").GetComponent<TrailRenderer>().enabled = false;
 		}
 	}

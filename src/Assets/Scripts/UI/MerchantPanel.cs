@@ -101,7 +101,7 @@ public class MerchantPanel : MonoBehaviour {
 		showPanel.GetComponent<RectTransform> ().sizeDelta = new Vector2 (600f, spacing * itemList.Count + 60f);
 
 		for (int i = 0; i < itemList.Count; i++) {
-			var sample = Instantiate (sampleButton, startPoint.position, Quaternion.identity) as GameObject;
+			var sample = Instantiate (sampleButton, startPoint.position, Quaternion.identity);
 			sample.name = "button_" + i;
 			sample.transform.localScale *= dataSet.ui.multiRatio;
 

@@ -89,7 +89,7 @@ public class SportButton : MonoBehaviour {
 	}
 	void MakeNew(){
 		if (!mother.sportButtonList [myNum]) {
-			var newButton = Instantiate (Resources.Load ("UI/sportListButton_" + myNum) as GameObject, iniPosition, Quaternion.identity) as GameObject;
+			var newButton = Instantiate (Resources.Load ("UI/sportListButton_" + myNum) as GameObject, iniPosition, Quaternion.identity);
 			newButton.transform.SetParent (mother.iniParent);
 			newButton.transform.localScale = new Vector3 (1f, 1f, 1f);
 
