@@ -45,8 +45,7 @@ public class HomeController : MonoBehaviour{
     void ShowSportTimeInfo(){
         if(infoLock==false){
             dataSet.PlaySound("infoSound_3");
-            GameObject nowPanel=null;
-            nowPanel=ui.MakeInstPanel("newContentTextPanel2");
+            GameObject nowPanel=ui.MakeInstPanel("newContentTextPanel2");
             nowPanel.transform.position=GameObject.Find("button_sportTime").transform.position;
             nowPanel.transform.Find("Panel/Text").GetComponent<Text>().text=(dataSet.GetInfoText(500)).Replace("\n","$").Split('$')[1].Replace("#num",dataSet.GetSportTimePercent().ToString());
 
@@ -475,7 +474,7 @@ public class HomeController : MonoBehaviour{
             pName="airuddy_sleepBlack";
         }
 
-        GameObject g=Instantiate(Resources.Load("Character/"+pName) as GameObject,player.transform.position,Quaternion.Euler(0,194,0));
+        Instantiate(Resources.Load("Character/"+pName) as GameObject,player.transform.position,Quaternion.Euler(0,194,0));
         dataSet.PlaySound("foot");
 
         Invoke("SleepMessage",2.8f);
