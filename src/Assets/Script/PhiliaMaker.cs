@@ -65,7 +65,7 @@ public class PhiliaMaker : MonoBehaviour {
                             tmpAngle = 135;
                             break;
                         case 4:
-                            tmpAngle = 312 + 3;
+                            tmpAngle = 315;
                             break;
                     }
                     GameObject tmpPhilia = Instantiate(Resources.Load("Character/philia2_" + tmpNum), GameObject.Find("philiaPoint_" + tmpNum).transform.position, Quaternion.Euler(0, tmpAngle, 0)) as GameObject;
