@@ -527,12 +527,12 @@ public class MakingPanel : MonoBehaviour {
 			GameObject t = null;
 			if(num <= maxCount){
 				centering = true;
-				t = (GameObject)Instantiate(buttonSample,listButtonStartPos.transform.position,Quaternion.identity);
+				t = Instantiate(buttonSample,listButtonStartPos.transform.position,Quaternion.identity);
 				t.transform.SetParent(contentsPanel.transform);
 				t.GetComponent<RectTransform>().anchoredPosition = t.GetComponent<RectTransform>().anchoredPosition + new Vector2(basePosX * i,0);
 			}
 			else{
-				t = (GameObject)Instantiate(buttonSample,listButtonStartPos2.transform.position,Quaternion.identity);
+				t = Instantiate(buttonSample,listButtonStartPos2.transform.position,Quaternion.identity);
 				t.transform.SetParent(contentsPanel.transform);
 				t.GetComponent<RectTransform>().anchoredPosition = t.GetComponent<RectTransform>().anchoredPosition + new Vector2(basePosX * i,0);
 			}

@@ -287,7 +287,7 @@ public class UIOperator : MonoBehaviour {
             redText_fireDamage = Resources.Load("UI/imageText_fireDamage") as GameObject;
         }
 
-        GameObject tObj = Instantiate(redText_fireDamage, transform.position, Quaternion.identity) as GameObject;
+        GameObject tObj = Instantiate(redText_fireDamage, transform.position, Quaternion.identity);
         tObj.GetComponent<ImageText>().sizeRate = 0.6f;
         tObj.GetComponent<ImageText>().SetStart(num);
         tObj.transform.localScale *= multiRatio;
@@ -315,21 +315,21 @@ public class UIOperator : MonoBehaviour {
             {
                 redText = Resources.Load("UI/imageText") as GameObject;
             }
-            tObj = Instantiate(redText, transform.position, Quaternion.identity) as GameObject;
+            tObj = Instantiate(redText, transform.position, Quaternion.identity);
             tObj.GetComponent<ImageText>().SetStart(num);
 
         }
         else if (num == -12345)
         {
-            tObj = Instantiate(Resources.Load("UI/missText") as GameObject, transform.position, Quaternion.identity) as GameObject;
+            tObj = Instantiate(Resources.Load("UI/missText") as GameObject, transform.position, Quaternion.identity);
         }
         else if (num == -1515151515)
         {
-            tObj = Instantiate(Resources.Load("UI/defenceText") as GameObject, transform.position, Quaternion.identity) as GameObject;
+            tObj = Instantiate(Resources.Load("UI/defenceText") as GameObject, transform.position, Quaternion.identity);
         }
         else {
 
-            tObj = Instantiate(Resources.Load("UI/hitText") as GameObject, transform.position, Quaternion.identity) as GameObject;
+            tObj = Instantiate(Resources.Load("UI/hitText") as GameObject, transform.position, Quaternion.identity);
         }
 
         if (critical)
@@ -350,7 +350,7 @@ public class UIOperator : MonoBehaviour {
     
 	public void AgtPop(GameObject target){
 		
-		GameObject tObj = Instantiate(Resources.Load("UI/agtText") as GameObject, transform.position, Quaternion.identity) as GameObject;
+		GameObject tObj = Instantiate(Resources.Load("UI/agtText") as GameObject, transform.position, Quaternion.identity);
 
         float ext = 1f - (dataSet.bs.damagedNumList.Count - 1) * 0.1f;
         tObj.transform.localScale *= multiRatio * ext;
@@ -370,18 +370,18 @@ public class UIOperator : MonoBehaviour {
             {
                 redText = Resources.Load("UI/imageText") as GameObject;
 			}
-			tObj=Instantiate (redText, transform.position, Quaternion.identity) as GameObject;
+			tObj=Instantiate (redText, transform.position, Quaternion.identity);
 			tObj.GetComponent<ImageText>().SetStart(num);
 		}else if(num==-12345){
-			tObj=Instantiate(Resources.Load("UI/missText") as GameObject, transform.position, Quaternion.identity) as GameObject;
+			tObj=Instantiate(Resources.Load("UI/missText") as GameObject, transform.position, Quaternion.identity);
 		}
         else if (num == -1515151515)
         {
-            tObj = Instantiate(Resources.Load("UI/defenceText") as GameObject, transform.position, Quaternion.identity) as GameObject;
+            tObj = Instantiate(Resources.Load("UI/defenceText") as GameObject, transform.position, Quaternion.identity);
         }
         else {
 
-			tObj=Instantiate(Resources.Load("UI/hitText") as GameObject, transform.position, Quaternion.identity) as GameObject;
+			tObj=Instantiate(Resources.Load("UI/hitText") as GameObject, transform.position, Quaternion.identity);
 		}
 
 		if (critical) {
@@ -405,7 +405,7 @@ public class UIOperator : MonoBehaviour {
             greenText = Resources.Load("UI/imageText_green") as GameObject;
 		}
 
-		GameObject tObj = Instantiate(greenText, transform.position, Quaternion.identity) as GameObject;
+		GameObject tObj = Instantiate(greenText, transform.position, Quaternion.identity);
 		tObj.GetComponent<ImageText>().sizeRate=sizeRate;
 		tObj.GetComponent<ImageText>().SetStart(num);
 
@@ -423,7 +423,7 @@ public class UIOperator : MonoBehaviour {
 
         if (fadePanel == null)
         {
-            fadePanel = Instantiate(Resources.Load("UI/blackFadePanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+            fadePanel = Instantiate(Resources.Load("UI/blackFadePanel") as GameObject, canvas.transform.position, Quaternion.identity);
             fadePanel.transform.localScale = fadePanel.transform.localScale * multiRatio;
         }
         fadePanel.name = "blackFadePanel";
@@ -455,7 +455,7 @@ public class UIOperator : MonoBehaviour {
     public void SetFadePanel(GameObject target, string functionName, float maxTime, bool outFade)
     {
 
-        GameObject fp = Instantiate(Resources.Load("UI/blackFadePanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        GameObject fp = Instantiate(Resources.Load("UI/blackFadePanel") as GameObject, canvas.transform.position, Quaternion.identity);
         fp.name = "blackFadePanel";
         fp.transform.SetParent(topUI);
         if (outFade) {
@@ -484,7 +484,7 @@ public class UIOperator : MonoBehaviour {
     public void SetFadePanel_double(GameObject target, string functionName, float maxTime)
     {
 
-        GameObject fp = Instantiate(Resources.Load("UI/blackFadePanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        GameObject fp = Instantiate(Resources.Load("UI/blackFadePanel") as GameObject, canvas.transform.position, Quaternion.identity);
         fp.name = "blackFadePanel";
         fp.transform.SetParent(topUI);
 
@@ -670,7 +670,7 @@ public class UIOperator : MonoBehaviour {
     public void ShowInfoWindow_event(int infoTextNum)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/infoPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/infoPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "infoPanel";
         nowPanel.transform.SetParent(normalUI);
@@ -691,7 +691,7 @@ public class UIOperator : MonoBehaviour {
     public void ShowInfoWindow(string texts)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/infoPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/infoPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "infoPanel";
         nowPanel.transform.SetParent(topUI);
@@ -723,7 +723,7 @@ public class UIOperator : MonoBehaviour {
     public void ShowInfoWindow(int infoTextNum)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/infoPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/infoPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "infoPanel";
         nowPanel.transform.SetParent(normalUI);
@@ -748,7 +748,7 @@ public class UIOperator : MonoBehaviour {
     public void ShowInfoWindow(int infoTextNum, string targetString, string replaceString)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/infoPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/infoPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "infoPanel";
         nowPanel.transform.SetParent(topUI);
@@ -818,7 +818,7 @@ public class UIOperator : MonoBehaviour {
     public void ShowInfoWindow(int infoTextNum, string targetUIName)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/infoPanel_sign") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/infoPanel_sign") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "infoPanel_sign";
         nowPanel.transform.SetParent(normalUI);
@@ -843,7 +843,7 @@ public class UIOperator : MonoBehaviour {
     {
         dataSet.PlaySound("tick_1");
         questionWindowFunctionTarget = functionTarget;
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel_multi") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel_multi") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel_multi";
         nowPanel.transform.SetParent(normalUI);
@@ -858,7 +858,7 @@ public class UIOperator : MonoBehaviour {
         List<GameObject> buttons = new List<GameObject>();
         for (int i = 0; i < infoTextNums.Length; i++)
         {
-            GameObject button = Instantiate(Resources.Load("UI/button_questionList") as GameObject, nowPanel.transform.position, Quaternion.identity) as GameObject;
+            GameObject button = Instantiate(Resources.Load("UI/button_questionList") as GameObject, nowPanel.transform.position, Quaternion.identity);
             button.transform.SetParent(nowPanel.transform.Find(nowPanel.name + "_sub").transform);
             button.transform.localScale *= multiRatio;
             button.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -totalHeight);
@@ -919,7 +919,7 @@ public class UIOperator : MonoBehaviour {
     public void MakeQuestionPanel(int infoTextNum, GameObject target, string yesFunctionName)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel";
         nowPanel.transform.SetParent(normalUI);
@@ -943,7 +943,7 @@ public class UIOperator : MonoBehaviour {
     public void MakeQuestionPanel_top(int infoTextNum, GameObject target, string yesFunctionName)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel";
         nowPanel.transform.SetParent(topUI);
@@ -967,7 +967,7 @@ public class UIOperator : MonoBehaviour {
     public void MakeQuestionPanel(int infoTextNum, GameObject target, string yesFunctionName, string value1, GameObject target2, string noFunctionName, string value2)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel";
         nowPanel.transform.SetParent(normalUI);
@@ -1003,7 +1003,7 @@ public class UIOperator : MonoBehaviour {
     public void MakeQuestionPanel(int infoTextNum, GameObject target, string yesFunctionName, GameObject target2, string noFunctionName)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel";
         nowPanel.transform.SetParent(normalUI);
@@ -1029,7 +1029,7 @@ public class UIOperator : MonoBehaviour {
     public void MakeQuestionPanel(int infoTextNum, string targetText, string replaceText, GameObject target, string yesFunctionName, string value1, GameObject target2, string noFunctionName, string value2)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel";
         nowPanel.transform.SetParent(normalUI);
@@ -1065,7 +1065,7 @@ public class UIOperator : MonoBehaviour {
     public void MakeQuestionPanel(int infoTextNum, string targetText, string replaceText, GameObject target, string yesFunctionName)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel";
         nowPanel.transform.SetParent(normalUI);
@@ -1093,7 +1093,7 @@ public class UIOperator : MonoBehaviour {
     public void MakeQuestionPanel_diary(int infoTextNum, GameObject target, string yesFunctionName, string value1, GameObject target2, string noFunctionName, string value2)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel_diary") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel_diary") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel_diary";
         nowPanel.transform.SetParent(normalUI);
@@ -1121,7 +1121,7 @@ public class UIOperator : MonoBehaviour {
     public void ShowBattleQuestionPanel(string ids)
     {
         dataSet.PlaySound("tick_1");
-        nowPanel = Instantiate(Resources.Load("UI/questionPanel_battle") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/questionPanel_battle") as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = "questionPanel_battle";
         nowPanel.transform.SetParent(normalUI);
@@ -1545,7 +1545,7 @@ public class UIOperator : MonoBehaviour {
     }
     GameObject MakePanelObject(string pName, Transform mother)
     {
-        GameObject infoBar = Instantiate(Resources.Load("UI/" + pName) as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        GameObject infoBar = Instantiate(Resources.Load("UI/" + pName) as GameObject, canvas.transform.position, Quaternion.identity);
 
         infoBar.name = pName;
         infoBar.transform.SetParent(mother);
@@ -1558,7 +1558,7 @@ public class UIOperator : MonoBehaviour {
         bool unCreate = false;
         if (s == "creditIllust")
         {
-            GameObject cPanel = Instantiate(Resources.Load("UI/creditIllust") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+            GameObject cPanel = Instantiate(Resources.Load("UI/creditIllust") as GameObject, canvas.transform.position, Quaternion.identity);
             cPanel.transform.SetParent(normalUI);
             cPanel.transform.localScale = cPanel.transform.localScale * multiRatio;
             unCreate = true;
@@ -1571,7 +1571,7 @@ public class UIOperator : MonoBehaviour {
         }
         if (!unCreate)
         {
-            nowPanel = Instantiate(Resources.Load("UI/" + s) as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+            nowPanel = Instantiate(Resources.Load("UI/" + s) as GameObject, canvas.transform.position, Quaternion.identity);
             panelList.Add(nowPanel);
             nowPanel.name = s;
             nowPanel.transform.SetParent(normalUI);
@@ -1601,7 +1601,7 @@ public class UIOperator : MonoBehaviour {
 
     public void MakePanel_topUI(string s)
     {
-        nowPanel = Instantiate(Resources.Load("UI/" + s) as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        nowPanel = Instantiate(Resources.Load("UI/" + s) as GameObject, canvas.transform.position, Quaternion.identity);
         panelList.Add(nowPanel);
         nowPanel.name = s;
         nowPanel.transform.SetParent(topUI);
@@ -1610,7 +1610,7 @@ public class UIOperator : MonoBehaviour {
 
     public GameObject MakeInstPanel(string s)
     {
-        GameObject p = Instantiate(Resources.Load("UI/" + s) as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        GameObject p = Instantiate(Resources.Load("UI/" + s) as GameObject, canvas.transform.position, Quaternion.identity);
         p.name = s;
         p.transform.SetParent(normalUI);
         p.transform.localScale = p.transform.localScale * multiRatio;
@@ -1706,13 +1706,13 @@ public class UIOperator : MonoBehaviour {
 
             if (illustPanel)
             {
-                nowTalkPanel = Instantiate(Resources.Load("UI/talkWindow2") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+                nowTalkPanel = Instantiate(Resources.Load("UI/talkWindow2") as GameObject, canvas.transform.position, Quaternion.identity);
                 nowTalkPanel.name = "talkWindow2";
 
             }
             else
             {
-                nowTalkPanel = Instantiate(talkWindowSample, canvas.transform.position, Quaternion.identity) as GameObject;
+                nowTalkPanel = Instantiate(talkWindowSample, canvas.transform.position, Quaternion.identity);
                 nowTalkPanel.name = "talkWindow";
             }
             nowTalkPanel.transform.SetParent(topUI);
@@ -1954,7 +1954,7 @@ public class UIOperator : MonoBehaviour {
 
     public void ShowMiniItemInfo(string itemID)
     {
-        GameObject window = Instantiate(Resources.Load("UI/getItemPanel") as GameObject, normalUI.position, Quaternion.identity) as GameObject;
+        GameObject window = Instantiate(Resources.Load("UI/getItemPanel") as GameObject, normalUI.position, Quaternion.identity);
         window.name = "getItemPanel";
         window.transform.SetParent(normalUI);
         window.transform.localScale = window.transform.localScale * multiRatio;
@@ -1974,7 +1974,7 @@ public class UIOperator : MonoBehaviour {
 
     void ShowItemInfoWindow(string itemID)
     {
-        GameObject window = Instantiate(Resources.Load("UI/getItemPanel2") as GameObject, normalUI.position, Quaternion.identity) as GameObject;
+        GameObject window = Instantiate(Resources.Load("UI/getItemPanel2") as GameObject, normalUI.position, Quaternion.identity);
         window.name = "getItemPanel";
         window.transform.SetParent(normalUI);
         window.transform.localScale = window.transform.localScale * multiRatio;
@@ -2047,7 +2047,7 @@ public class UIOperator : MonoBehaviour {
         for (int i = 0; i < listItem.Length; i++)
         {
 
-            GameObject lButt = Instantiate(listButt, nowStep.Find("center").transform.position, Quaternion.identity) as GameObject;
+            GameObject lButt = Instantiate(listButt, nowStep.Find("center").transform.position, Quaternion.identity);
             lButt.transform.SetParent(nowStep);
             lButt.GetComponent<RectTransform>().anchoredPosition += new Vector2(distance * i - distance * (listItem.Length - 1) * 0.5f, 0);
             lButt.transform.localScale *= multiRatio;
@@ -2103,7 +2103,7 @@ public class UIOperator : MonoBehaviour {
                     for (int j = 0; j < listItem.Length; j++)
                     {
 
-                        GameObject lButt = Instantiate(listButt, nowStep.Find("center").transform.position, Quaternion.identity) as GameObject;
+                        GameObject lButt = Instantiate(listButt, nowStep.Find("center").transform.position, Quaternion.identity);
                         lButt.transform.SetParent(nowStep);
                         lButt.GetComponent<RectTransform>().anchoredPosition += new Vector2(distance * j - distance * (listItem.Length - 1) * 0.5f, 0);
                         lButt.transform.localScale *= multiRatio;
@@ -2475,7 +2475,7 @@ public class UIOperator : MonoBehaviour {
 	}
 
 	public GameObject SetRegenSign(GameObject target, float times, string spriteName){
-		GameObject iMP = Instantiate (Resources.Load ("UI/regenSign") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+		GameObject iMP = Instantiate (Resources.Load ("UI/regenSign") as GameObject, canvas.transform.position, Quaternion.identity);
         itemMiniPopSprite mPS = iMP.transform.Find("Image").GetComponent<itemMiniPopSprite>();
 		mPS.targetObj = target;
         mPS.ui = GetComponent<UIOperator>();
@@ -2499,7 +2499,7 @@ public class UIOperator : MonoBehaviour {
 
     public GameObject SetSignPost(GameObject target, int textNum)
     {
-        GameObject iMP = Instantiate(Resources.Load("UI/postSign") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        GameObject iMP = Instantiate(Resources.Load("UI/postSign") as GameObject, canvas.transform.position, Quaternion.identity);
         itemMiniPopSprite mPS = iMP.transform.Find("Image").GetComponent<itemMiniPopSprite>();
         mPS.targetObj = target;
         mPS.ui = GetComponent<UIOperator>();
@@ -2515,7 +2515,7 @@ public class UIOperator : MonoBehaviour {
 
     public void ShowMiniTalk(GameObject target, int talkNum, float times)
     {
-        GameObject mtBox = Instantiate(Resources.Load("UI/miniTalkBox") as GameObject, transform.position, Quaternion.identity) as GameObject;
+        GameObject mtBox = Instantiate(Resources.Load("UI/miniTalkBox") as GameObject, transform.position, Quaternion.identity);
         mtBox.name = "miniTalkBox";
         mtBox.transform.SetParent(backUI);
         mtBox.transform.localScale = mtBox.transform.localScale * multiRatio;
@@ -2535,7 +2535,7 @@ public class UIOperator : MonoBehaviour {
 
     public GameObject SetMiniIcon(string makingTarget, GameObject target)
     {
-        GameObject mtBox = Instantiate(Resources.Load("UI/" + makingTarget) as GameObject, transform.position, Quaternion.identity) as GameObject;
+        GameObject mtBox = Instantiate(Resources.Load("UI/" + makingTarget) as GameObject, transform.position, Quaternion.identity);
         mtBox.name = "miniTalkBox";
         mtBox.transform.SetParent(backUI);
         mtBox.transform.localScale = mtBox.transform.localScale * multiRatio;
@@ -2548,7 +2548,7 @@ public class UIOperator : MonoBehaviour {
 
     public void SetMapNamePanel()
     {
-        GameObject mPanel = Instantiate(Resources.Load("UI/mapNamePanel") as GameObject, topUI.position, Quaternion.identity) as GameObject;
+        GameObject mPanel = Instantiate(Resources.Load("UI/mapNamePanel") as GameObject, topUI.position, Quaternion.identity);
         mPanel.name = "mapNamePanel";
         Text t = mPanel.transform.Find("Text").GetComponent<Text>();
         t.text = dataSet.GetName(dataSet.nowSceneName);
@@ -2565,7 +2565,7 @@ public class UIOperator : MonoBehaviour {
     }
     public void SetPlayUI(){
 
-		GameObject mPanel = Instantiate(Resources.Load("UI/playUI") as GameObject, normalUI.position, Quaternion.identity) as GameObject;
+		GameObject mPanel = Instantiate(Resources.Load("UI/playUI") as GameObject, normalUI.position, Quaternion.identity);
         mPanel.name = "playUI";
         mPanel.transform.SetParent(normalUI);
         mPanel.transform.localScale = mPanel.transform.localScale * multiRatio;
@@ -2597,7 +2597,7 @@ public class UIOperator : MonoBehaviour {
                 break;
         }
         
-        GameObject window = Instantiate(Resources.Load("UI/getItemPanel") as GameObject, normalUI.position, Quaternion.identity) as GameObject;
+        GameObject window = Instantiate(Resources.Load("UI/getItemPanel") as GameObject, normalUI.position, Quaternion.identity);
         window.name = "getItemPanel";
         window.transform.SetParent(normalUI);
         window.transform.localScale = window.transform.localScale * multiRatio;
@@ -2633,7 +2633,7 @@ public class UIOperator : MonoBehaviour {
     public void ShowGetItemWindow_noGet(GameObject target, string fName, string values, string itemID, int itemCount)
     {
         dataSet.PlaySound("getSound_3");
-        GameObject window = Instantiate(Resources.Load("UI/getItemPanel") as GameObject, normalUI.position, Quaternion.identity) as GameObject;
+        GameObject window = Instantiate(Resources.Load("UI/getItemPanel") as GameObject, normalUI.position, Quaternion.identity);
         window.name = "getItemPanel";
         window.transform.SetParent(normalUI);
         window.transform.localScale = window.transform.localScale * multiRatio;
@@ -2668,7 +2668,7 @@ public class UIOperator : MonoBehaviour {
     public void ShowGetItemWindow_noGet2(GameObject target, string fName, string values, string itemID, int itemCount)
     {
         dataSet.PlaySound("getSound_3");
-        GameObject window = Instantiate(Resources.Load("UI/getItemPanel3") as GameObject, normalUI.position, Quaternion.identity) as GameObject;
+        GameObject window = Instantiate(Resources.Load("UI/getItemPanel3") as GameObject, normalUI.position, Quaternion.identity);
         window.name = "getItemPanel";
         window.transform.SetParent(normalUI);
         window.transform.localScale = window.transform.localScale * multiRatio;
@@ -2705,7 +2705,7 @@ public class UIOperator : MonoBehaviour {
     public void RoomObjSign(Vector3 point, int ids)
     {
         dataSet.PlaySound("signPop");
-        roomObjSign = Instantiate(Resources.Load("UI/roomObjSign") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        roomObjSign = Instantiate(Resources.Load("UI/roomObjSign") as GameObject, canvas.transform.position, Quaternion.identity);
         roomObjSign.transform.Find("roomObjSign/Text").GetComponent<Text>().text = dataSet.GetInfoText(ids);
         roomObjSign.GetComponent<RectTransform>().anchoredPosition = mainCamera.WorldToScreenPoint(point);
         roomObjSign.transform.SetParent(backUI);
@@ -2715,7 +2715,7 @@ public class UIOperator : MonoBehaviour {
     public void RoomSign(Vector3 point, string s)
     {
         dataSet.PlaySound("signPop");
-        roomObjSign = Instantiate(Resources.Load("UI/roomObjSign") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        roomObjSign = Instantiate(Resources.Load("UI/roomObjSign") as GameObject, canvas.transform.position, Quaternion.identity);
         roomObjSign.transform.Find("roomObjSign/Text").GetComponent<Text>().text = s;
         roomObjSign.GetComponent<RectTransform>().anchoredPosition = mainCamera.WorldToScreenPoint(point);
         roomObjSign.transform.SetParent(backUI);
@@ -2731,7 +2731,7 @@ public class UIOperator : MonoBehaviour {
             signObj.name = "trash";
             Destroy(signObj);
         }
-        signObj = Instantiate(Resources.Load("UI/signObj") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        signObj = Instantiate(Resources.Load("UI/signObj") as GameObject, canvas.transform.position, Quaternion.identity);
         signObj.GetComponent<RectTransform>().anchoredPosition = mainCamera.WorldToScreenPoint(ts.transform.position);
         signObj.transform.SetParent(backUI);
         signObj.transform.localScale = signObj.transform.localScale * multiRatio;
@@ -2750,7 +2750,7 @@ public class UIOperator : MonoBehaviour {
             signObj.name = "trash";
             Destroy(signObj);
         }
-        signObj = Instantiate(Resources.Load("UI/signObj") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        signObj = Instantiate(Resources.Load("UI/signObj") as GameObject, canvas.transform.position, Quaternion.identity);
 
         signObj.GetComponent<RectTransform>().anchoredPosition = ts.GetComponent<RectTransform>().anchoredPosition;
         signObj.transform.SetParent(ts);
@@ -2770,7 +2770,7 @@ public class UIOperator : MonoBehaviour {
             signObj.name = "trash";
             Destroy(signObj);
         }
-        signObj = Instantiate(Resources.Load("UI/signObj_"+s) as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        signObj = Instantiate(Resources.Load("UI/signObj_"+s) as GameObject, canvas.transform.position, Quaternion.identity);
 
         signObj.GetComponent<RectTransform>().anchoredPosition = ts.GetComponent<RectTransform>().anchoredPosition;
         signObj.transform.SetParent(ts);
@@ -2788,7 +2788,7 @@ public class UIOperator : MonoBehaviour {
             signObj.name = "trash";
             Destroy(signObj);
         }
-        signObj = Instantiate(Resources.Load("UI/signObj_big") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+        signObj = Instantiate(Resources.Load("UI/signObj_big") as GameObject, canvas.transform.position, Quaternion.identity);
 
         signObj.GetComponent<RectTransform>().anchoredPosition = ts.GetComponent<RectTransform>().anchoredPosition;
         signObj.transform.SetParent(ts);
@@ -2826,7 +2826,7 @@ public class UIOperator : MonoBehaviour {
             }
 
 
-            GameObject es = Instantiate(Resources.Load("UI/sign_emotion") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+            GameObject es = Instantiate(Resources.Load("UI/sign_emotion") as GameObject, canvas.transform.position, Quaternion.identity);
             es.name = "emotionSign";
             es.transform.Find("Image").GetComponent<EmotionSprite>().basicName = eName;
             es.transform.Find("Image").GetComponent<EmotionSprite>().backUI = backUI;
@@ -2887,7 +2887,7 @@ public class UIOperator : MonoBehaviour {
             {
                 mainCamera = GameObject.Find("mainCamera/camera").GetComponent<Camera>();
             }
-            GameObject es = Instantiate(Resources.Load("UI/itemMiniPop") as GameObject, canvas.transform.position, Quaternion.identity) as GameObject;
+            GameObject es = Instantiate(Resources.Load("UI/itemMiniPop") as GameObject, canvas.transform.position, Quaternion.identity);
             es.name = "emotionSign";
             es.transform.Find("Image").GetComponent<itemMiniPopSprite>().backUI = backUI;
             es.transform.Find("Image").GetComponent<itemMiniPopSprite>().ui = GetComponent<UIOperator>();
