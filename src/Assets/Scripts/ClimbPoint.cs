@@ -21,7 +21,7 @@ public class ClimbPoint : MonoBehaviour {
     public void ClimbStart(GameObject m)
     {
         if (playerObj == null)
-            playerObj = GameObject.Find("playerObj").gameObject;
+            playerObj = GameObject.Find("playerObj");
 
    
         if((Vector3.Distance(upPoint.transform.position, playerObj.transform.position) <0.15f )||
@@ -35,7 +35,7 @@ public class ClimbPoint : MonoBehaviour {
             playerAnim = playerObj.GetComponent<Animator>();
 
             iniPosition = playerObj.transform.position;
-            iniCenterPosition = playerObj.transform.Find("Bip003").transform.position;
+            iniCenterPosition = playerObj.transform.Find("Bip003").position;
 
             playerObj.transform.rotation = Quaternion.Euler(0, transform.rotation.eulerAngles.y, 0);
 
@@ -74,7 +74,7 @@ public class ClimbPoint : MonoBehaviour {
     }
     void EndClimb()
     {
-        playerObj.transform.position = iniPosition + (playerObj.transform.Find("Bip003").transform.position - iniCenterPosition);
+        playerObj.transform.position = iniPosition + (playerObj.transform.Find("Bip003").position - iniCenterPosition);
         playerAnim.Play("idle");
         master.SendMessage("EndClimb");          //重新启动摄像头
     }

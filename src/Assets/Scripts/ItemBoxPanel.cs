@@ -45,7 +45,7 @@ public class ItemBoxPanel : MonoBehaviour
 		bs = sm.GetComponent<BattleSystem> ();
 
 		float baseRatio = 0.75f;
-		animationPanelRatio = transform.Find (gameObject.name + "_sub").transform.localScale.x * baseRatio;
+		animationPanelRatio = transform.Find (gameObject.name + "_sub").localScale.x * baseRatio;
 
 		contentsPanel = transform.Find (gameObject.name + "_sub/itemListPanel/Viewport/Content").gameObject;
 		contentsPanel2 = transform.Find (gameObject.name + "_sub/itemListPanel2/Viewport/Content").gameObject;
@@ -167,7 +167,7 @@ public class ItemBoxPanel : MonoBehaviour
 			switch (nowTargetID) {
 			case "redMask":
 				if (GameObject.Find ("eventPoint_darkDoorMask")) {
-					GameObject eventPoint = GameObject.Find ("eventPoint_darkDoorMask").gameObject;
+					GameObject eventPoint = GameObject.Find ("eventPoint_darkDoorMask");
 					if (Vector3.Distance (eventPoint.transform.position, dataSet.playerObj.transform.position) < 11) {
 						Destroy (GameObject.Find ("eventPoint_ini").gameObject);
 						ui.CloseWindow ();
@@ -180,7 +180,7 @@ public class ItemBoxPanel : MonoBehaviour
 						ui.ShowInfoText (69, 1.5f);
 					}
 				} else if (GameObject.Find ("doorOpenEvent")) {
-					GameObject eventPoint = GameObject.Find ("doorOpenEvent").gameObject;
+					GameObject eventPoint = GameObject.Find ("doorOpenEvent");
 					if (Vector3.Distance (eventPoint.transform.position, dataSet.playerObj.transform.position) < 8) {
 						Destroy (GameObject.Find ("doorEvent").gameObject);
 						ui.CloseWindow ();
@@ -212,7 +212,7 @@ public class ItemBoxPanel : MonoBehaviour
 
 			case "lamp":
 				if (GameObject.Find ("eventPoint_lamp")) {
-					GameObject eventPoint = GameObject.Find ("eventPoint_lamp").gameObject;
+					GameObject eventPoint = GameObject.Find ("eventPoint_lamp");
 
 					dataSet.PlaySound ("lamp");
 
@@ -234,7 +234,7 @@ public class ItemBoxPanel : MonoBehaviour
 
 			case "smogBall":
 				if (GameObject.Find ("eventPoint_worm")) {
-					GameObject eventPoint = GameObject.Find ("eventPoint_worm").gameObject;
+					GameObject eventPoint = GameObject.Find ("eventPoint_worm");
 					if (Vector3.Distance (eventPoint.transform.position, dataSet.playerObj.transform.position) < 40) {
 						ui.CloseWindow ();
 						ui.CloseWindow ();
@@ -884,7 +884,7 @@ public class ItemBoxPanel : MonoBehaviour
 
 	void MakeWhiteBox(string s){
 		if (GameObject.Find (s)) {
-			GameObject targetObj = GameObject.Find (s).gameObject;
+			GameObject targetObj = GameObject.Find (s);
 			GameObject boxObj = Instantiate (Resources.Load ("UI/whiteBox"), targetObj.transform.position, Quaternion.identity) as GameObject;
 			boxObj.transform.SetParent (ui.canvas);
 			boxObj.transform.localScale *= ui.multiRatio;
@@ -1002,7 +1002,7 @@ public class ItemBoxPanel : MonoBehaviour
 	void SetFastList ()
 	{
 		for (int i = 0; i < makingListButton2.Count; i++) {
-			Destroy (makingListButton2 [i].gameObject);
+			Destroy (makingListButton2 [i]);
 		}
 		makingList.Clear ();
 		for (int i = 0; i < dataSet.fastItemList.Count; i++) {
@@ -1025,11 +1025,11 @@ public class ItemBoxPanel : MonoBehaviour
 		for (int i = 0; i < n; i++) {
 			GameObject go = null;
 			if (n < 7) {
-				go = Instantiate (buttonSample, listButtonStartPos2.transform.position, Quaternion.identity) as GameObject;
+				go = Instantiate (buttonSample, listButtonStartPos2.transform.position, Quaternion.identity);
 				go.transform.SetParent (contentsPanel2.transform);
 				go.GetComponent<RectTransform> ().anchoredPosition = go.GetComponent<RectTransform> ().anchoredPosition + (new Vector2 (125 * i + ss, -3f));
 			} else {
-				go = Instantiate (buttonSample, listButtonStartPos3.transform.position, Quaternion.identity) as GameObject;
+				go = Instantiate (buttonSample, listButtonStartPos3.transform.position, Quaternion.identity);
 				go.transform.SetParent (contentsPanel2.transform);
 				go.GetComponent<RectTransform> ().anchoredPosition = go.GetComponent<RectTransform> ().anchoredPosition + (new Vector2 (125 * i, 0));
 			}
@@ -1152,7 +1152,7 @@ public class ItemBoxPanel : MonoBehaviour
 		for (int i = 0; i < n; i++) {
 			GameObject go = null;
 
-			go = Instantiate (buttonSample, listButtonStartPos1.transform.position, Quaternion.identity) as GameObject;
+			go = Instantiate (buttonSample, listButtonStartPos1.transform.position, Quaternion.identity);
 			go.transform.SetParent (contentsPanel.transform);
 			go.GetComponent<RectTransform> ().anchoredPosition = go.GetComponent<RectTransform> ().anchoredPosition + (new Vector2 (110 * (i % 6), -150 * Mathf.Floor (i / 6) + 75 * (n2 - 2)));
 

@@ -78,7 +78,7 @@ public class PlayController : MonoBehaviour
         mainCamera = GameObject.Find("mainCamera/camera").GetComponent<Camera>();
         playerObj = GameObject.Find("playerObj").gameObject;
 
-        GameObject OMManager = GameObject.Find("SystemManager").gameObject;
+        GameObject OMManager = GameObject.Find("SystemManager");
         ui = OMManager.GetComponent<UIOperator>();
         dataSet = OMManager.GetComponent<DataSet>();
         multiRatio = ui.multiRatio;
@@ -97,7 +97,7 @@ public class PlayController : MonoBehaviour
 
         player = playerObj.GetComponent<Player>();
 
-        playUIParent = transform.Find("TopLeft").transform;
+        playUIParent = transform.Find("TopLeft");
 
         fm = playUIParent.Find("FieldMenu").GetComponent<FieldMenu>();
         fm.transform.Find("closeBlack").GetComponent<Image>().enabled = false;
@@ -876,7 +876,7 @@ public class PlayController : MonoBehaviour
         if (dataSet.switchList[11] && !dataSet.switchList[22])
         {
             playUIParent.Find("button_fieldMenu").GetComponent<Button>().interactable = true;
-            ui.SetObjSign_UI(playUIParent.Find("button_fieldMenu").transform);
+            ui.SetObjSign_UI(playUIParent.Find("button_fieldMenu"));
 
             dataSet.switchList[22] = true;
         }
@@ -926,7 +926,7 @@ public class PlayController : MonoBehaviour
         else if (dataSet.switchList[52] && !dataSet.switchList[254])
         {
             playUIParent.Find("button_fieldMenu").GetComponent<Button>().interactable = true;
-            ui.SetObjSign_UI(playUIParent.Find("button_fieldMenu").transform);
+            ui.SetObjSign_UI(playUIParent.Find("button_fieldMenu"));
 
             dataSet.switchList[254] = true;
         }

@@ -108,7 +108,7 @@ public class RogoAnimation : MonoBehaviour {
 								Transform cvt = GameObject.Find("Canvas").transform;
 								GameObject rogo = Instantiate(Resources.Load("UI/languagePanel") as GameObject, cvt.position, Quaternion.identity);
 								rogo.transform.localScale *= Screen.height/800f;
-								rogo.transform.SetParent(cvt.transform);
+								rogo.transform.SetParent(cvt);
 								rogo.name = "languagePanel";
 							}else
 							{
@@ -250,7 +250,7 @@ public class RogoAnimation : MonoBehaviour {
 
 	void Start () {
 		if(GameObject.Find("SystemManager"))
-			Destroy(GameObject.Find("SystemManager").gameObject);
+			Destroy(GameObject.Find("SystemManager"));
 		PlayerPrefs.SetString("StartScene", "Title");
 	}
 }

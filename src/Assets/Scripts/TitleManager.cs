@@ -83,8 +83,8 @@ public class TitleManager : MonoBehaviour {
 							Instantiate (Resources.Load ("Character/" + gt) as GameObject, GameObject.Find(gt).transform.position, Quaternion.identity);
 						}
 						else if (stemp[i] == "airuddy_2") {
-							GameObject tempX = GameObject.Find("iruddy_0").gameObject;
-							GameObject xx = Instantiate(Resources.Load("Character/airuddy_2") as GameObject, tempX.transform.position, tempX.transform.rotation) as GameObject;
+							GameObject tempX = GameObject.Find("iruddy_0");
+							GameObject xx = Instantiate(Resources.Load("Character/airuddy_2") as GameObject, tempX.transform.position, tempX.transform.rotation);
 							xx.GetComponent<Animator>().Play("titleSit2");
 							playerObj = xx;
 							playerFace = playerObj.transform.Find("head").gameObject;
@@ -94,8 +94,8 @@ public class TitleManager : MonoBehaviour {
 						}
 						else if (!wearBigHat && stemp[i] == "airuddy_1" && !PlayerPrefs.GetString("friend").Contains("airuddyReturn")) {
 							Destroy (GameObject.Find("failure").gameObject);
-							GameObject tempX = GameObject.Find("iruddy_0").gameObject;
-							GameObject xx = Instantiate(Resources.Load("Character/airuddy_1") as GameObject, tempX.transform.position, tempX.transform.rotation) as GameObject;
+							GameObject tempX = GameObject.Find("iruddy_0");
+							GameObject xx = Instantiate(Resources.Load("Character/airuddy_1") as GameObject, tempX.transform.position, tempX.transform.rotation);
 							xx.GetComponent<Animator>().Play("titleSit2");
 							playerObj = xx;
 							playerFace = playerObj.transform.Find("head").gameObject;

@@ -39,7 +39,7 @@ public class Unir : MonoBehaviour {
 			}
 			else {
 				go = false;
-				GameObject explo = Instantiate(Resources.Load("Effect/unirExplosion") as GameObject, des, Quaternion.identity) as GameObject;
+				GameObject explo = Instantiate(Resources.Load("Effect/unirExplosion") as GameObject, des, Quaternion.identity);
 				explo.transform.Find("explosion").GetComponent<ParticleSystem>().startSize += (0.6f * (powerUpCount - 1));
 				explo.transform.localScale *= (1f + (0.4f * (powerUpCount - 1)));
 				dataSet.gameObject.SendMessage("SendUnirDamage");

@@ -22,7 +22,7 @@ public class WaterPlan : MonoBehaviour {
 	
 	// Conditionals
 	void Setting () {
-		playerObj = GameObject.Find("playerObj").gameObject;
+		playerObj = GameObject.Find("playerObj");
 		player = playerObj.GetComponent<Player>();
 	}
 	
