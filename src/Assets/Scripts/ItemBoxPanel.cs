@@ -422,7 +422,7 @@ public class ItemBoxPanel : MonoBehaviour
 							dataSet.PlaySound ("infoSound_1");
 
 							if (powerF < 1 && powerF > 0) {
-								power = GetNewPower_recover ((long)((float)dataSet.maxHp [0] * powerF));
+								power = GetNewPower_recover ((long)(dataSet.maxHp [0] * powerF));
 							}
 
 							dataSet.hp [0] += power;
@@ -447,7 +447,7 @@ public class ItemBoxPanel : MonoBehaviour
 							useItem = true;
 							dataSet.PlaySound ("infoSound_1");
 							if (powerF < 1 && powerF > 0) {
-								power = GetNewPower_recover ((long)((float)dataSet.maxMp [0] * powerF));
+								power = GetNewPower_recover ((long)(dataSet.maxMp [0] * powerF));
 							}
 
 							dataSet.mp [0] += power;
@@ -468,7 +468,7 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = -GetNewPower ((long)((float)dataSet.maxHp [0] * powerF));
+							power = -GetNewPower ((long)(dataSet.maxHp [0] * powerF));
 						}
 
 						dataSet.maxHp [0] += power;
@@ -482,7 +482,7 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = -GetNewPower ((long)((float)dataSet.maxMp [0] * powerF));
+							power = -GetNewPower ((long)(dataSet.maxMp [0] * powerF));
 						}
 
 						dataSet.maxMp [0] += power;
@@ -496,14 +496,14 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = GetNewPower ((long)((float)dataSet.maxHp [0] * powerF));
+							power = GetNewPower ((long)(dataSet.maxHp [0] * powerF));
 						}
 
 						dataSet.maxHp [0] += power;
 						dataSet.hp [0] += power;
 
 						if (dataSet.maxHp [0] < 0) {
-							dataSet.maxHp [0] = 2147483647;
+							dataSet.maxHp [0] = int.MaxValue;
 							dataSet.hp [0] = dataSet.maxHp [0];
 						}
 
@@ -515,14 +515,14 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = GetNewPower ((long)((float)dataSet.maxMp [0] * powerF));
+							power = GetNewPower ((long)(dataSet.maxMp [0] * powerF));
 						}
 
 						dataSet.maxMp [0] += power;
 						dataSet.mp [0] += power;
 
 						if (dataSet.maxMp [0] < 0) {
-							dataSet.maxMp [0] = 2147483647;
+							dataSet.maxMp [0] = int.MaxValue;
 							dataSet.mp [0] = dataSet.maxMp [0];
 						}
 
@@ -534,12 +534,12 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = GetNewPower ((long)((float)dataSet.sp [0] * powerF));
+							power = GetNewPower ((long)(dataSet.sp [0] * powerF));
 						}
 						dataSet.sp [0] += power;
 
 						if (dataSet.sp [0] < 0) {
-							dataSet.sp [0] = 2147483647;
+							dataSet.sp [0] = int.MaxValue;
 						}
 
 						MakeWhiteBox ("statPanel/statBar_2");
@@ -548,14 +548,14 @@ public class ItemBoxPanel : MonoBehaviour
 
 					case "stimulus_sp":
 						if (dataSet.bs.battleStart) {
-							if (dataSet.hp [0] <= Mathf.Floor ((float)dataSet.maxHp [0] * 0.1f)) {
+							if (dataSet.hp [0] <= Mathf.Floor (dataSet.maxHp [0] * 0.1f)) {
 								ui.ShowInfoText (306, 0);
 							} else {
-								dataSet.hp [0] -= (long)((float)dataSet.maxHp [0] * 0.1f);
+								dataSet.hp [0] -= (long)(dataSet.maxHp [0] * 0.1f);
 								useItem = true;
 								dataSet.PlaySound ("infoSound_1");
 								if (strPower.Contains (".")) {
-									power = 10 + (long)((float)dataSet.sp [0] * float.Parse (strPower));
+									power = 10 + (long)(dataSet.sp [0] * float.Parse (strPower));
 								} else {
 									power = 10 + (long)powerF;
 								}
@@ -568,14 +568,14 @@ public class ItemBoxPanel : MonoBehaviour
 
 					case "stimulus_str":
 						if (dataSet.bs.battleStart) {
-							if (dataSet.hp [0] <= Mathf.Floor ((float)dataSet.maxHp [0] * 0.1f)) {
+							if (dataSet.hp [0] <= Mathf.Floor (dataSet.maxHp [0] * 0.1f)) {
 								ui.ShowInfoText (306, 0);
 							} else {
-								dataSet.hp [0] -= (long)((float)dataSet.maxHp [0] * 0.1f);
+								dataSet.hp [0] -= (long)(dataSet.maxHp [0] * 0.1f);
 								useItem = true;
 								dataSet.PlaySound ("infoSound_1");
 								if (strPower.Contains (".")) {
-									power = 10 + (long)((float)dataSet.str [0] * float.Parse (strPower));
+									power = 10 + (long)(dataSet.str [0] * float.Parse (strPower));
 								} else {
 									power = 10 + (long)powerF;
 								}
@@ -589,11 +589,11 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = GetNewPower ((long)((float)dataSet.str [0] * powerF));
+							power = GetNewPower ((long)(dataSet.str [0] * powerF));
 						}
 
 						if (dataSet.str [0] < 0) {
-							dataSet.str [0] = 2147483647;
+							dataSet.str [0] = int.MaxValue;
 						}
 						dataSet.str [0] += power;
 						
@@ -605,11 +605,11 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = GetNewPower ((long)((float)dataSet.agt [0] * powerF));
+							power = GetNewPower ((long)(dataSet.agt [0] * powerF));
 						}
 
 						if (dataSet.agt [0] < 0) {
-							dataSet.agt [0] = 2147483647;
+							dataSet.agt [0] = int.MaxValue;
 						}
 
 						dataSet.agt [0] += power;
@@ -622,12 +622,12 @@ public class ItemBoxPanel : MonoBehaviour
 						useItem = true;
 						dataSet.PlaySound ("infoSound_1");
 						if (powerF < 1) {
-							power = GetNewPower ((long)((float)dataSet.def [0] * powerF));
+							power = GetNewPower ((long)(dataSet.def [0] * powerF));
 						}
 						dataSet.def [0] += power;
 
 						if (dataSet.def [0] < 0) {
-							dataSet.def [0] = 2147483647;
+							dataSet.def [0] = int.MaxValue;
 						}
 
 						MakeWhiteBox ("statPanel/statBar_5");
@@ -724,32 +724,32 @@ public class ItemBoxPanel : MonoBehaviour
 		if (nowItemInfoText) {
 
 			nowInfoPanel.transform.Find ("hpPanel/hpText").GetComponent<Text> ().text = "HP : " + dataSet.hp [0] + "/" + dataSet.maxHp [0];
-			nowInfoPanel.transform.Find ("hpPanel/statBar_0/Fill").GetComponent<Image> ().fillAmount = (float)dataSet.hp [0] / Mathf.Floor ((float)dataSet.maxHp [0]);
+			nowInfoPanel.transform.Find ("hpPanel/statBar_0/Fill").GetComponent<Image> ().fillAmount = dataSet.hp [0] / Mathf.Floor (dataSet.maxHp [0]);
 			nowInfoPanel.transform.Find ("hpPanel/mpText").GetComponent<Text> ().text = "MP : " + dataSet.mp [0] + "/" + dataSet.maxMp [0];
-			nowInfoPanel.transform.Find ("hpPanel/statBar_1/Fill").GetComponent<Image> ().fillAmount = (float)dataSet.mp [0] / Mathf.Floor ((float)dataSet.maxMp [0]);
+			nowInfoPanel.transform.Find ("hpPanel/statBar_1/Fill").GetComponent<Image> ().fillAmount = dataSet.mp [0] / Mathf.Floor (dataSet.maxMp [0]);
 
 			string name2 = "statPanel/";
 
 			nowInfoPanel.transform.Find (name2 + "infoText_0").GetComponent<Text> ().text = dataSet.GetInfoText (13) + " : " + dataSet.maxHp [0];
-			nowInfoPanel.transform.Find (name2 + "statBar_0/Fill").GetComponent<Image> ().fillAmount = (float)dataSet.maxHp [0] / (float)dataSet.limitHP;
+			nowInfoPanel.transform.Find (name2 + "statBar_0/Fill").GetComponent<Image> ().fillAmount = dataSet.maxHp [0] / dataSet.limitHP;
 
 			nowInfoPanel.transform.Find (name2 + "infoText_1").GetComponent<Text> ().text = dataSet.GetInfoText (14) + " : " + dataSet.maxMp [0];
-			nowInfoPanel.transform.Find (name2 + "statBar_1/Fill").GetComponent<Image> ().fillAmount = (float)dataSet.maxMp [0] / (float)dataSet.limitMP;
+			nowInfoPanel.transform.Find (name2 + "statBar_1/Fill").GetComponent<Image> ().fillAmount = dataSet.maxMp [0] / dataSet.limitMP;
 
 			nowInfoPanel.transform.Find (name2 + "infoText_2").GetComponent<Text> ().text = dataSet.GetInfoText (15) + " : " + dataSet.GetSP ();
-			nowInfoPanel.transform.Find (name2 + "statBar_2/Fill").GetComponent<Image> ().fillAmount = (float)dataSet.sp [0] / (float)dataSet.limitSP;
+			nowInfoPanel.transform.Find (name2 + "statBar_2/Fill").GetComponent<Image> ().fillAmount = dataSet.sp [0] / dataSet.limitSP;
 
 			nowInfoPanel.transform.Find (name2 + "infoText_3").GetComponent<Text> ().text = dataSet.GetInfoText (16) + " : " + dataSet.str [0];
-			nowInfoPanel.transform.Find (name2 + "statBar_3/Fill").GetComponent<Image> ().fillAmount = (float)dataSet.str [0] / (float)dataSet.limitSTR;
+			nowInfoPanel.transform.Find (name2 + "statBar_3/Fill").GetComponent<Image> ().fillAmount = dataSet.str [0] / dataSet.limitSTR;
 
 			string couple = "";
 			nowInfoPanel.transform.Find (name2 + "infoText_4").GetComponent<Text> ().text = dataSet.GetInfoText (17) + " : " + dataSet.agt [0] + couple;
-			nowInfoPanel.transform.Find (name2 + "statBar_4/Fill").GetComponent<Image> ().fillAmount = (float)dataSet.agt [0] / (float)dataSet.limitAGT;
+			nowInfoPanel.transform.Find (name2 + "statBar_4/Fill").GetComponent<Image> ().fillAmount = dataSet.agt [0] / dataSet.limitAGT;
 
 			string couple2 = "";
 
 			nowInfoPanel.transform.Find (name2 + "infoText_5").GetComponent<Text> ().text = dataSet.GetInfoText (18) + " : " + dataSet.def [0] + couple2;
-			nowInfoPanel.transform.Find (name2 + "statBar_5/Fill").GetComponent<Image> ().fillAmount = (float)dataSet.def [0] / (float)dataSet.limitDEF;
+			nowInfoPanel.transform.Find (name2 + "statBar_5/Fill").GetComponent<Image> ().fillAmount = dataSet.def [0] / dataSet.limitDEF;
 		}
 	}
 
@@ -856,7 +856,7 @@ public class ItemBoxPanel : MonoBehaviour
 			GameObject Content = nowInfoPanel.transform.Find (nowInfoPanel.name + "_sub/Scroll View/Viewport/Content").gameObject;
 			nowItemInfoText = Content.transform.Find ("infoText").GetComponent<Text> ();
 			if (nowItemInfoText) {
-				nowItemInfoText.text = nameInfoText.Replace ("#num", num.ToString ()) + "\n\n" + dataSet.GetItemExplain (nameNum);
+				nowItemInfoText.text = nameInfoText.Replace ("#num", num) + "\n\n" + dataSet.GetItemExplain (nameNum);
 			}
 
 			statItem = false;
@@ -1142,7 +1142,7 @@ public class ItemBoxPanel : MonoBehaviour
 			infoText_1.enabled = true;
 		}
 
-		float n2 = Mathf.Ceil (float.Parse (n.ToString ()) / 6);
+		float n2 = Mathf.Ceil (n / 6f);
 		if (n > 12) {
 			contentsPanel.GetComponent<RectTransform> ().sizeDelta = new Vector2 (750, 150 * n2);
 		} else {
@@ -1150,9 +1150,7 @@ public class ItemBoxPanel : MonoBehaviour
 		}
 		makingListButton.Clear ();
 		for (int i = 0; i < n; i++) {
-			GameObject go = null;
-
-			go = Instantiate (buttonSample, listButtonStartPos1.transform.position, Quaternion.identity);
+			GameObject go = Instantiate (buttonSample, listButtonStartPos1.transform.position, Quaternion.identity);
 			go.transform.SetParent (contentsPanel.transform);
 			go.GetComponent<RectTransform> ().anchoredPosition = go.GetComponent<RectTransform> ().anchoredPosition + (new Vector2 (110 * (i % 6), -150 * Mathf.Floor (i / 6) + 75 * (n2 - 2)));
 

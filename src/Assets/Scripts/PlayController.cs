@@ -137,8 +137,7 @@ public class PlayController : MonoBehaviour
         if (infoLock == false)
         {
             dataSet.PlaySound("infoSound_3");
-            GameObject newWindow = null;
-            newWindow = ui.MakeInstPanel("newContentTextPanel3");
+            GameObject newWindow = ui.MakeInstPanel("newContentTextPanel3");
             newWindow.transform.position = GameObject.Find("button_sportTime").transform.position;
             newWindow.transform.Find("Panel/Text").GetComponent<Text>().text = dataSet.GetInfoText(255).Replace("#num", dataSet.sportTimes.ToString());
             infoLock = true;

@@ -23,7 +23,7 @@ public class TextPopChecker : MonoBehaviour {
 		// exist
 		if (redTextList.Count > 0) {
 			for (int i = 0; i < redTextList.Count; i++) {
-				redTextList[i].GetComponent<MiniIcon>().spaceY += (1f + (Mathf.Floor(i) * 0.16f)) * (redTextList.Count - i);
+				redTextList[i].GetComponent<MiniIcon>().spaceY += (1f + (i * 0.16f)) * (redTextList.Count - i);
 				redTextList[i].transform.localScale *= 0.8f + (i * 0.05f);
 			}
 		}

@@ -270,7 +270,7 @@ public class TitleManager : MonoBehaviour {
 			"Desert_west:BGM_wind",
 			"House_gallery:BGM_Shubet"
 		};
-		dataSet.pendant = ("soulButton");
+		dataSet.pendant = "soulButton";
 		dataSet.wolfPlusAgtRate = 1;
 		dataSet.wolfPlusDefRate = 1;
 		dataSet.wolfPlusStrRate = 1;
