@@ -78,9 +78,9 @@ public class PlayController : MonoBehaviour
         mainCamera = GameObject.Find("mainCamera/camera").GetComponent<Camera>();
         playerObj = GameObject.Find("playerObj").gameObject;
 
-        GameObject OMManager = GameObject.Find("SystemManager");
-        ui = OMManager.GetComponent<UIOperator>();
-        dataSet = OMManager.GetComponent<DataSet>();
+        GameObject systemManager = GameObject.Find("SystemManager");
+        ui = systemManager.GetComponent<UIOperator>();
+        dataSet = systemManager.GetComponent<DataSet>();
         multiRatio = ui.multiRatio;
 
 
@@ -809,19 +809,19 @@ public class PlayController : MonoBehaviour
 
     private void SetSoulAfterBattle()
     {
-        float a = 0;
+        float life = 0;
         if (dataSet.eo.el.enemyObj)
         {
-            a = dataSet.eo.el.enemyObj.GetComponent<Obj_basic>().life;
+            life = dataSet.eo.el.enemyObj.GetComponent<Obj_basic>().life;
         }
         else if (dataSet.eo.el.basicObj && dataSet.eo.el.basicObj.GetComponent<Obj_basic>())
         {
-            a = dataSet.eo.el.basicObj.GetComponent<Obj_basic>().life;
+            life = dataSet.eo.el.basicObj.GetComponent<Obj_basic>().life;
         }
 
-        if (a > 0)
+        if (life > 0)
         {
-            PlusSoul(a);
+            PlusSoul(life);
             dataSet.eo.el.DoNextEvent();
         }
         else

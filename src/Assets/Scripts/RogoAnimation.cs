@@ -106,10 +106,10 @@ public class RogoAnimation : MonoBehaviour {
 							if(!PlayerPrefs.HasKey("languageOption"))
 							{
 								Transform cvt = GameObject.Find("Canvas").transform;
-								GameObject rogo = Instantiate(Resources.Load("UI/languagePanel") as GameObject, cvt.position, Quaternion.identity);
-								rogo.transform.localScale *= Screen.height/800f;
-								rogo.transform.SetParent(cvt);
-								rogo.name = "languagePanel";
+								GameObject languagePanel = Instantiate(Resources.Load("UI/languagePanel") as GameObject, cvt.position, Quaternion.identity);
+								languagePanel.transform.localScale *= Screen.height/800f;
+								languagePanel.transform.SetParent(cvt);
+								languagePanel.name = "languagePanel";
 							}else
 							{
 								Application.LoadLevel("LoadingScene");

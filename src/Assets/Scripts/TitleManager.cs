@@ -84,22 +84,22 @@ public class TitleManager : MonoBehaviour {
 						}
 						else if (stemp[i] == "airuddy_2") {
 							GameObject tempX = GameObject.Find("iruddy_0");
-							GameObject xx = Instantiate(Resources.Load("Character/airuddy_2") as GameObject, tempX.transform.position, tempX.transform.rotation);
-							xx.GetComponent<Animator>().Play("titleSit2");
-							playerObj = xx;
+							GameObject airuddy = Instantiate(Resources.Load("Character/airuddy_2") as GameObject, tempX.transform.position, tempX.transform.rotation);
+							airuddy.GetComponent<Animator>().Play("titleSit2");
+							playerObj = airuddy;
 							playerFace = playerObj.transform.Find("head").gameObject;
 							Destroy (GameObject.Find("failureObj").gameObject);
-							xx.transform.localScale = tempX.transform.localScale;
+							airuddy.transform.localScale = tempX.transform.localScale;
 							Destroy(tempX);
 						}
 						else if (!wearBigHat && stemp[i] == "airuddy_1" && !PlayerPrefs.GetString("friend").Contains("airuddyReturn")) {
 							Destroy (GameObject.Find("failure").gameObject);
 							GameObject tempX = GameObject.Find("iruddy_0");
-							GameObject xx = Instantiate(Resources.Load("Character/airuddy_1") as GameObject, tempX.transform.position, tempX.transform.rotation);
-							xx.GetComponent<Animator>().Play("titleSit2");
-							playerObj = xx;
+							GameObject airuddy = Instantiate(Resources.Load("Character/airuddy_1") as GameObject, tempX.transform.position, tempX.transform.rotation);
+							airuddy.GetComponent<Animator>().Play("titleSit2");
+							playerObj = airuddy;
 							playerFace = playerObj.transform.Find("head").gameObject;
-							xx.transform.localScale = tempX.transform.localScale;
+							airuddy.transform.localScale = tempX.transform.localScale;
 							Destroy(tempX);
 						}
 					}

@@ -5,9 +5,9 @@ public class homeDollAnimation : MonoBehaviour {
 	// Functions
 	void Start () {
 		DataSet dataSet = GameObject.Find("SystemManager").GetComponent<DataSet>();
-		string sw = gameObject.name;
+		string dollName = gameObject.name;
 		for (int i = 0; i < dataSet.dollList.Count; i++) {
-			if (dataSet.dollList[i].Split('+')[0] == sw) {
+			if (dataSet.dollList[i].Split('+')[0] == dollName) {
 				if (GetComponent<Animation>()) {
 					GetComponent<Animation>().Play("idle");
 				}
