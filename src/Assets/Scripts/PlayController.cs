@@ -78,9 +78,9 @@ public class PlayController : MonoBehaviour
         mainCamera = GameObject.Find("mainCamera/camera").GetComponent<Camera>();
         playerObj = GameObject.Find("playerObj").gameObject;
 
-        GameObject OMManager = GameObject.Find("SystemManager").gameObject;
-        ui = OMManager.GetComponent<UIOperator>();
-        dataSet = OMManager.GetComponent<DataSet>();
+        GameObject systemManager = GameObject.Find("SystemManager");
+        ui = systemManager.GetComponent<UIOperator>();
+        dataSet = systemManager.GetComponent<DataSet>();
         multiRatio = ui.multiRatio;
 
 
@@ -97,7 +97,7 @@ public class PlayController : MonoBehaviour
 
         player = playerObj.GetComponent<Player>();
 
-        playUIParent = transform.Find("TopLeft").transform;
+        playUIParent = transform.Find("TopLeft");
 
         fm = playUIParent.Find("FieldMenu").GetComponent<FieldMenu>();
         fm.transform.Find("closeBlack").GetComponent<Image>().enabled = false;
@@ -137,8 +137,7 @@ public class PlayController : MonoBehaviour
         if (infoLock == false)
         {
             dataSet.PlaySound("infoSound_3");
-            GameObject newWindow = null;
-            newWindow = ui.MakeInstPanel("newContentTextPanel3");
+            GameObject newWindow = ui.MakeInstPanel("newContentTextPanel3");
             newWindow.transform.position = GameObject.Find("button_sportTime").transform.position;
             newWindow.transform.Find("Panel/Text").GetComponent<Text>().text = dataSet.GetInfoText(255).Replace("#num", dataSet.sportTimes.ToString());
             infoLock = true;
@@ -810,19 +809,19 @@ public class PlayController : MonoBehaviour
 
     private void SetSoulAfterBattle()
     {
-        float a = 0;
+        float life = 0;
         if (dataSet.eo.el.enemyObj)
         {
-            a = dataSet.eo.el.enemyObj.GetComponent<Obj_basic>().life;
+            life = dataSet.eo.el.enemyObj.GetComponent<Obj_basic>().life;
         }
         else if (dataSet.eo.el.basicObj && dataSet.eo.el.basicObj.GetComponent<Obj_basic>())
         {
-            a = dataSet.eo.el.basicObj.GetComponent<Obj_basic>().life;
+            life = dataSet.eo.el.basicObj.GetComponent<Obj_basic>().life;
         }
 
-        if (a > 0)
+        if (life > 0)
         {
-            PlusSoul(a);
+            PlusSoul(life);
             dataSet.eo.el.DoNextEvent();
         }
         else
@@ -876,7 +875,7 @@ public class PlayController : MonoBehaviour
         if (dataSet.switchList[11] && !dataSet.switchList[22])
         {
             playUIParent.Find("button_fieldMenu").GetComponent<Button>().interactable = true;
-            ui.SetObjSign_UI(playUIParent.Find("button_fieldMenu").transform);
+            ui.SetObjSign_UI(playUIParent.Find("button_fieldMenu"));
 
             dataSet.switchList[22] = true;
         }
@@ -926,7 +925,7 @@ public class PlayController : MonoBehaviour
         else if (dataSet.switchList[52] && !dataSet.switchList[254])
         {
             playUIParent.Find("button_fieldMenu").GetComponent<Button>().interactable = true;
-            ui.SetObjSign_UI(playUIParent.Find("button_fieldMenu").transform);
+            ui.SetObjSign_UI(playUIParent.Find("button_fieldMenu"));
 
             dataSet.switchList[254] = true;
         }

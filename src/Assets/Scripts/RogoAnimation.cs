@@ -106,10 +106,10 @@ public class RogoAnimation : MonoBehaviour {
 							if(!PlayerPrefs.HasKey("languageOption"))
 							{
 								Transform cvt = GameObject.Find("Canvas").transform;
-								GameObject rogo = Instantiate(Resources.Load("UI/languagePanel") as GameObject, cvt.position, Quaternion.identity);
-								rogo.transform.localScale *= Screen.height/800f;
-								rogo.transform.SetParent(cvt.transform);
-								rogo.name = "languagePanel";
+								GameObject languagePanel = Instantiate(Resources.Load("UI/languagePanel") as GameObject, cvt.position, Quaternion.identity);
+								languagePanel.transform.localScale *= Screen.height/800f;
+								languagePanel.transform.SetParent(cvt);
+								languagePanel.name = "languagePanel";
 							}else
 							{
 								Application.LoadLevel("LoadingScene");
@@ -250,7 +250,7 @@ public class RogoAnimation : MonoBehaviour {
 
 	void Start () {
 		if(GameObject.Find("SystemManager"))
-			Destroy(GameObject.Find("SystemManager").gameObject);
+			Destroy(GameObject.Find("SystemManager"));
 		PlayerPrefs.SetString("StartScene", "Title");
 	}
 }

@@ -83,23 +83,23 @@ public class TitleManager : MonoBehaviour {
 							Instantiate (Resources.Load ("Character/" + gt) as GameObject, GameObject.Find(gt).transform.position, Quaternion.identity);
 						}
 						else if (stemp[i] == "airuddy_2") {
-							GameObject tempX = GameObject.Find("iruddy_0").gameObject;
-							GameObject xx = Instantiate(Resources.Load("Character/airuddy_2") as GameObject, tempX.transform.position, tempX.transform.rotation) as GameObject;
-							xx.GetComponent<Animator>().Play("titleSit2");
-							playerObj = xx;
+							GameObject tempX = GameObject.Find("iruddy_0");
+							GameObject airuddy = Instantiate(Resources.Load("Character/airuddy_2") as GameObject, tempX.transform.position, tempX.transform.rotation);
+							airuddy.GetComponent<Animator>().Play("titleSit2");
+							playerObj = airuddy;
 							playerFace = playerObj.transform.Find("head").gameObject;
 							Destroy (GameObject.Find("failureObj").gameObject);
-							xx.transform.localScale = tempX.transform.localScale;
+							airuddy.transform.localScale = tempX.transform.localScale;
 							Destroy(tempX);
 						}
 						else if (!wearBigHat && stemp[i] == "airuddy_1" && !PlayerPrefs.GetString("friend").Contains("airuddyReturn")) {
 							Destroy (GameObject.Find("failure").gameObject);
-							GameObject tempX = GameObject.Find("iruddy_0").gameObject;
-							GameObject xx = Instantiate(Resources.Load("Character/airuddy_1") as GameObject, tempX.transform.position, tempX.transform.rotation) as GameObject;
-							xx.GetComponent<Animator>().Play("titleSit2");
-							playerObj = xx;
+							GameObject tempX = GameObject.Find("iruddy_0");
+							GameObject airuddy = Instantiate(Resources.Load("Character/airuddy_1") as GameObject, tempX.transform.position, tempX.transform.rotation);
+							airuddy.GetComponent<Animator>().Play("titleSit2");
+							playerObj = airuddy;
 							playerFace = playerObj.transform.Find("head").gameObject;
-							xx.transform.localScale = tempX.transform.localScale;
+							airuddy.transform.localScale = tempX.transform.localScale;
 							Destroy(tempX);
 						}
 					}
@@ -270,7 +270,7 @@ public class TitleManager : MonoBehaviour {
 			"Desert_west:BGM_wind",
 			"House_gallery:BGM_Shubet"
 		};
-		dataSet.pendant = ("soulButton");
+		dataSet.pendant = "soulButton";
 		dataSet.wolfPlusAgtRate = 1;
 		dataSet.wolfPlusDefRate = 1;
 		dataSet.wolfPlusStrRate = 1;
