@@ -681,7 +681,7 @@ public class SportPanel : MonoBehaviour {
             {
                 dataSet.maxHp[0] += plusStat_0[sportStep];
                 if (dataSet.maxHp[0] < 0)
-                    dataSet.maxHp[0] = 2147483647;
+                    dataSet.maxHp[0] = int.MaxValue;
                 dataSet.ui.ShowInfoText_step2(63, "#power", plusStat_0[sportStep].ToString(), 1.8f);
                 statLine[0].Play("squareLinePop");
             }
@@ -690,7 +690,7 @@ public class SportPanel : MonoBehaviour {
             {
                 dataSet.maxMp[0] += plusStat_1[sportStep];
                 if (dataSet.maxMp[0] < 0)
-                    dataSet.maxMp[0] = 2147483647;
+                    dataSet.maxMp[0] = int.MaxValue;
                 dataSet.ui.ShowInfoText_step2(65, "#power", plusStat_1[sportStep].ToString(), 1.8f);
                 statLine[1].Play("squareLinePop");
             }
@@ -699,7 +699,7 @@ public class SportPanel : MonoBehaviour {
             {
                 dataSet.sp[0] += plusStat_2[sportStep];
                 if (dataSet.sp[0] < 0)
-                    dataSet.sp[0] = 2147483647;
+                    dataSet.sp[0] = int.MaxValue;
                 dataSet.ui.ShowInfoText_step2(64, "#power", plusStat_2[sportStep].ToString(), 1.8f);
                 statLine[2].Play("squareLinePop");
             }
@@ -708,7 +708,7 @@ public class SportPanel : MonoBehaviour {
             {
                 dataSet.str[0] += plusStat_3[sportStep];
                 if (dataSet.str[0] < 0)
-                    dataSet.str[0] = 2147483647;
+                    dataSet.str[0] = int.MaxValue;
                 dataSet.ui.ShowInfoText_step2(66, "#power", plusStat_3[sportStep].ToString(), 1.8f);
                 statLine[3].Play("squareLinePop");
             }
@@ -717,7 +717,7 @@ public class SportPanel : MonoBehaviour {
             {
                 dataSet.agt[0] += plusStat_4[sportStep];
                 if (dataSet.agt[0] < 0)
-                    dataSet.agt[0] = 2147483647;
+                    dataSet.agt[0] = int.MaxValue;
                 dataSet.ui.ShowInfoText_step2(68, "#power", plusStat_4[sportStep].ToString(), 1.8f);
                 statLine[4].Play("squareLinePop");
             }
@@ -726,7 +726,7 @@ public class SportPanel : MonoBehaviour {
             {
                 dataSet.def[0] += plusStat_5[sportStep];
                 if (dataSet.def[0] < 0)
-                    dataSet.def[0] = 2147483647;
+                    dataSet.def[0] = int.MaxValue;
                 dataSet.ui.ShowInfoText_step2(67, "#power", plusStat_5[sportStep].ToString(), 1.8f);
                 statLine[5].Play("squareLinePop");
             }
